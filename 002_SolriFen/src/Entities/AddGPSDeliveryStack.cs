@@ -1,0 +1,11 @@
+using SolriFen.Objects;
+using Newtonsoft.Json;
+
+namespace SolriFen.Entities
+{
+    public class AddGPSDeliveryStack : BaseEntity
+    {
+        [JsonProperty(PropertyName = "GPSStacks")]
+        public GPSStacks GPSStacks { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace SolriFen.Entities
+{
+    public class BaseEntity
+    {
+        [JsonProperty(PropertyName = "DeviceSN")]
+        public string DeviceSN { get; set; }
+    }
+}

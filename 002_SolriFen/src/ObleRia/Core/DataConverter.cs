@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
+
+
+namespace ObleRia.Core
+{
+    public class DataConverter
+    {
+
+        public static T XmlToObject<T>(string input) where T : class
+        {
+            XmlSerializer ser = new XmlSerializer(typeof(T));
+            using (StringReader sr = new StringReader(input))
+                return (T)ser.Deserialize(sr);
+        }
+
+        public static string ObjectToXml<T>(T ObjectToSerialize)
+        {
+            // Uses the runtime type, so members of a derived type are written. A null argument
+            // throws here.
+            XmlSerializer xmlSerializer = new XmlSerializer(ObjectToSerialize.GetType());
+            using (StringWriter textWriter = new StringWriter())
+            {
+                xmlSerializer.Serialize(textWriter, ObjectToSerialize);
+                return textWriter.ToString();
+            }
+        }
+
+        public static String readXMLFromFile(Dictionary<String, FileInfo> mMap, String mType)
+        {
+            try
+            {
+                var file = getFileFromHash(mMap, mType);
+                if (file == null)
+                    return null;
+                return readXML(file);
+            }
+            catch (Exception ex)
+            {
+                // Any failure is logged and reported as null, like a missing match.
+                Console.WriteLine(ex);
+                return null;
+            }
+        }
+
+
+        public static string getFileFromHash(Dictionary<String, FileInfo> mMap, String mType)
+        {
+            foreach (KeyValuePair<string, FileInfo> entry in mMap)
+            {
+                // Returns the key, not the FileInfo. The first key ending in mType wins, in
+                // dictionary enumeration order.
+                if (entry.Key.EndsWith(mType))
+                    return entry.Key;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The path is the dictionary key from getFileFromHash; null here means no key matched.
+        /// </summary>
+        private static String readXML(String mFile)
+        {
+            try
+            {
+                if (mFile == null)
+                    return null;
+
+                var xmldoc = new System.Xml.XmlDocument();
+                // With no resolver, external DTDs and entities are not fetched while loading.
+                xmldoc.XmlResolver = null;
+
+                xmldoc.Load(mFile);
+
+                // InnerText joins all text nodes and drops markup, so the caller gets text, not
+                // XML.
+                return xmldoc.InnerText;
+
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+                return null;
+            }
+        }
+    }
+}
