@@ -1,4 +1,3 @@
-using SolriFen.LocalDataBase;
 
 namespace SolriFen.Core
 {

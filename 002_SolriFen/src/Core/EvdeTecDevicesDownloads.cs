@@ -31,7 +31,7 @@ namespace SolriFen.Core
             // On a demo licence every name sent to the device gets a visible prefix. The check is
             // made once, before reading rows.
             String demo = "";
-            if (License.getCurrentLicense() == LicenseTypes.Demo)
+            if (License.getCurrentLicense() == Enums.Licenses.DEMO)
             {
                 demo = "[ДЕМО] ";
             }
@@ -90,7 +90,7 @@ namespace SolriFen.Core
             SqlDataReader reader = command.ExecuteReader();
 
             String demo = "";
-            if (License.getCurrentLicense() == LicenseTypes.Demo)
+            if (License.getCurrentLicense() == Enums.Licenses.DEMO)
             {
                 demo = "[ДЕМО] ";
             }
@@ -208,7 +208,7 @@ namespace SolriFen.Core
                 price.Sale = Utils.stringToDouble(reader["PriceSale"].ToString());
                 // On a demo licence every price becomes 15, and any positive sale value becomes 1;
                 // a zero sale stays 0. A real price column is not read in that case.
-                if (License.getCurrentLicense() == LicenseTypes.Demo)
+                if (License.getCurrentLicense() == Enums.Licenses.DEMO)
                 {
                     price.Value = 15;
                     if (price.Sale > 0)
@@ -664,7 +664,7 @@ namespace SolriFen.Core
                     "@Delivery_ID = " + deliveryID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             String demo = "";
-            if (License.getCurrentLicense() == LicenseTypes.Demo)
+            if (License.getCurrentLicense() == Enums.Licenses.DEMO)
             {
                 demo = "[ДЕМО] ";
             }
@@ -696,7 +696,7 @@ namespace SolriFen.Core
             SqlDataReader reader = command.ExecuteReader();
 
             String demo = "";
-            if (License.getCurrentLicense() == LicenseTypes.Demo)
+            if (License.getCurrentLicense() == Enums.Licenses.DEMO)
             {
                 demo = "[ДЕМО] ";
             }
@@ -706,7 +706,7 @@ namespace SolriFen.Core
                 ArtChar artChar = new ArtChar();
                 artChar.ID = Convert.ToInt32(reader["ServerID"]);
                 artChar.Name = reader["Name"].ToString();
-                if (License.getCurrentLicense() == LicenseTypes.Demo)
+                if (License.getCurrentLicense() == Enums.Licenses.DEMO)
                 {
                     artChar.Name = demo + artChar.Name;
                 }
@@ -755,7 +755,7 @@ namespace SolriFen.Core
                 dd.FiscalTags = reader["FiscalTags"].ToString();
                 // On a demo licence the price becomes 15, and any positive sale sum becomes 1.
                 // This is the same rule as in GetPrices.
-                if (License.getCurrentLicense() == LicenseTypes.Demo)
+                if (License.getCurrentLicense() == Enums.Licenses.DEMO)
                 {
                     dd.Price = 15;
                     if (dd.SumOfSale > 0)
@@ -914,7 +914,7 @@ namespace SolriFen.Core
                 dd.IsUpdated = Utils.stringToBool(reader["IsUpdated"].ToString());
                 dd.IsDeleted = Utils.stringToBool(reader["IsUpdated"].ToString());
                 dd.FiscalTags = reader["FiscalTags"].ToString();
-                if (License.getCurrentLicense() == LicenseTypes.Demo)
+                if (License.getCurrentLicense() == Enums.Licenses.DEMO)
                 {
                     dd.Price = 15;
                     if (dd.SumOfSale > 0)
@@ -964,7 +964,7 @@ namespace SolriFen.Core
             SqlDataReader reader = command.ExecuteReader();
             String demo = "";
 
-            if (License.getCurrentLicense() == LicenseTypes.Demo)
+            if (License.getCurrentLicense() == Enums.Licenses.DEMO)
             {
                 demo = "[ДЕМО] ";
             }

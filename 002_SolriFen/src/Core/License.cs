@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
-using SolriFen.LocalDataBase;
 using SolriFen.Helpers;
 using System.Diagnostics;
-using SolriFen.Helpers.Enums;
+using static SolriFen.Helpers.Enums;
 
 namespace SolriFen.Core
 {

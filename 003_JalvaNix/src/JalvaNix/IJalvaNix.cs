@@ -1,6 +1,7 @@
 using SolriFen;
 using SolriFen.Entities;
 using SolriFen.Objects;
+using User = SolriFen.Objects.User;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;

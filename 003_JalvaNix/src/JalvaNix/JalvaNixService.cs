@@ -1,5 +1,6 @@
 using SolriFen.Core;
 using SolriFen.Objects;
+using User = SolriFen.Objects.User;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
