@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using SolriFen.Core;
+using SolriFen.Objects;
+using Xunit;
+
+namespace FenroRia.Tests
+{
+    /// <summary>
+    /// Starts the FenroRia service through its own start on a loopback port, with its settings
+    /// files pointing at a fresh database of the SQL Server stand-in.
+    /// </summary>
+    public class ServiceFixture : IDisposable
+    {
+        public const int Port = 9123;
+        public readonly string DataBaseName = "FenroRiaTest" + DateTime.Now.Ticks;
+        private readonly TestService service = new TestService();
+        private readonly HttpClient client = new HttpClient();
+
+        private class TestService : FenroRia_Service.FenroRiaService
+        {
+            public void Start() { OnStart(null); }
+            public void StopService() { OnStop(); }
+        }
+
+        public ServiceFixture()
+        {
+            var dataBases = new LocalSettings(LocalSettings.DATABASE_SETTINGS)
+            {
+                DataBaseAddress = "127.0.0.1", DataBasePort = "1433", DataBaseUsername = "sa", DataBasePassword = "",
+                DataBaseSource = DataBaseName, ImagesFolder = Path.Combine(Constants.WORK_DIR, "Images") + "/",
+                UserAdminLogin = "admin", UserAdminPassword = "123321", UserAdminBarcode = ""
+            };
+            dataBases.Save();
+            new LocalSettings(LocalSettings.SERVICE_SETTINGS)
+            {
+                WebServiceAddress = "127.0.0.1", WebServicePort = Port.ToString(), WebServiceUsername = "admin", WebServicePassword = "123321"
+            }.Save();
+            if (File.Exists(Constants.DEVICES_FILE))
+            {
+                File.Delete(Constants.DEVICES_FILE);
+            }
+            service.Start();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:123321")));
+        }
+
+        /// <summary>
+        /// Registers a device in devices.dm as the Devices tab does.
+        /// </summary>
+        public Device AddDevice(string sn, bool delivery, bool seller)
+        {
+            Devices.readDevicesFromFile();
+            var device = new Device { mSN = sn, mName = sn, isDeliveryActive = delivery, isSellerActive = seller };
+            device.setGUIDDelivery(Device.generateNewGUID());
+            device.setGUIDSeller(Device.generateNewGUID());
+            Devices.addNewDevice(device);
+            Devices.saveDevicesToFile();
+            return device;
+        }
+
+        /// <summary>
+        /// POSTs a JSON body to an operation of the service and parses the answer.
+        /// </summary>
+        public JToken Post(string operation, object body)
+        {
+            string json = body is string text ? text : Newtonsoft.Json.JsonConvert.SerializeObject(body);
+            var response = client.PostAsync("http://127.0.0.1:" + Port + "/" + operation, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+            string answer = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, operation + ": " + answer);
+            return answer == "" ? JValue.CreateNull() : JToken.Parse(answer);
+        }
+
+        public void Dispose()
+        {
+            service.StopService();
+        }
+    }
+
+    [CollectionDefinition("Service")]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture>
+    {
+    }
+}
