@@ -3714,9 +3714,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                // GetSPCommand sets StoredProcedure, so this whole text is used as the procedure
-                // name.
-                SqlCommand command = GetSPCommand("EXECUTE ImportCategories ?; ");
+                SqlCommand command = GetSPCommand("ImportCategories");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3740,7 +3739,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportArts ?;");
+                SqlCommand command = GetSPCommand("ImportArts");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3764,7 +3764,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportArtChars ?,?;");
+                SqlCommand command = GetSPCommand("ImportArtChars");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3788,7 +3789,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportBarcodes ?,?;");
+                SqlCommand command = GetSPCommand("ImportBarcodes");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3812,7 +3814,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportShops ?;");
+                SqlCommand command = GetSPCommand("ImportShops");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3835,7 +3838,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportUsers ?;");
+                SqlCommand command = GetSPCommand("ImportUsers");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3859,7 +3863,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportBuyerCards ?;");
+                SqlCommand command = GetSPCommand("ImportBuyerCards");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3883,7 +3888,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportDeliveryReasonsCancel ?;");
+                SqlCommand command = GetSPCommand("ImportDeliveryReasonsCancel");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3906,7 +3912,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportDocStatuses ?;");
+                SqlCommand command = GetSPCommand("ImportDocStatuses");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3929,7 +3936,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportPayStatuses ?;");
+                SqlCommand command = GetSPCommand("ImportPayStatuses");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
 
                 return true;
@@ -3954,7 +3962,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportPrices ?;");
+                SqlCommand command = GetSPCommand("ImportPrices");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -3978,7 +3987,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportProperties ?;");
+                SqlCommand command = GetSPCommand("ImportProperties");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -4002,7 +4012,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportPropertyValues ?;");
+                SqlCommand command = GetSPCommand("ImportPropertyValues");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -4025,7 +4036,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportRests ?;");
+                SqlCommand command = GetSPCommand("ImportRests");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -4049,7 +4061,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportDeliveries ?;");
+                SqlCommand command = GetSPCommand("ImportDeliveries");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -4073,7 +4086,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportDeliveryDetails ?;");
+                SqlCommand command = GetSPCommand("ImportDeliveryDetails");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }
@@ -4097,7 +4111,8 @@ namespace SolriFen.Core
                 {
                     return false;
                 }
-                SqlCommand command = GetSPCommand("EXECUTE ImportDeliveryDetails ?;");
+                SqlCommand command = GetSPCommand("ImportDeliveryPayments");
+                AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
                 return true;
             }

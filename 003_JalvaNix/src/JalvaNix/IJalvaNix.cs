@@ -645,6 +645,10 @@ namespace JalvaNix
         bool TakeDeliveryTask(TakeDeliveryTask json);
 
         [OperationContract]
+        [WebInvoke(Method = "POST", UriTemplate = "FinishDeliveryTask")]
+        bool FinishDeliveryTask(FinishDeliveryTask json);
+
+        [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "UpdateDeliveryTaskComment")]
         bool UpdateDeliveryTaskComment(UpdateDeliveryTaskComment json);
 

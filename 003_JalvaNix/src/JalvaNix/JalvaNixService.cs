@@ -1563,6 +1563,25 @@ namespace JalvaNix
             }
         }
 
+        public bool FinishDeliveryTask(FinishDeliveryTask finishDeliveryTask)
+        {
+            try
+            {
+                Device device = CheckDevice(finishDeliveryTask.DeviceSN);
+                if (device != null)
+                {
+
+                    setDeviceSendedReport(device, false);
+                }
+                return dataBase.FinishDeliveryTask(finishDeliveryTask.DeliveryTask_ID, finishDeliveryTask.DateFinish);
+            }
+            catch (Exception ex)
+            {
+                SolriFen.Helpers.Utils.SaveWSError(MethodBase.GetCurrentMethod().Name, ex.Message);
+                return false;
+            }
+        }
+
         public bool UpdateDeliveryTaskComment(UpdateDeliveryTaskComment updateDeliveryTaskComment)
         {
             try
