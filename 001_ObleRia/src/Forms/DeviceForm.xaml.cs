@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SolriFen.Helpers.Enums;
+using static SolriFen.Helpers.Enums;
 using SolriFen.Objects;
 
 namespace ObleRia.Forms
@@ -37,8 +37,8 @@ namespace ObleRia.Forms
             {
                 mCurrentDevice = new Device();
                 // The result is fixed here before the dialog opens; closing the window without
-                // saving still reports INS with an empty Device.
-                setDialogResult(DeviceDialogResult.INS);
+                // saving still reports ADD with an empty Device.
+                setDialogResult(DeviceDialogResult.ADD);
                 this.MaxHeight = 200;
                 this.MaxWidth = 500;
                 this.Owner = Owner = Application.Current.MainWindow;
@@ -49,8 +49,8 @@ namespace ObleRia.Forms
             }
             else
             {
-                // Closing without saving still reports UPD, with the device left unchanged.
-                setDialogResult(DeviceDialogResult.UPD);
+                // Closing without saving still reports UPDATE, with the device left unchanged.
+                setDialogResult(DeviceDialogResult.UPDATE);
                 this.MaxHeight = 200;
                 this.MaxWidth = 500;
                 this.Owner = Owner = Application.Current.MainWindow;
@@ -59,7 +59,7 @@ namespace ObleRia.Forms
         }
         private void btnDeviceSave_Click(object sender, RoutedEventArgs e)
         {
-            if (getDialogResult() == DeviceDialogResult.INS)
+            if (getDialogResult() == DeviceDialogResult.ADD)
             {
                 mCurrentDevice.setSN(this.tfDeviceID.Text);
                 mCurrentDevice.setName(this.tfDeviceName.Text);
@@ -67,7 +67,7 @@ namespace ObleRia.Forms
                 // for example "2024-03-05 14:07:09".
                 mCurrentDevice.setDateLastConnection(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             }
-            else if(getDialogResult() == DeviceDialogResult.UPD)
+            else if(getDialogResult() == DeviceDialogResult.UPDATE)
             {
                 mCurrentDevice.setSN(this.tfDeviceID.Text);
                 mCurrentDevice.setName(this.tfDeviceName.Text);
@@ -85,14 +85,14 @@ namespace ObleRia.Forms
                 mCurrentDevice.setSN(this.tfDeviceID.Text);
                 mCurrentDevice.setName(this.tfDeviceName.Text);
                 mCurrentDevice.setDateLastConnection(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                setDialogResult(DeviceDialogResult.INS);
+                setDialogResult(DeviceDialogResult.ADD);
             }
             else
             {
                 mCurrentDevice.setSN(this.tfDeviceID.Text);
                 mCurrentDevice.setName(this.tfDeviceName.Text);
                 mCurrentDevice.setDateLastConnection(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                setDialogResult(DeviceDialogResult.UPD);
+                setDialogResult(DeviceDialogResult.UPDATE);
             }
             this.Close();
         }

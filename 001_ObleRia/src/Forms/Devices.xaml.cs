@@ -249,7 +249,7 @@ namespace ObleRia.Forms
                 Device device = deviceForm.getDevice();
                 if (device.getSN() != null && device.getName() != null)
                 {
-                    if (deviceForm.getDialogResult() == Enums.DeviceDialogResult.Add)
+                    if (deviceForm.getDialogResult() == Enums.DeviceDialogResult.ADD)
                     {
                         using (Mouse.OverrideCursor = Cursors.Wait)
                         {
@@ -261,7 +261,7 @@ namespace ObleRia.Forms
                         }
                         Mouse.OverrideCursor = Cursors.Arrow;
                     }
-                    else if (deviceForm.getDialogResult() == Enums.DeviceDialogResult.Change)
+                    else if (deviceForm.getDialogResult() == Enums.DeviceDialogResult.UPDATE)
                     {
                         using (Mouse.OverrideCursor = Cursors.Wait)
                         {
@@ -560,7 +560,7 @@ namespace ObleRia.Forms
         {
             // The image's DataContext is the row's Device, and it is null when the image is not
             // bound to a row.
-            object context = ((Image)sender).DataContext;
+            object context = ((System.Windows.Controls.Image)sender).DataContext;
             if (context == null)
                 return;
 

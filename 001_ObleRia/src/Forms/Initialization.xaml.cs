@@ -5,7 +5,6 @@ using System;
 using System.Windows;
 using System.Windows.Forms;
 using System.Reflection;
-using SolriFen.Discount.Core;
 using System.Windows.Interop;
 using System.Windows.Controls;
 
@@ -39,7 +38,7 @@ namespace ObleRia.Forms
                 License.ReadLicenseFile(Constants.LICENSE_FILE);
 
                 lblInitState.Content = "Чтение настроек";
-                Settings.ReadSettings();
+                Core.Settings.ReadSettings();
 
                 lblInitState.Content = "Чтение подключенных устройств";
                 SolriFen.Core.Devices.readDevicesFromFile();
@@ -47,7 +46,7 @@ namespace ObleRia.Forms
 
                 // On a Demo licence that fails the device check, answering No leaves before the
                 // folder check and database connection. Yes saves the device list and continues.
-                if (License.getCurrentLicense() == Enums.Licenses.Demo &&
+                if (License.getCurrentLicense() == Enums.Licenses.DEMO &&
                     !SolriFen.Core.Devices.checkDevicesOnDemo())
                 {
                     if (System.Windows.Forms.MessageBox.Show(
@@ -62,16 +61,16 @@ namespace ObleRia.Forms
                 lblInitState.Content = "Проверка папок";
                 SolriFen.Core.Core.CheckDirs();
 
-                if (Settings.SERVICE_PUBLISH_ON_OPEN)
+                if (Core.Settings.SERVICE_PUBLISH_ON_OPEN)
                 {
                     lblInitState.Content = "Публикация доступа для устройств";
                 }
 
                 // A connection is attempted only when address, user name and database name are all
                 // non-empty. Otherwise the connection flag is left as it was.
-                if (!Utils.nullOrEmpty(Settings.DB_ADDRESS) &&
-                    !Utils.nullOrEmpty(Settings.DB_USERNAME) &&
-                    !Utils.nullOrEmpty(Settings.DB_DBNAME))
+                if (!Utils.nullOrEmpty(Core.Settings.DB_ADDRESS) &&
+                    !Utils.nullOrEmpty(Core.Settings.DB_USERNAME) &&
+                    !Utils.nullOrEmpty(Core.Settings.DB_DBNAME))
                 {
                     lblInitState.Content = "Попытка подключения к БД";
                     SolriFen.Core.DataBase.setConnectionSuccess(EvdeTec.tryConnectToDB());
@@ -92,6 +91,7 @@ namespace ObleRia.Forms
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             TryEnter();
+            Close();
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace ObleRia.Forms
             mTrayIcon = new NotifyIcon();
 
             TrayIcon = mTrayIcon;
-            mTrayIcon.Icon = Resources.ic_launcher_trade_mini;
+            mTrayIcon.Icon = Properties.Resources.ic_launcher_trade_mini;
             mTrayIcon.MouseDoubleClick += mTrayIcon_MouseDoubleClick;
             mTrayIcon.MouseClick += mTrayIcon_MouseClick;
 

@@ -71,7 +71,7 @@ namespace ObleRia.Forms
             {
                 int width = mMatrix.Width, height = mMatrix.Height;
 
-                ZXing.IBarcodeWriter writer = new ZXing.BarcodeWriter();//https://www.codeproject.com/Tips/1118457/Csharp-QR-Code-Generator
+                ZXing.BarcodeWriter writer = new ZXing.BarcodeWriter();//https://www.codeproject.com/Tips/1118457/Csharp-QR-Code-Generator
 
                 System.Drawing.Bitmap img = writer.Write(mMatrix);
                 return img;

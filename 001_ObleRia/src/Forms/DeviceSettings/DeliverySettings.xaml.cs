@@ -295,6 +295,38 @@ namespace ObleRia.Forms.DeviceSettings
         }
 
 
+        /// <summary>
+        /// Runs after SetUIDeliveryPanel, so it selects the saved text itself. Added without
+        /// "&lt;Нет&gt;", so an item's index is its number in Enums.DeliveriesOrderBy, which is what
+        /// the QR code carries.
+        /// </summary>
+        public void SetDeliveryOrders()
+        {
+            this.cmbDeliveryOrdersSorting.Items.Clear();
+            foreach (String orderBy in new Enums.DeliveriesOrderBy().DELIVERY_ORDERS)
+                this.cmbDeliveryOrdersSorting.Items.Add(orderBy);
+
+            if (SolriFen.Properties.Settings.Default.DELIVERY_ORDER_SORTING != "")
+                this.cmbDeliveryOrdersSorting.SelectedItem = SolriFen.Properties.Settings.Default.DELIVERY_ORDER_SORTING;
+            else
+                this.cmbDeliveryOrdersSorting.SelectedIndex = 0;
+        }
+
+        /// <summary>
+        /// Same as SetDeliveryOrders, for Enums.TypeNavigationService.
+        /// </summary>
+        public void SetNavigationService()
+        {
+            this.cmbDeliveryTypeNavigation.Items.Clear();
+            foreach (String service in new Enums.TypeNavigationService().NAVIGATION_SERVICE)
+                this.cmbDeliveryTypeNavigation.Items.Add(service);
+
+            if (SolriFen.Properties.Settings.Default.DELIVERY_NAVIGATION_SERVICE != "")
+                this.cmbDeliveryTypeNavigation.SelectedItem = SolriFen.Properties.Settings.Default.DELIVERY_NAVIGATION_SERVICE;
+            else
+                this.cmbDeliveryTypeNavigation.SelectedIndex = 0;
+        }
+
         #region События UI
 
         private void btnSave_Click(object sender, RoutedEventArgs e)

@@ -11,7 +11,7 @@ namespace ObleRia.Forms.DeviceSettings
     public partial class DeviceSettings : UserControl, System.ComponentModel.INotifyPropertyChanged
     {
 
-        private Settings mConfiguration = new Settings();
+        private Core.Settings mConfiguration = new Core.Settings();
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
@@ -92,6 +92,34 @@ namespace ObleRia.Forms.DeviceSettings
             // This runs after the lists are filled so that stored values are applied to populated
             // lists.
             setUIDevicesPanel();
+        }
+
+        /// <summary>
+        /// The lists of SolriFen.Helpers.Enums are added without "&lt;Нет&gt;", so an item's index is its
+        /// number in that list, which is what the QR code carries.
+        /// </summary>
+        public void fillDeviceVendor()
+        {
+            cbDeviceVendor.Items.Clear();
+            foreach (String vendor in new SolriFen.Helpers.Enums.DeviceVendor().DEVICE_DEFAULT)
+                cbDeviceVendor.Items.Add(vendor);
+
+            if (SolriFen.Properties.Settings.Default.SCANNER_DEVICE != "")
+                cbDeviceVendor.SelectedItem = SolriFen.Properties.Settings.Default.SCANNER_DEVICE;
+            else
+                cbDeviceVendor.SelectedIndex = 0;
+        }
+
+        public void fillPayDevice()
+        {
+            cbCurrentPayDevice.Items.Clear();
+            foreach (String payDevice in new SolriFen.Helpers.Enums.DevicePay().DEVICE_DEFAULT)
+                cbCurrentPayDevice.Items.Add(payDevice);
+
+            if (SolriFen.Properties.Settings.Default.PAY_DEVICE != "")
+                cbCurrentPayDevice.SelectedItem = SolriFen.Properties.Settings.Default.PAY_DEVICE;
+            else
+                cbCurrentPayDevice.SelectedIndex = 0;
         }
 
         private void setUIDevicesPanel()

@@ -20,10 +20,10 @@ using ZXing.Common;
 using System.Windows.Resources;
 using SolriFen.Objects;
 using SolriFen.Properties;
-using Settings = SolriFen.Properties.Settings;
 
 namespace ObleRia.Forms.DeviceSettings
 {
+    using Settings = SolriFen.Properties.Settings;
     /// <summary>
     /// Логика взаимодействия для DeviceSettingsMain.xaml
     /// </summary>

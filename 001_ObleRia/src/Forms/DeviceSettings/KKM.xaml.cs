@@ -1,6 +1,5 @@
 using SolriFen.Core;
 using SolriFen.Helpers;
-using ObleRia.Controls;
 using System;
 using System.Windows.Controls;
 using System.Windows;
@@ -41,6 +40,18 @@ namespace ObleRia.Forms.DeviceSettings
             // Runs on both branches; if the saved device type is not among the items, SelectedItem
             // setting leaves the combo box unselected.
             SetUIKKMPanel();
+        }
+
+        /// <summary>
+        /// Added without "&lt;Нет&gt;", so an item's index is its number in Enums.KKTType, which is
+        /// what the QR code carries.
+        /// </summary>
+        public void FillKTType()
+        {
+            cbKKTType.Items.Clear();
+            foreach (String kktType in new Enums.KKTType().KKT_DEFAULT)
+                cbKKTType.Items.Add(kktType);
+            cbKKTType.SelectedIndex = 0;
         }
 
         private void SetUIKKMPanel()

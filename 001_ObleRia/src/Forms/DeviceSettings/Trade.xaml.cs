@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Data;
 using System.Windows.Markup;
-using ObleRia.Controls;
 using SolriFen.Core;
 using SolriFen.Objects;
 
@@ -144,6 +143,26 @@ namespace ObleRia.Forms.DeviceSettings
                 else
                     cmbSellerDocStatusAfterFinish.SelectedIndex = 0;
             }
+        }
+
+        /// <summary>
+        /// Added without "&lt;Нет&gt;", so an item's index is its number in the Enums list, which is
+        /// what the QR code carries.
+        /// </summary>
+        public void fillTypeCreatedDocWithFIscalTags()
+        {
+            cmbSellerTypeCreatedDocWithFIscalTags.Items.Clear();
+            foreach (String docType in new SolriFen.Helpers.Enums.DocWithFiscalTags().FISCAL_DOCS)
+                cmbSellerTypeCreatedDocWithFIscalTags.Items.Add(docType);
+            cmbSellerTypeCreatedDocWithFIscalTags.SelectedIndex = 0;
+        }
+
+        public void fillDefaultPayType()
+        {
+            cmbSellerTypePayDefault.Items.Clear();
+            foreach (String payType in new SolriFen.Helpers.Enums.TypePayDefault().PAY_DEFAULT)
+                cmbSellerTypePayDefault.Items.Add(payType);
+            cmbSellerTypePayDefault.SelectedIndex = 0;
         }
 
         /// <summary>
