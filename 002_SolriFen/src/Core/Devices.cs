@@ -117,7 +117,7 @@ namespace SolriFen.Core
          {
             isSellersOver = true;
          }
-         if (Devices.getCountBuyerActivatedDevices() > License.getMaxCountDeliveryDevices())
+         if (Devices.getCountDeliveryActivatedDevices() > License.getMaxCountDeliveryDevices())
          {
             isBuyersOver = true;
          }
