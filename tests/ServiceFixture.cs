@@ -16,7 +16,7 @@ namespace FenroRia.Tests
     /// </summary>
     public class ServiceFixture : IDisposable
     {
-        public const int Port = 9123;
+        public readonly int Port = FreePort();
         public readonly string DataBaseName = "FenroRiaTest" + DateTime.Now.Ticks;
         private readonly TestService service = new TestService();
         private readonly HttpClient client = new HttpClient();
@@ -31,7 +31,7 @@ namespace FenroRia.Tests
         {
             var dataBases = new LocalSettings(LocalSettings.DATABASE_SETTINGS)
             {
-                DataBaseAddress = "127.0.0.1", DataBasePort = "1433", DataBaseUsername = "sa", DataBasePassword = "",
+                DataBaseAddress = "127.0.0.1", DataBasePort = Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "1433", DataBaseUsername = "sa", DataBasePassword = "",
                 DataBaseSource = DataBaseName, ImagesFolder = Path.Combine(Constants.WORK_DIR, "Images") + "/",
                 UserAdminLogin = "admin", UserAdminPassword = "123321", UserAdminBarcode = ""
             };
@@ -46,6 +46,15 @@ namespace FenroRia.Tests
             }
             service.Start();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:123321")));
+        }
+
+        private static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         /// <summary>
