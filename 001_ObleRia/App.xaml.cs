@@ -13,5 +13,10 @@ namespace ObleRia
         /// The web service published in this process by "Опубликовать"; null until then.
         /// </summary>
         public static ServiceHost host;
+
+        /// <summary>
+        /// Checks the exchange folder; started by the Initialization window after the settings are read.
+        /// </summary>
+        public static System.Threading.Timer exchangeTimer;
     }
 }

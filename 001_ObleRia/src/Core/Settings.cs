@@ -59,7 +59,7 @@ namespace ObleRia.Core
               "" :SolriFen.Properties.Settings.Default.KEY_WEBSERVICE_PASSWORD;
             WEBSERVICE_ADDRESS = SolriFen.Properties.Settings.Default.KEY_WEBSERVICE_ADDRESS == "" ?
            "" :SolriFen.Properties.Settings.Default.KEY_WEBSERVICE_ADDRESS;
-            EXTERNAL_EXCHANGE_DIR = SolriFen.Properties.Settings.Default.KEY_EXTERNAL_EXCHANGE_DIR;
+            EXTERNAL_EXCHANGE_DIR = SolriFen.Properties.Settings.Default.EXTERNAL_EXCHANGE_DIR;
 
            
             // The incoming and outgoing exchange folders always point at the same directory.
@@ -73,9 +73,9 @@ namespace ObleRia.Core
             USER_ADMIN_BARCODE = SolriFen.Properties.Settings.Default.KEY_USER_ADMIN_BARCODE == "" ?
             "" :SolriFen.Properties.Settings.Default.KEY_USER_ADMIN_BARCODE;
 
-            USE_EXTERNAL_EXCHANGE = SolriFen.Properties.Settings.Default.KEY_USE_EXTERNAL_EXCHANGE;
-            SERVICE_PUBLISH_ON_OPEN = SolriFen.Properties.Settings.Default.KEY_SERVICE_PUBLISH_ON_OPEN;
-            CHECK_EXCHANGE_DIR_DELAY = SolriFen.Properties.Settings.Default.KEY_CHECK_EXCHANGE_DIR_DELAY;
+            USE_EXTERNAL_EXCHANGE = SolriFen.Properties.Settings.Default.USE_EXTERNAL_EXCHANGE;
+            SERVICE_PUBLISH_ON_OPEN = SolriFen.Properties.Settings.Default.SERVICE_PUBLISH_ON_OPEN;
+            CHECK_EXCHANGE_DIR_DELAY = SolriFen.Properties.Settings.Default.CHECK_EXCHANGE_DIR_DELAY;
             FOLDER_IMAGES = SolriFen.Properties.Settings.Default.KEY_FOLDER_IMAGES;
 
             DB_USERNAME = SolriFen.Properties.Settings.Default.KEY_DB_USERNAME;

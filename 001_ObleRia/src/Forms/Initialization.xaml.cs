@@ -39,6 +39,10 @@ namespace ObleRia.Forms
 
                 lblInitState.Content = "Чтение настроек";
                 Core.Settings.ReadSettings();
+                // While the external exchange is on, the exchange folder is checked every
+                // CHECK_EXCHANGE_DIR_DELAY minutes (at least one).
+                int exchangeDelay = Math.Max(1, Core.Settings.CHECK_EXCHANGE_DIR_DELAY) * 60000;
+                App.exchangeTimer = new System.Threading.Timer(t => { if (Core.Settings.USE_EXTERNAL_EXCHANGE) new ExternalDirLoader().checkDir(); }, null, exchangeDelay, exchangeDelay);
 
                 lblInitState.Content = "Чтение подключенных устройств";
                 SolriFen.Core.Devices.readDevicesFromFile();
