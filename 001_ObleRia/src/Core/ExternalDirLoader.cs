@@ -48,13 +48,13 @@ namespace ObleRia.Core
                 try
                 {
 
-                    if (DataBase.IsConnected())
+                    if (!DataBase.IsConnected())
                     {
                         return;
                     }
-                    // The dictionary is keyed by bare file name, without the directory. GetFiles
-                    // lists a single folder, so names are unique and ToDictionary cannot hit a
-                    // duplicate key.
+                    // The dictionary is keyed by bare file name; the FileInfo holds the full path.
+                    // GetFiles lists a single folder, so names are unique and ToDictionary cannot
+                    // hit a duplicate key.
                     Dictionary<string, System.IO.FileInfo> aLoadFiles = files.Select(file => new System.IO.FileInfo(file)).ToDictionary(
                                         f => f.Name,
                                         f => f
@@ -76,23 +76,24 @@ namespace ObleRia.Core
                         }
 
                         // string.Equals is an ordinal, case-sensitive comparison. The extension
-                        // returned by getFileExtension must therefore match these lower-case
-                        // literals exactly to be picked up.
-                        if (mExtension.Equals("xml"))
+                        // returned by getFileExtension (with its dot) must therefore match these
+                        // lower-case literals exactly to be picked up.
+                        if (mExtension.Equals(".xml"))
                         {
-                            aLoadXMLFiles.Add(item.Key, item.Value);
-                            string mFileNameWithoutExtencion = item.ToString().Replace(".xml", "");
+                            // Keyed without the extension, so that readXMLFromFile finds a kind by
+                            // the end of the name.
+                            string mFileNameWithoutExtencion = item.Key.Replace(".xml", "");
+                            aLoadXMLFiles.Add(mFileNameWithoutExtencion, item.Value);
                             continue;
                         }
 
                         // loadExcelFile catches its own exceptions. The delete below therefore
                         // runs whether or not the import succeeded, so a failed spreadsheet is not
                         // retried on the next check.
-                        if (mExtension.Equals("xls") || mExtension.Equals("xlsx"))
+                        if (mExtension.Equals(".xls") || mExtension.Equals(".xlsx"))
                         {
-                            loadExcelFile(item.Key);
-                            FileInfo mFileToDelete = new FileInfo(item.Key);
-                            mFileToDelete.Delete();
+                            loadExcelFile(item.Value.FullName);
+                            item.Value.Delete();
                         }
                     }
 
@@ -245,7 +246,7 @@ namespace ObleRia.Core
 
                 // The Stack file is optional. When it is absent, the device stacks are left
                 // unchanged.
-                string mXMLStackToLoad = DataConverter.getFileFromHash(mFileMap, "Stack");
+                string mXMLStackToLoad = DataConverter.readXMLFromFile(mFileMap, "Stack");
 
                 if (mXMLStackToLoad != null)
                 {

@@ -9,15 +9,14 @@ namespace ObleRia.Helpers
 {
     public class ExcelDataParser
     {
-        private XLWorkbook wb = new XLWorkbook();
+        private XLWorkbook wb;
         public  ExcelDataParser (string file)
             {
-		 
-              
+		 wb = new XLWorkbook(file);
            }
         public void Close()
         {
-           
+           wb.Dispose();
         }
 
         class ExcelData
@@ -39,20 +38,17 @@ namespace ObleRia.Helpers
         
         public IXLWorksheet getPageByName(string mName)
         {
-           
-			return null;
+			return wb.Worksheet(mName);
         }
 
 		public int getRowCount(IXLWorksheet mSheet)
         {
-			
-			return 0;
+			return mSheet.LastRowUsed().RowNumber();
         }
 
 		public int getColumnCount(IXLWorksheet mSheet) 
 		{
-		
-            return 0;
+            return mSheet.LastColumnUsed().ColumnNumber();
 		}
 
 		public List<Category> getCategories()
@@ -60,17 +56,17 @@ namespace ObleRia.Helpers
             List<Category> r = new List<Category>();
             try
             {               
-                IXLWorksheet sheet = getExcelData("Categories");                
+                IXLRange sheet = getExcelData("Categories");                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
                     {
                         Category obj = new Category()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Name = getExcelstring(sheet.Cell(i, 1)),
-                            Parent_OutID = getExcelstring(sheet.Cell(i, 2)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Name = getExcelstring(sheet.Cell(i + 2, 2)),
+                            Parent_OutID = getExcelstring(sheet.Cell(i + 2, 3)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4)))
                         };
                         r.Add(obj);                        
                     }
@@ -95,18 +91,18 @@ namespace ObleRia.Helpers
             List<Art> r = new List<Art>();
             try
             {
-                IXLWorksheet sheet = getExcelData("Arts");
+                IXLRange sheet = getExcelData("Arts");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
                     {
                         Art obj = new Art()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Name = getExcelstring(sheet.Cell(i, 1)),
-                            Description = getExcelstring(sheet.Cell(i, 2)),
-                            Category_OutID = getExcelstring(sheet.Cell(i, 3)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 4)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Name = getExcelstring(sheet.Cell(i + 2, 2)),
+                            Description = getExcelstring(sheet.Cell(i + 2, 3)),
+                            Category_OutID = getExcelstring(sheet.Cell(i + 2, 4)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 5)))
                         };
                         r.Add(obj);
                     }
@@ -131,18 +127,18 @@ namespace ObleRia.Helpers
             List<ArtChar> r = new List<ArtChar>();
             try
             {
-                IXLWorksheet sheet = getExcelData("ArtChar");
+                IXLRange sheet = getExcelData("ArtChar");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
                     {
                         ArtChar obj = new ArtChar()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Name = getExcelstring(sheet.Cell(i, 1)),
-                            ArtOutID = getExcelstring(sheet.Cell(i, 2)),
-                            NDS = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 3))),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 4)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Name = getExcelstring(sheet.Cell(i + 2, 2)),
+                            ArtOutID = getExcelstring(sheet.Cell(i + 2, 3)),
+                            NDS = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 4))),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 5)))
                         };
                         r.Add(obj);
                     }
@@ -168,16 +164,16 @@ namespace ObleRia.Helpers
             List<Barcode> r = new List<Barcode>();
             try
             {
-                IXLWorksheet sheet = getExcelData("Barcodes");
+                IXLRange sheet = getExcelData("Barcodes");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
                     {
                         Barcode obj = new Barcode()
                         {
-                            Value = getExcelstring(sheet.Cell(i, 0)),
-                            ArtChar_OutID = getExcelstring(sheet.Cell(i, 1)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 2)))
+                            Value = getExcelstring(sheet.Cell(i + 2, 1)),
+                            ArtChar_OutID = getExcelstring(sheet.Cell(i + 2, 2)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 3)))
                         };
                         r.Add(obj);
                     }
@@ -202,17 +198,17 @@ namespace ObleRia.Helpers
             List<BuyerCard> r = new List<BuyerCard>();
             try
             {
-                IXLWorksheet sheet = getExcelData("BuyerCards");
+                IXLRange sheet = getExcelData("BuyerCards");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
                     {
                         BuyerCard obj = new BuyerCard()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Barcode = getExcelstring(sheet.Cell(i, 1)),
-                            PercentSale = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 2))),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Barcode = getExcelstring(sheet.Cell(i + 2, 2)),
+                            PercentSale = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 3))),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4)))
                         };
                         r.Add(obj);
                     }
@@ -237,17 +233,17 @@ namespace ObleRia.Helpers
             List<DeliveryReasonCancel> r = new List<DeliveryReasonCancel>();
             try
             {                  
-                IXLWorksheet sheet = getExcelData("DeliveryReasonCancel");                
+                IXLRange sheet = getExcelData("DeliveryReasonCancel");                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
                     {
                         DeliveryReasonCancel obj = new DeliveryReasonCancel()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Value = getExcelstring(sheet.Cell(i, 1)),
-                            WithComment = Utils.stringToBool(getExcelstring(sheet.Cell(i, 2))),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Value = getExcelstring(sheet.Cell(i + 2, 2)),
+                            WithComment = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 3))),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4)))
                         };
                         r.Add(obj);                       
                     }
@@ -272,16 +268,16 @@ namespace ObleRia.Helpers
             List<DocStatus> r = new List<DocStatus>();
             try
             {                
-                IXLWorksheet sheet = getExcelData("DocStatuses");                
+                IXLRange sheet = getExcelData("DocStatuses");                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
                     {
                         DocStatus obj = new DocStatus()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Value = getExcelstring(sheet.Cell(i, 1)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 2))),                            
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Value = getExcelstring(sheet.Cell(i + 2, 2)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 3))),                            
                         };
                         r.Add(obj);                       
                     }
@@ -306,16 +302,16 @@ namespace ObleRia.Helpers
             List<PayStatus> r = new List<PayStatus>();
             try
             {                
-                IXLWorksheet sheet = getExcelData("PayStatuses");                
+                IXLRange sheet = getExcelData("PayStatuses");                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
                     {
                         PayStatus obj = new PayStatus()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Value = getExcelstring(sheet.Cell(i, 1)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 2))),
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Value = getExcelstring(sheet.Cell(i + 2, 2)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 3))),
                         };
                         r.Add(obj);                        
                     }
@@ -340,17 +336,17 @@ namespace ObleRia.Helpers
             List<Price> r = new List<Price>();
             try
             {                
-                IXLWorksheet sheet = getExcelData("Prices");
+                IXLRange sheet = getExcelData("Prices");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
                     {
                         Price obj = new Price()
                         {
-                            Value = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 0))),
-                            Sale = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 1))),
-                            ArtChar_OutID = getExcelstring(sheet.Cell(i, 2)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3)))
+                            Value = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 1))),
+                            Sale = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 2))),
+                            ArtChar_OutID = getExcelstring(sheet.Cell(i + 2, 3)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4)))
                         };
                         r.Add(obj);                        
                     }
@@ -375,19 +371,19 @@ namespace ObleRia.Helpers
             List<Property> r = new List<Property>();
             try
             {               
-                IXLWorksheet sheet = getExcelData("Properties");
+                IXLRange sheet = getExcelData("Properties");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                  
                     try
                     {
                         Property obj = new Property()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Name = getExcelstring(sheet.Cell(i, 1)),
-                            IsSelectable = Utils.stringToBool(getExcelstring(sheet.Cell(i, 2))),
-                            IsTitle = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3))),
-                            Parent_OutID = getExcelstring(sheet.Cell(i, 4)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 5)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Name = getExcelstring(sheet.Cell(i + 2, 2)),
+                            IsSelectable = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 3))),
+                            IsTitle = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4))),
+                            Parent_OutID = getExcelstring(sheet.Cell(i + 2, 5)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 6)))
                         };
                         r.Add(obj);
                     }
@@ -412,21 +408,21 @@ namespace ObleRia.Helpers
             List<PropertyValue> r = new List<PropertyValue>();
             try
             {                
-                IXLWorksheet sheet = getExcelData("PropertyValues");
+                IXLRange sheet = getExcelData("PropertyValues");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
                     {
                         PropertyValue obj = new PropertyValue()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Value = getExcelstring(sheet.Cell(i, 1)),
-                            Property_ID = Utils.stringToInt(getExcelstring(sheet.Cell(i, 2))),
-                            Property_OutID = getExcelstring(sheet.Cell(i, 3)),
-                            ArtChar_ID = Utils.stringToInt(getExcelstring(sheet.Cell(i, 4))),
-                            ArtChar_OutID = getExcelstring(sheet.Cell(i, 5)),
-                            IsUpdated = Utils.stringToBool(getExcelstring(sheet.Cell(i, 6))),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 7)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Value = getExcelstring(sheet.Cell(i + 2, 2)),
+                            Property_ID = Utils.stringToInt(getExcelstring(sheet.Cell(i + 2, 3))),
+                            Property_OutID = getExcelstring(sheet.Cell(i + 2, 4)),
+                            ArtChar_ID = Utils.stringToInt(getExcelstring(sheet.Cell(i + 2, 5))),
+                            ArtChar_OutID = getExcelstring(sheet.Cell(i + 2, 6)),
+                            IsUpdated = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 7))),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 8)))
                         };
                         r.Add(obj);                        
                     }
@@ -451,17 +447,17 @@ namespace ObleRia.Helpers
             List<Rest> r = new List<Rest>();
             try
             {                
-                IXLWorksheet sheet = getExcelData("Rests");                
+                IXLRange sheet = getExcelData("Rests");                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
                     {
                         Rest obj = new Rest()
                         {
-                            Qty = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 0))),
-                            ArtChar_OutID = getExcelstring(sheet.Cell(i, 1)),
-                            Shop_OutID = getExcelstring(sheet.Cell(i, 2)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3)))
+                            Qty = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 1))),
+                            ArtChar_OutID = getExcelstring(sheet.Cell(i + 2, 2)),
+                            Shop_OutID = getExcelstring(sheet.Cell(i + 2, 3)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4)))
                         };
                         r.Add(obj);                      
                     }
@@ -486,18 +482,18 @@ namespace ObleRia.Helpers
             List<Shop> r = new List<Shop>();
             try
             {
-                IXLWorksheet sheet = getExcelData("Shops");
+                IXLRange sheet = getExcelData("Shops");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                  
                     try
                     {
                         Shop obj = new Shop()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Name = getExcelstring(sheet.Cell(i, 1)),
-                            Address = getExcelstring(sheet.Cell(i, 2)),
-                            Information = getExcelstring(sheet.Cell(i, 3)),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 4)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Name = getExcelstring(sheet.Cell(i + 2, 2)),
+                            Address = getExcelstring(sheet.Cell(i + 2, 3)),
+                            Information = getExcelstring(sheet.Cell(i + 2, 4)),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 5)))
                         };
                         r.Add(obj);                        
                     }
@@ -522,20 +518,20 @@ namespace ObleRia.Helpers
             List<User> r = new List<User>();
             try
             {
-                IXLWorksheet sheet = getExcelData("Users");
+                IXLRange sheet = getExcelData("Users");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {      
                     try
                     {
                         User obj = new User()
                         {
-                            OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Name = getExcelstring(sheet.Cell(i, 1)),
-                            Password = getExcelstring(sheet.Cell(i, 2)),
-                            Barcode = getExcelstring(sheet.Cell(i, 3)),
-                            IsDelivery = Utils.stringToBool(getExcelstring(sheet.Cell(i, 4))),
-                            IsSeller = Utils.stringToBool(getExcelstring(sheet.Cell(i, 5))),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 6)))
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Name = getExcelstring(sheet.Cell(i + 2, 2)),
+                            Password = getExcelstring(sheet.Cell(i + 2, 3)),
+                            Barcode = getExcelstring(sheet.Cell(i + 2, 4)),
+                            IsDelivery = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 5))),
+                            IsSeller = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 6))),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 7)))
                         };
                         r.Add(obj);                        
                     }
@@ -562,7 +558,7 @@ namespace ObleRia.Helpers
             List<Delivery> r = new List<Delivery>();
             try
             {
-                IXLWorksheet sheet = getExcelData("Deliveries");
+                IXLRange sheet = getExcelData("Deliveries");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
@@ -570,29 +566,29 @@ namespace ObleRia.Helpers
                         Delivery obj = new Delivery()
                         {
                             
-                            OutID = getExcelstring(sheet.Cell(i, 0 )),
-                            Date = getExcelstring(sheet.Cell(i, 1)),
-                            DateFrom = getExcelstring(sheet.Cell(i, 2)),
-                            DateTo = getExcelstring(sheet.Cell(i, 3)),
-                            Number = getExcelstring(sheet.Cell(i, 4)),
-                            TypePay = Utils.stringToInt(getExcelstring(sheet.Cell(i, 5 ))),
-                            Barcode = getExcelstring(sheet.Cell(i, 6 )),
-                            Comment = getExcelstring(sheet.Cell(i, 7)),
+                            OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Date = getExcelstring(sheet.Cell(i + 2, 2)),
+                            DateFrom = getExcelstring(sheet.Cell(i + 2, 3)),
+                            DateTo = getExcelstring(sheet.Cell(i + 2, 4)),
+                            Number = getExcelstring(sheet.Cell(i + 2, 5)),
+                            TypePay = Utils.stringToInt(getExcelstring(sheet.Cell(i + 2, 6))),
+                            Barcode = getExcelstring(sheet.Cell(i + 2, 7)),
+                            Comment = getExcelstring(sheet.Cell(i + 2, 8)),
 
-                            Address = getExcelstring(sheet.Cell(i, 8)),
-                            ClientName = getExcelstring(sheet.Cell(i, 9)),
-                            Phones = getExcelstring(sheet.Cell(i, 10)),
-                            Email = getExcelstring(sheet.Cell(i, 11)),
-                            Priority = Utils.stringToInt(getExcelstring(sheet.Cell(i, 12 ))),
-                            DeviceSN = getExcelstring(sheet.Cell(i, 13))
+                            Address = getExcelstring(sheet.Cell(i + 2, 9)),
+                            ClientName = getExcelstring(sheet.Cell(i + 2, 10)),
+                            Phones = getExcelstring(sheet.Cell(i + 2, 11)),
+                            Email = getExcelstring(sheet.Cell(i + 2, 12)),
+                            Priority = Utils.stringToInt(getExcelstring(sheet.Cell(i + 2, 13))),
+                            DeviceSN = getExcelstring(sheet.Cell(i + 2, 14))
 
 
                         };
-                        obj.Email = getExcelstring(sheet.Cell(i, 14 ));                        
-                        obj.User_OutID = getExcelstring(sheet.Cell(i, 15));
-                        obj.PayStatus_OutID = getExcelstring(sheet.Cell(i, 16));
-                        obj.DocStatus_OutID = getExcelstring(sheet.Cell(i, 17));
-                        obj.IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 18)));
+                        obj.Email = getExcelstring(sheet.Cell(i + 2, 15));                        
+                        obj.User_OutID = getExcelstring(sheet.Cell(i + 2, 16));
+                        obj.PayStatus_OutID = getExcelstring(sheet.Cell(i + 2, 17));
+                        obj.DocStatus_OutID = getExcelstring(sheet.Cell(i + 2, 18));
+                        obj.IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 19)));
                         r.Add(obj);                        
                     }
                     catch (Exception ex)
@@ -616,20 +612,20 @@ namespace ObleRia.Helpers
             List<DeliveryDetail> r = new List<DeliveryDetail>();
             try
             {
-                IXLWorksheet sheet = getExcelData("DeliveryDetails");
+                IXLRange sheet = getExcelData("DeliveryDetails");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
                     {
                         DeliveryDetail obj = new DeliveryDetail()
                         {
-                            ArtChar_OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Delivery_OutID = getExcelstring(sheet.Cell(i, 1)),                          
-                            Qty = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 2))),
-                            Price = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 3))),
-                            SumOfSale = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 4))),
-                            NDS = Utils.stringToInt(getExcelstring(sheet.Cell(i, 5))),
-                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i, 6)))
+                            ArtChar_OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Delivery_OutID = getExcelstring(sheet.Cell(i + 2, 2)),                          
+                            Qty = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 3))),
+                            Price = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 4))),
+                            SumOfSale = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 5))),
+                            NDS = Utils.stringToInt(getExcelstring(sheet.Cell(i + 2, 6))),
+                            IsDeleted = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 7)))
                         };
                         r.Add(obj);                        
                     }
@@ -654,16 +650,16 @@ namespace ObleRia.Helpers
             List<DeliveryPayment> r = new List<DeliveryPayment>();
             try
             {
-                IXLWorksheet sheet = getExcelData("DeliveryPayments");
+                IXLRange sheet = getExcelData("DeliveryPayments");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
                     {
                         DeliveryPayment obj = new DeliveryPayment()
                         {
-                            Delivery_OutID = getExcelstring(sheet.Cell(i, 0)),
-                            Value = Utils.stringToDouble(getExcelstring(sheet.Cell(i, 1))),
-                            TypePay = Utils.stringToInt(getExcelstring(sheet.Cell(i, 2))),
+                            Delivery_OutID = getExcelstring(sheet.Cell(i + 2, 1)),
+                            Value = Utils.stringToDouble(getExcelstring(sheet.Cell(i + 2, 2))),
+                            TypePay = Utils.stringToInt(getExcelstring(sheet.Cell(i + 2, 3))),
                             IsPrepayed = true
                         };
                         r.Add(obj);                       
@@ -690,24 +686,24 @@ namespace ObleRia.Helpers
             Stack r = new Stack();
             try
             {
-                IXLWorksheet sheet = getExcelData("DeviceLoadStack");
+                IXLRange sheet = getExcelData("DeviceLoadStack");
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 { 
                     try
                     {
-                        r.DeviceSN = getExcelstring(sheet.Cell(i, 0));
-                        r.GetArts = Utils.stringToBool(getExcelstring(sheet.Cell(i, 1)));
-                        r.GetBarcodes = Utils.stringToBool(getExcelstring(sheet.Cell(i, 2)));
-                        r.GetCategories = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3)));
-                        r.GetDocStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i, 4)));
-                        r.GetPayStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i, 5)));
-                        r.GetPrices = Utils.stringToBool(getExcelstring(sheet.Cell(i, 6)));
-                        r.GetProperties = Utils.stringToBool(getExcelstring(sheet.Cell(i, 7)));
-                        r.GetPropertyValues = Utils.stringToBool(getExcelstring(sheet.Cell(i, 8)));
-                        r.GetShops = Utils.stringToBool(getExcelstring(sheet.Cell(i, 9)));
-                        r.GetUsers = Utils.stringToBool(getExcelstring(sheet.Cell(i, 10)));
-                        r.GetDeliveryReasonsCancel = Utils.stringToBool(getExcelstring(sheet.Cell(i, 11)));
-                        r.GetImages = Utils.stringToBool(getExcelstring(sheet.Cell(i, 12)));
+                        r.DeviceSN = getExcelstring(sheet.Cell(i + 2, 1));
+                        r.GetArts = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 2)));
+                        r.GetBarcodes = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 3)));
+                        r.GetCategories = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4)));
+                        r.GetDocStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 5)));
+                        r.GetPayStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 6)));
+                        r.GetPrices = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 7)));
+                        r.GetProperties = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 8)));
+                        r.GetPropertyValues = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 9)));
+                        r.GetShops = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 10)));
+                        r.GetUsers = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 11)));
+                        r.GetDeliveryReasonsCancel = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 12)));
+                        r.GetImages = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 13)));
 
                     }
                     catch (Exception ex)
@@ -731,24 +727,24 @@ namespace ObleRia.Helpers
             Stack r = new Stack();
             try
             {                
-                IXLWorksheet sheet = getExcelData("DeviceLoadStack");                
+                IXLRange sheet = getExcelData("DeviceLoadStack");                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
                     {
-                        r.DeviceSN = getExcelstring(sheet.Cell(i, 0));
-                        r.ClearArts = Utils.stringToBool(getExcelstring(sheet.Cell(i, 1)));
-                        r.ClearBarcodes = Utils.stringToBool(getExcelstring(sheet.Cell(i, 2)));
-                        r.ClearCategories = Utils.stringToBool(getExcelstring(sheet.Cell(i, 3)));
-                        r.ClearDocStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i, 4)));
-                        r.ClearPayStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i, 5)));
-                        r.ClearPrices = Utils.stringToBool(getExcelstring(sheet.Cell(i, 6)));
-                        r.ClearProperties = Utils.stringToBool(getExcelstring(sheet.Cell(i, 7)));
-                        r.ClearPropertyValues = Utils.stringToBool(getExcelstring(sheet.Cell(i, 8)));
-                        r.ClearShops = Utils.stringToBool(getExcelstring(sheet.Cell(i, 9)));
-                        r.ClearUsers = Utils.stringToBool(getExcelstring(sheet.Cell(i, 10)));
-                        r.ClearDeliveryReasonsCancel = Utils.stringToBool(getExcelstring(sheet.Cell(i, 11)));
-                        r.ClearImages = Utils.stringToBool(getExcelstring(sheet.Cell(i, 12)));
+                        r.DeviceSN = getExcelstring(sheet.Cell(i + 2, 1));
+                        r.ClearArts = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 2)));
+                        r.ClearBarcodes = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 3)));
+                        r.ClearCategories = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 4)));
+                        r.ClearDocStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 5)));
+                        r.ClearPayStatuses = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 6)));
+                        r.ClearPrices = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 7)));
+                        r.ClearProperties = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 8)));
+                        r.ClearPropertyValues = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 9)));
+                        r.ClearShops = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 10)));
+                        r.ClearUsers = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 11)));
+                        r.ClearDeliveryReasonsCancel = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 12)));
+                        r.ClearImages = Utils.stringToBool(getExcelstring(sheet.Cell(i + 2, 13)));
                     }
                     catch (Exception ex)
                     {
@@ -785,61 +781,22 @@ namespace ObleRia.Helpers
             }
         }
 
-        public IXLWorksheet getExcelData(string sheetName)
+        /// <summary>
+        /// The sheet's used rows from the first one (the column titles), 1-based as ClosedXML
+        /// counts; null when the workbook has no such sheet or the sheet is empty.
+        /// </summary>
+        public IXLRange getExcelData(string sheetName)
         {
             try
             {
-                // create a new XML document
-                System.Xml.XmlDocument mDocument = new System.Xml.XmlDocument();
-
-                mDocument.Load("test");
-                XLWorkbook wb = new XLWorkbook("WorkBook");
-
-                IXLWorksheet workSheet;
-                workSheet = wb.Worksheet(sheetName);
-
-                if (workSheet == null)
-                {
-                    return null;
-                }  
-             
-                // Find the area to bring back data from - first row, first column to
-                // last row, last column of range returned
-                int firstRow = 1;
-                int firstColumn = 0;
-                int lastRow = workSheet.LastRowUsed().RowNumber();
-                int lastColumn = workSheet.LastColumnUsed().ColumnNumber();
-                int rows = lastRow - firstRow + 1;
-                int columns = lastColumn - firstColumn + 1;
-
-                // Create a list of cells to hold the data
-                List<IXLCell> resultCells = new List<IXLCell>(rows * columns);
-
-                // Loop and read the cells
-
-
-                for (int row = firstRow; row <= lastRow; row++)
-                {
-                    for (int column = firstColumn; column <= lastColumn; column++)
-                    {                        
-                            IXLCell cell = workSheet.Row(row).Cell(column);
-                            resultCells.Add(cell);
-                        
-                    }
-                }
-                
-
-                IXLRange range = workSheet.Range(firstRow, firstColumn, rows, columns);
-
-                return workSheet;
-
+                IXLWorksheet workSheet = getPageByName(sheetName);
+                return workSheet.Range(1, 1, getRowCount(workSheet), getColumnCount(workSheet));
             }
             catch
             {
                 return null;
             }
         }
-       
        }
 
 }

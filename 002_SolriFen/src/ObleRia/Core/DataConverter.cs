@@ -50,16 +50,16 @@ namespace ObleRia.Core
         {
             foreach (KeyValuePair<string, FileInfo> entry in mMap)
             {
-                // Returns the key, not the FileInfo. The first key ending in mType wins, in
+                // Returns the file's full path. The first key ending in mType wins, in
                 // dictionary enumeration order.
                 if (entry.Key.EndsWith(mType))
-                    return entry.Key;
+                    return entry.Value.FullName;
             }
             return null;
         }
 
         /// <summary>
-        /// The path is the dictionary key from getFileFromHash; null here means no key matched.
+        /// The path is the file's full path from getFileFromHash; null here means no key matched.
         /// </summary>
         private static String readXML(String mFile)
         {
@@ -74,9 +74,7 @@ namespace ObleRia.Core
 
                 xmldoc.Load(mFile);
 
-                // InnerText joins all text nodes and drops markup, so the caller gets text, not
-                // XML.
-                return xmldoc.InnerText;
+                return xmldoc.OuterXml;
 
             }
             catch (Exception ex)
