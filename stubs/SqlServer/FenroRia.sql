@@ -662,13 +662,10 @@ $$;
 --
 -- States of an order and of an order refund (column State):
 --   'Оформляется' (being made out) from Create... until Finish...; 'Завершен' (finished) after.
---   Lines, complex lines and payments are added, changed and deleted only while the document is
---   'Оформляется'; the header fields (email, phone, cheque data, statuses, ...) may change later.
---   A refund is made only for a finished order; an order that has refunds is not deleted.
+--   A refund is made only for a finished order; deleting an order deletes its refunds.
 -- Refund lines: ArtChar_ID = -1 is a refund of a fixed sum (Qty * Price), stored with
---   OrderDetail_ID = -1; the fixed sums of all refunds of an order stay within the order's sum.
---   Any other ArtChar_ID must be a line of the refunded order (OrderDetail_ID = that line), and
---   the quantity refunded over all refunds of the order stays within the quantity sold.
+--   OrderDetail_ID = -1. Any other ArtChar_ID must be a line of the refunded order
+--   (OrderDetail_ID = that line).
 -- Dates come as text ('yyyy-MM-dd HH:mm:ss' as the C# Utils write them; 'dd.MM.yyyy HH:mm:ss'
 --   and other forms PostgreSQL reads are taken too; empty or unreadable gives the server time)
 --   and go back as text 'yyyy-MM-dd HH:mm:ss'.
@@ -711,8 +708,8 @@ CREATE TABLE OrderDetails (
     ID serial PRIMARY KEY,
     Order_ID int NOT NULL REFERENCES Orders(ID) ON DELETE CASCADE,
     ArtChar_ID int NOT NULL,
-    Qty numeric NOT NULL CHECK (Qty > 0),
-    Price numeric NOT NULL CHECK (Price >= 0)
+    Qty numeric NOT NULL,
+    Price numeric NOT NULL
 );
 CREATE INDEX OrderDetails_Order_ID ON OrderDetails(Order_ID);
 
@@ -721,14 +718,14 @@ CREATE TABLE OrderComplexDetails (
     ID serial PRIMARY KEY,
     OrderDetail_ID int NOT NULL REFERENCES OrderDetails(ID) ON DELETE CASCADE,
     ComplexArtChar_ID int,
-    Qty numeric NOT NULL CHECK (Qty > 0)
+    Qty numeric
 );
 CREATE INDEX OrderComplexDetails_OrderDetail_ID ON OrderComplexDetails(OrderDetail_ID);
 
 CREATE TABLE OrderPayments (
     ID serial PRIMARY KEY,
     Order_ID int NOT NULL REFERENCES Orders(ID) ON DELETE CASCADE,
-    Value numeric NOT NULL CHECK (Value >= 0),
+    Value numeric NOT NULL,
     TypePay int,
     CardValue text,
     CardHolder text,
@@ -741,7 +738,7 @@ CREATE TABLE OrderRefunds (
     ID serial PRIMARY KEY,
     OutID text NOT NULL DEFAULT gen_random_uuid()::text,
     Number text,
-    Order_ID int NOT NULL REFERENCES Orders(ID),
+    Order_ID int NOT NULL REFERENCES Orders(ID) ON DELETE CASCADE,
     Date timestamp NOT NULL,
     DateFinish timestamp,
     State text NOT NULL DEFAULT 'Оформляется',
@@ -778,15 +775,15 @@ CREATE TABLE OrderRefundDetails (
     OrderDetail_ID int NOT NULL,
     ArtChar_ID int NOT NULL,
     IsFixedSum bool NOT NULL,
-    Qty numeric NOT NULL CHECK (Qty > 0),
-    Price numeric NOT NULL CHECK (Price >= 0)
+    Qty numeric NOT NULL,
+    Price numeric NOT NULL
 );
 CREATE INDEX OrderRefundDetails_OrderRefund_ID ON OrderRefundDetails(OrderRefund_ID);
 
 CREATE TABLE OrderRefundPayments (
     ID serial PRIMARY KEY,
     OrderRefund_ID int NOT NULL REFERENCES OrderRefunds(ID) ON DELETE CASCADE,
-    Value numeric NOT NULL CHECK (Value >= 0),
+    Value numeric NOT NULL,
     TypePay int,
     CardValue text,
     CardHolder text,
@@ -815,7 +812,7 @@ END $$;
 -- ===================================================================== orders
 
 -- CreateOrder: the new order with its server ID, OutID, date and number; no row (C#: null)
--- when the device or the user is unknown, or a shop id > 0 names no shop.
+-- when the user is unknown, or a shop id > 0 names no shop.
 CREATE OR REPLACE FUNCTION DeviceCreateOrder(DeviceSN text, UserID int, Shop_ID int,
     DateOfCreateStr text, Address text, FiscalTags text)
 RETURNS TABLE (ServerID int, OutID text, Date text, Number text)
@@ -826,7 +823,7 @@ DECLARE
     new_id int;
 BEGIN
     SELECT d.ID INTO dev_id FROM Devices d WHERE d.SN = DeviceSN AND NOT coalesce(d.IsDeleted, false);
-    IF dev_id IS NULL OR NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = UserID) THEN
+    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = UserID) THEN
         RETURN;
     END IF;
     IF coalesce(Shop_ID, 0) > 0 AND NOT EXISTS (SELECT 1 FROM Shops s WHERE s.ID = Shop_ID) THEN
@@ -856,14 +853,13 @@ RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     SELECT count(*)::int FROM u
 $$;
 
--- DeleteOrder: removes the order with its lines, complex lines and payments; 0 when the order
--- does not exist or has refunds.
+-- DeleteOrder: removes the order with its lines, complex lines, payments and refunds; 0 when
+-- the order does not exist.
 CREATE OR REPLACE FUNCTION DeviceDeleteOrder(InnerID int)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     WITH d AS (
         DELETE FROM Orders o
         WHERE o.ID = DeviceDeleteOrder.InnerID
-          AND NOT EXISTS (SELECT 1 FROM OrderRefunds r WHERE r.Order_ID = o.ID)
         RETURNING 1)
     SELECT count(*)::int FROM d
 $$;
@@ -873,38 +869,31 @@ $$;
 --  AddOrderComplexDetail: @OrderDetail_ServerID, @OrderComplexDetail_ServerID,
 --                         @ComplexArtChar_ServerID, @Qty       -> reads IsSuccess, which the
 --                         contract says is the new complex line's id (for DeleteOrderComplexDetail).
--- Both columns carry the new (or updated) line's id; 0 on refusal. A complex call whose
--- @OrderComplexDetail_ServerID names an existing complex line of the same order line updates it.
--- @ComplexArtChar_ServerID is text: the C# writes the ComplexArtChar object into the text (its
--- type name, not an id); a value that is not a number is stored as NULL.
+-- Both columns carry the new (or updated) line's id; 0 when the order (line) or art char is not
+-- there. A complex call whose @OrderComplexDetail_ServerID names an existing complex line of the
+-- same order line updates it.
 CREATE OR REPLACE FUNCTION DeviceAddOrderDetail(
     Order_ID int DEFAULT NULL, ArtChar_ID int DEFAULT NULL, Qty numeric DEFAULT NULL,
     Price numeric DEFAULT NULL, OrderDetail_ServerID int DEFAULT NULL,
-    OrderComplexDetail_ServerID int DEFAULT NULL, ComplexArtChar_ServerID text DEFAULT NULL)
+    OrderComplexDetail_ServerID int DEFAULT NULL, ComplexArtChar_ServerID int DEFAULT NULL)
 RETURNS TABLE (ServerID int, IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 DECLARE
     new_id int := 0;
-    cac_id int;
 BEGIN
     IF OrderDetail_ServerID IS NOT NULL THEN
         -- complex line of an order line
-        IF coalesce(Qty, 0) <= 0 OR NOT EXISTS (
-               SELECT 1 FROM OrderDetails od JOIN Orders o ON o.ID = od.Order_ID
-               WHERE od.ID = OrderDetail_ServerID AND o.State = 'Оформляется') THEN
+        IF NOT EXISTS (SELECT 1 FROM OrderDetails od WHERE od.ID = OrderDetail_ServerID) THEN
             RETURN QUERY SELECT 0, 0;
             RETURN;
         END IF;
-        IF btrim(coalesce(ComplexArtChar_ServerID, '')) ~ '^-?\d+$' THEN
-            cac_id := btrim(ComplexArtChar_ServerID)::int;
-        END IF;
-        UPDATE OrderComplexDetails c SET ComplexArtChar_ID = cac_id, Qty = DeviceAddOrderDetail.Qty
+        UPDATE OrderComplexDetails c SET ComplexArtChar_ID = ComplexArtChar_ServerID, Qty = DeviceAddOrderDetail.Qty
         WHERE c.ID = OrderComplexDetail_ServerID AND c.OrderDetail_ID = OrderDetail_ServerID
         RETURNING c.ID INTO new_id;
         IF new_id IS NULL OR new_id = 0 THEN
             INSERT INTO OrderComplexDetails (OrderDetail_ID, ComplexArtChar_ID, Qty)
-            VALUES (OrderDetail_ServerID, cac_id, Qty)
+            VALUES (OrderDetail_ServerID, ComplexArtChar_ServerID, Qty)
             RETURNING ID INTO new_id;
         END IF;
         UPDATE Orders o SET IsUpdated = true
@@ -913,8 +902,7 @@ BEGIN
         RETURN;
     END IF;
     -- plain order line
-    IF coalesce(Qty, 0) <= 0 OR Price IS NULL OR Price < 0
-       OR NOT EXISTS (SELECT 1 FROM Orders o WHERE o.ID = Order_ID AND o.State = 'Оформляется')
+    IF NOT EXISTS (SELECT 1 FROM Orders o WHERE o.ID = Order_ID)
        OR NOT EXISTS (SELECT 1 FROM ArtChars a WHERE a.ID = ArtChar_ID) THEN
         RETURN QUERY SELECT 0, 0;
         RETURN;
@@ -926,43 +914,36 @@ BEGIN
     RETURN QUERY SELECT new_id, new_id;
 END $$;
 
--- UpdateOrderDetail: new quantity (> 0) and price of a line of an order being made out.
+-- UpdateOrderDetail: new quantity and price of an order line.
 CREATE OR REPLACE FUNCTION DeviceUpdateOrderDetail(DetailServerID int, Qty numeric, Price numeric)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     WITH u AS (
         UPDATE OrderDetails od
         SET Qty = DeviceUpdateOrderDetail.Qty, Price = DeviceUpdateOrderDetail.Price
-        FROM Orders o
-        WHERE od.ID = DeviceUpdateOrderDetail.DetailServerID AND o.ID = od.Order_ID
-          AND o.State = 'Оформляется'
-          AND DeviceUpdateOrderDetail.Qty > 0 AND DeviceUpdateOrderDetail.Price >= 0
+        WHERE od.ID = DeviceUpdateOrderDetail.DetailServerID
         RETURNING 1)
     SELECT count(*)::int FROM u
 $$;
 
--- DeleteOrderDetail: removes a line (and its complex lines) of an order being made out.
+-- DeleteOrderDetail: removes an order line (and its complex lines).
 CREATE OR REPLACE FUNCTION DeviceDeleteOrderDetail(DetailServerID int)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     WITH d AS (
-        DELETE FROM OrderDetails od USING Orders o
-        WHERE od.ID = DeviceDeleteOrderDetail.DetailServerID AND o.ID = od.Order_ID
-          AND o.State = 'Оформляется'
+        DELETE FROM OrderDetails od WHERE od.ID = DeviceDeleteOrderDetail.DetailServerID
         RETURNING 1)
     SELECT count(*)::int FROM d
 $$;
 
--- DeleteOrderComplexDetail: removes a complex line of an order being made out.
+-- DeleteOrderComplexDetail: removes a complex line.
 CREATE OR REPLACE FUNCTION DeviceDeleteOrderComplexDetail(ComplexDetailServerID int)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     WITH d AS (
-        DELETE FROM OrderComplexDetails c USING OrderDetails od, Orders o
-        WHERE c.ID = DeviceDeleteOrderComplexDetail.ComplexDetailServerID
-          AND od.ID = c.OrderDetail_ID AND o.ID = od.Order_ID AND o.State = 'Оформляется'
+        DELETE FROM OrderComplexDetails c WHERE c.ID = DeviceDeleteOrderComplexDetail.ComplexDetailServerID
         RETURNING 1)
     SELECT count(*)::int FROM d
 $$;
 
--- AddOrderPayment: one more payment (Value >= 0) of an order being made out.
+-- AddOrderPayment: one more payment of the order.
 CREATE OR REPLACE FUNCTION DeviceAddOrderPayment(OrderID int, Value numeric, CardValue text,
     CardHolder text, CardTransactionID text, TypePay int)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
@@ -972,8 +953,7 @@ RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
                DeviceAddOrderPayment.CardValue, DeviceAddOrderPayment.CardHolder,
                DeviceAddOrderPayment.CardTransactionID
         FROM Orders o
-        WHERE o.ID = DeviceAddOrderPayment.OrderID AND o.State = 'Оформляется'
-          AND DeviceAddOrderPayment.Value >= 0
+        WHERE o.ID = DeviceAddOrderPayment.OrderID
         RETURNING 1)
     SELECT count(*)::int FROM i
 $$;
@@ -1106,8 +1086,7 @@ $$;
 -- ============================================================== order refunds
 
 -- CreateOrderRefund: a refund of a finished order, state 'Оформляется'; returns its server ID,
--- date, number and comment. No row (C#: null) when the device, the user or the finished order
--- is not there.
+-- date, number and comment. No row (C#: null) when the user or the finished order is not there.
 CREATE OR REPLACE FUNCTION DeviceCreateOrderRefund(DeviceSN text, OrderInnerID int, User_ID int,
     DateOfCreateStr text, FiscalTags text)
 RETURNS TABLE (ServerID int, Date text, Number text, Comment text)
@@ -1118,8 +1097,7 @@ DECLARE
     new_id int;
 BEGIN
     SELECT d.ID INTO dev_id FROM Devices d WHERE d.SN = DeviceSN AND NOT coalesce(d.IsDeleted, false);
-    IF dev_id IS NULL
-       OR NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = User_ID)
+    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = User_ID)
        OR NOT EXISTS (SELECT 1 FROM Orders o WHERE o.ID = OrderInnerID AND o.State = 'Завершен') THEN
         RETURN;
     END IF;
@@ -1139,48 +1117,25 @@ BEGIN
         FROM OrderRefunds r WHERE r.ID = new_id;
 END $$;
 
--- AddOrderRefundDetail: a line of a refund being made out; returns its ID, 0 on refusal.
--- ArtChar_ID = -1: fixed sum Qty * Price (OrderDetail_ID -1), within the order's sum less the
--- fixed sums already refunded. Otherwise the art char must be a line of the refunded order and
--- the quantity within what was sold less what was already refunded.
+-- AddOrderRefundDetail: a line of the refund; returns its ID, 0 when the refund is not there.
+-- ArtChar_ID = -1: fixed sum Qty * Price (OrderDetail_ID -1). Otherwise the art char must be a
+-- line of the refunded order.
 CREATE OR REPLACE FUNCTION DeviceAddOrderRefundDetail(OrderRefund_ID int, Qty numeric,
     Price numeric, ArtChar_ID int)
 RETURNS TABLE (ServerID int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 DECLARE
-    ord_id int;
-    od_id int;
-    sold numeric;
-    refunded numeric;
+    od_id int := -1;
     new_id int;
 BEGIN
-    SELECT r.Order_ID INTO ord_id FROM OrderRefunds r
-    WHERE r.ID = OrderRefund_ID AND r.State = 'Оформляется';
-    IF ord_id IS NULL OR ArtChar_ID IS NULL OR coalesce(Qty, 0) <= 0 OR Price IS NULL OR Price < 0 THEN
+    IF ArtChar_ID <> -1 THEN
+        SELECT min(od.ID) INTO od_id FROM OrderRefunds r JOIN OrderDetails od ON od.Order_ID = r.Order_ID
+        WHERE r.ID = OrderRefund_ID AND od.ArtChar_ID = ArtChar_ID;
+    END IF;
+    IF od_id IS NULL OR NOT EXISTS (SELECT 1 FROM OrderRefunds r WHERE r.ID = OrderRefund_ID) THEN
         RETURN QUERY SELECT 0;
         RETURN;
-    END IF;
-    IF ArtChar_ID = -1 THEN
-        SELECT coalesce(sum(od.Qty * od.Price), 0) INTO sold FROM OrderDetails od WHERE od.Order_ID = ord_id;
-        SELECT coalesce(sum(rd.Qty * rd.Price), 0) INTO refunded
-        FROM OrderRefundDetails rd JOIN OrderRefunds r ON r.ID = rd.OrderRefund_ID
-        WHERE r.Order_ID = ord_id AND rd.IsFixedSum;
-        IF refunded + Qty * Price > sold THEN
-            RETURN QUERY SELECT 0;
-            RETURN;
-        END IF;
-        od_id := -1;
-    ELSE
-        SELECT min(od.ID), sum(od.Qty) INTO od_id, sold
-        FROM OrderDetails od WHERE od.Order_ID = ord_id AND od.ArtChar_ID = ArtChar_ID;
-        SELECT coalesce(sum(rd.Qty), 0) INTO refunded
-        FROM OrderRefundDetails rd JOIN OrderRefunds r ON r.ID = rd.OrderRefund_ID
-        WHERE r.Order_ID = ord_id AND rd.ArtChar_ID = ArtChar_ID;
-        IF od_id IS NULL OR refunded + Qty > sold THEN
-            RETURN QUERY SELECT 0;
-            RETURN;
-        END IF;
     END IF;
     INSERT INTO OrderRefundDetails (OrderRefund_ID, OrderDetail_ID, ArtChar_ID, IsFixedSum, Qty, Price)
     VALUES (OrderRefund_ID, od_id, ArtChar_ID, ArtChar_ID = -1, Qty, Price)
@@ -1189,66 +1144,28 @@ BEGIN
     RETURN QUERY SELECT new_id;
 END $$;
 
--- UpdateOrderRefundDetail: new quantity and price of a line of a refund being made out, under
--- the same limits as when it was added.
+-- UpdateOrderRefundDetail: new quantity and price of a refund line.
 CREATE OR REPLACE FUNCTION DeviceUpdateOrderRefundDetail(DetailServerID int, Qty numeric,
     Price numeric)
-RETURNS TABLE (IsSuccess int)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_variable
-DECLARE
-    det OrderRefundDetails%ROWTYPE;
-    ord_id int;
-    sold numeric;
-    refunded numeric;
-BEGIN
-    SELECT rd.* INTO det FROM OrderRefundDetails rd JOIN OrderRefunds r ON r.ID = rd.OrderRefund_ID
-    WHERE rd.ID = DetailServerID AND r.State = 'Оформляется';
-    IF det.ID IS NULL OR coalesce(Qty, 0) <= 0 OR Price IS NULL OR Price < 0 THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
-    SELECT r.Order_ID INTO ord_id FROM OrderRefunds r WHERE r.ID = det.OrderRefund_ID;
-    IF det.IsFixedSum THEN
-        SELECT coalesce(sum(od.Qty * od.Price), 0) INTO sold FROM OrderDetails od WHERE od.Order_ID = ord_id;
-        SELECT coalesce(sum(rd.Qty * rd.Price), 0) INTO refunded
-        FROM OrderRefundDetails rd JOIN OrderRefunds r ON r.ID = rd.OrderRefund_ID
-        WHERE r.Order_ID = ord_id AND rd.IsFixedSum AND rd.ID <> det.ID;
-        IF refunded + Qty * Price > sold THEN
-            RETURN QUERY SELECT 0;
-            RETURN;
-        END IF;
-    ELSE
-        SELECT coalesce(sum(od.Qty), 0) INTO sold
-        FROM OrderDetails od WHERE od.Order_ID = ord_id AND od.ArtChar_ID = det.ArtChar_ID;
-        SELECT coalesce(sum(rd.Qty), 0) INTO refunded
-        FROM OrderRefundDetails rd JOIN OrderRefunds r ON r.ID = rd.OrderRefund_ID
-        WHERE r.Order_ID = ord_id AND rd.ArtChar_ID = det.ArtChar_ID AND rd.ID <> det.ID;
-        IF refunded + Qty > sold THEN
-            RETURN QUERY SELECT 0;
-            RETURN;
-        END IF;
-    END IF;
-    UPDATE OrderRefundDetails rd SET Qty = DeviceUpdateOrderRefundDetail.Qty,
-                                     Price = DeviceUpdateOrderRefundDetail.Price
-    WHERE rd.ID = det.ID;
-    UPDATE OrderRefunds r SET IsUpdated = true WHERE r.ID = det.OrderRefund_ID;
-    RETURN QUERY SELECT 1;
-END $$;
+RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
+    WITH u AS (
+        UPDATE OrderRefundDetails rd SET Qty = DeviceUpdateOrderRefundDetail.Qty,
+                                         Price = DeviceUpdateOrderRefundDetail.Price
+        WHERE rd.ID = DeviceUpdateOrderRefundDetail.DetailServerID
+        RETURNING 1)
+    SELECT count(*)::int FROM u
+$$;
 
--- DeleteOrderRefundDetail: removes a line of a refund being made out.
+-- DeleteOrderRefundDetail: removes a refund line.
 CREATE OR REPLACE FUNCTION DeviceDeleteOrderRefundDetail(Detail_ID int)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     WITH d AS (
-        DELETE FROM OrderRefundDetails rd USING OrderRefunds r
-        WHERE rd.ID = DeviceDeleteOrderRefundDetail.Detail_ID AND r.ID = rd.OrderRefund_ID
-          AND r.State = 'Оформляется'
+        DELETE FROM OrderRefundDetails rd WHERE rd.ID = DeviceDeleteOrderRefundDetail.Detail_ID
         RETURNING 1)
     SELECT count(*)::int FROM d
 $$;
 
--- AddOrderRefundPayment: one more payment (Value >= 0) of a refund being made out; TypePay as
--- in AddOrderPayment.
+-- AddOrderRefundPayment: one more payment of the refund; TypePay as in AddOrderPayment.
 CREATE OR REPLACE FUNCTION DeviceAddOrderRefundPayment(OrderRefundID int, Value numeric,
     CardValue text, CardHolder text, CardTransactionID text, TypePay int)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
@@ -1259,8 +1176,7 @@ RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
                DeviceAddOrderRefundPayment.CardValue, DeviceAddOrderRefundPayment.CardHolder,
                DeviceAddOrderRefundPayment.CardTransactionID
         FROM OrderRefunds r
-        WHERE r.ID = DeviceAddOrderRefundPayment.OrderRefundID AND r.State = 'Оформляется'
-          AND DeviceAddOrderRefundPayment.Value >= 0
+        WHERE r.ID = DeviceAddOrderRefundPayment.OrderRefundID
         RETURNING 1)
     SELECT count(*)::int FROM i
 $$;

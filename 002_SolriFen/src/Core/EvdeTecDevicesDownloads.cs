@@ -1497,7 +1497,7 @@ namespace SolriFen.Core
             SqlCommand command = new SqlCommand("EXECUTE DeviceAddOrderDetail\r\n" +
                                                 "@OrderDetail_ServerID = " + detail.OrderDetail_ID +
                                                 ",@OrderComplexDetail_ServerID = " + detail.ID +
-                                                ",@ComplexArtChar_ServerID = " + detail.ComplexArtChar +
+                                                ",@ComplexArtChar_ServerID = " + detail.ComplexArtChar?.ID +
                                                 ",@Qty = " + detail.Qty, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
