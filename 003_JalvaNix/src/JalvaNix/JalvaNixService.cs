@@ -2187,7 +2187,7 @@ namespace JalvaNix
 
         public bool UploadDeviceDatabase(UploadDeviceDatabase json)
         {
-            Device device = Devices.getDeviceBySN(json.DeviceSN);
+            Device device = CheckDevice(json.DeviceSN);
             if (device.isNeedUploadDB)
             {
                 try
