@@ -94,6 +94,27 @@ namespace FenroRia.Tests
             Assert.Equal(queued - 1, (int)service.Post("GetQtyStackDocs", new { DeviceSN = SN }));
         }
         [Fact]
+        public void DeliveryQueue_KeepsADocumentChangedAfterTheDeviceGotItAndAnswersFalseForUnknownIds()
+        {
+            var (delivery, user) = ImportDelivery("D5");
+            var docs = new { DeviceSN = SN, User_ID = user };
+            Assert.Contains(service.Post("GetDeviceDeliveryDocs", docs)["Deliveries"], d => (int)d["ID"] == delivery);
+            Assert.True(evdeTec.importDeliveries(DataConverter.ObjectToXml(new Deliveries(new List<Delivery> {
+                new Delivery { OutID = "D5", Number = "ND5", DeviceSN = SN, User_OutID = "U-D5", Address = "Street 2" } }))));
+            service.Post("RemoveDeliveriesFromStack", new { DeviceSN = SN });
+            Assert.Equal("Street 2", (string)service.Post("GetDeviceDeliveryDocs", docs)["Deliveries"].Single()["Address"]);
+            service.Post("RemoveDeliveriesFromStack", new { DeviceSN = SN });
+            Assert.Empty(service.Post("GetDeviceDeliveryDocs", docs)["Deliveries"]);
+
+            int line = Id("SELECT ID FROM DeliveryDetails WHERE Delivery_ID = " + delivery + " ORDER BY ID LIMIT 1");
+            Assert.False((bool)service.Post("RecancelDeliveryDetail", new { DeviceSN = SN, DeliveryDetail_ID = line }));
+            Assert.Equal(0, (int)service.Post("CancelDeliveryDetail", new { DeviceSN = SN, DeliveryDetail_ID = 999999, QtyCanceled = 1.0 }));
+            Assert.False((bool)service.Post("TakeDelivery", new { DeviceSN = SN, User_ID = user, Delivery_ID = 999999 }));
+            Assert.False((bool)service.Post("UpdateDeliveryComment", new { DeviceSN = SN, Delivery_ID = 999999, Comment = "x" }));
+            Assert.Equal(JTokenType.Null, service.Post("CreateDeliveryRefund", new { DeviceSN = SN, Delivery_ID = 999999, User_ID = user }).Type);
+        }
+
+        [Fact]
         public void DeliveryRefund_CreatedOnADeliveryGetsLinesAndPaymentsAndIsFinishedAndDeleted()
         {
             var (delivery, user) = ImportDelivery("D2");

@@ -1661,7 +1661,6 @@ CREATE TABLE ZReports (
     CashierName text,
     DateAdd timestamp NOT NULL DEFAULT now()
 );
-CREATE UNIQUE INDEX zreports_session ON ZReports (DeviceSN, KKMNumber, SessionNumber);
 
 CREATE TABLE Reports (
     ID serial PRIMARY KEY,
@@ -1848,23 +1847,6 @@ LANGUAGE sql STABLE AS $$
         SELECT d.Device_ID, d.DateChange FROM DeliveryTasks d WHERE d.User_ID = p_user AND d.Device_ID IS NOT NULL
     ) x ORDER BY x.DateChange DESC LIMIT 1
 $$;
-
--- GetArtChars (@Art_ID) is reached from the delivery documents too; the catalogue part is expected
--- to define it. Defined here only when it is missing.
-DO $do$
-BEGIN
-    IF to_regprocedure('getartchars(integer)') IS NULL THEN
-        EXECUTE $f$
-        CREATE FUNCTION GetArtChars(Art_ID int)
-        RETURNS TABLE (ServerID int, Name text, NDS numeric, SubjectType int, FiscalTags text)
-        LANGUAGE sql AS $b$
-            SELECT ac.ID, ac.Name::text, COALESCE(ac.NDS, 0)::numeric, COALESCE(ac.SubjectType, 0)::int, ac.FiscalTags::text
-            FROM ArtChars ac
-            WHERE ac.Art_ID = $1 AND NOT COALESCE(ac.IsDeleted, false)
-            ORDER BY ac.ID
-        $b$ $f$;
-    END IF;
-END $do$;
 
 -- ---------------------------------------------------------------------------------------------
 -- Import from the back office (exchange folder): XML written by XmlSerializer for
@@ -2238,12 +2220,10 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = InnerUserID)
-       OR NOT EXISTS (SELECT 1 FROM Deliveries d WHERE d.ID = InnerDeliveryID AND NOT d.IsDeleted AND NOT d.IsFinished) THEN
+    IF del_move_doc(1, InnerDeliveryID, del_device_id(DeviceSN), InnerUserID) = 0 THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
-    PERFORM del_move_doc(1, InnerDeliveryID, del_device_id(DeviceSN), InnerUserID);
     UPDATE Deliveries d SET IsTaken = true, DateTaken = now() WHERE d.ID = InnerDeliveryID;
     RETURN QUERY SELECT 1;
 END $$;
@@ -2253,12 +2233,10 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = InnerUserID)
-       OR NOT EXISTS (SELECT 1 FROM DeliveryRefunds d WHERE d.ID = InnerDeliveryRefundID AND NOT d.IsDeleted AND NOT d.IsFinished) THEN
+    IF del_move_doc(2, InnerDeliveryRefundID, del_device_id(DeviceSN), InnerUserID) = 0 THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
-    PERFORM del_move_doc(2, InnerDeliveryRefundID, del_device_id(DeviceSN), InnerUserID);
     UPDATE DeliveryRefunds d SET IsTaken = true, DateTaken = now() WHERE d.ID = InnerDeliveryRefundID;
     RETURN QUERY SELECT 1;
 END $$;
@@ -2268,12 +2246,10 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = InnerUserID)
-       OR NOT EXISTS (SELECT 1 FROM DeliveryTasks d WHERE d.ID = InnerDeliveryTaskID AND NOT d.IsDeleted AND NOT d.IsFinished) THEN
+    IF del_move_doc(3, InnerDeliveryTaskID, del_device_id(DeviceSN), InnerUserID) = 0 THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
-    PERFORM del_move_doc(3, InnerDeliveryTaskID, del_device_id(DeviceSN), InnerUserID);
     UPDATE DeliveryTasks d SET IsTaken = true, DateTaken = now() WHERE d.ID = InnerDeliveryTaskID;
     RETURN QUERY SELECT 1;
 END $$;
@@ -2284,10 +2260,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = NewUser_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     RETURN QUERY SELECT del_move_doc(1, Delivery_ID,
         COALESCE(NULLIF(NewDevice_ID, 0), del_user_device(NewUser_ID)), NewUser_ID);
 END $$;
@@ -2297,10 +2269,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = NewUser_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     RETURN QUERY SELECT del_move_doc(2, DeliveryRefund_ID,
         COALESCE(NULLIF(NewDevice_ID, 0), del_user_device(NewUser_ID)), NewUser_ID);
 END $$;
@@ -2310,10 +2278,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = NewUser_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     RETURN QUERY SELECT del_move_doc(3, DeliveryTask_ID,
         COALESCE(NULLIF(NewDevice_ID, 0), del_user_device(NewUser_ID)), NewUser_ID);
 END $$;
@@ -2348,15 +2312,14 @@ BEGIN
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
 
--- Finishing again answers 1 (a device may repeat the call) and keeps the first finish date.
+-- Finishing again answers 1 (a device may repeat the call).
 CREATE OR REPLACE FUNCTION DeviceFinishDelivery(OrderID int, DateOfFinishStr text)
 RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
     UPDATE Deliveries d SET IsFinished = true,
-        DateFinish = CASE WHEN d.IsFinished THEN d.DateFinish
-                          ELSE COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS')) END
+        DateFinish = COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS'))
     WHERE d.ID = OrderID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2367,8 +2330,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
     UPDATE DeliveryRefunds d SET IsFinished = true,
-        DateFinish = CASE WHEN d.IsFinished THEN d.DateFinish
-                          ELSE COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS')) END
+        DateFinish = COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS'))
     WHERE d.ID = RefundID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2379,8 +2341,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
     UPDATE DeliveryTasks d SET IsFinished = true,
-        DateFinish = CASE WHEN d.IsFinished THEN d.DateFinish
-                          ELSE COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS')) END
+        DateFinish = COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS'))
     WHERE d.ID = DeliveryTaskID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2394,11 +2355,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    -- 0 takes the card off; any other id must be a buyer card
-    IF COALESCE(Value, 0) <> 0 AND NOT EXISTS (SELECT 1 FROM BuyerCards b WHERE b.ID = Value) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE Deliveries d SET BuyerCard_ID = NULLIF(Value, 0) WHERE d.ID = DeliveryID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2456,10 +2412,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM DocStatuses s WHERE s.ID = DocStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE Deliveries d SET DocStatus_ID = DocStatusID WHERE d.ID = DeliveryID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2469,10 +2421,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM PayStatuses s WHERE s.ID = PayStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE Deliveries d SET PayStatus_ID = PayStatusID WHERE d.ID = DeliveryID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2506,10 +2454,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = User_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     INSERT INTO DeliveryPrepayments (User_ID, SumPrepayment) VALUES (User_ID, COALESCE(SumPrepayment, 0));
     RETURN QUERY SELECT 1;
 END $$;
@@ -2530,7 +2474,7 @@ DECLARE
 BEGIN
     SELECT dd.* INTO v FROM DeliveryDetails dd JOIN Deliveries d ON d.ID = dd.Delivery_ID
     WHERE dd.ID = DeliveryDetail_InnerID AND NOT dd.IsDeleted AND NOT dd.IsCanceled AND NOT d.IsDeleted;
-    IF NOT FOUND OR (v_reason IS NOT NULL AND NOT EXISTS (SELECT 1 FROM DeliveryReasonsCancel r WHERE r.ID = v_reason)) THEN
+    IF NOT FOUND THEN
         RETURN;
     END IF;
     v_qty := COALESCE(QtyCanceled, v.Qty);
@@ -2597,8 +2541,7 @@ LANGUAGE plpgsql AS $$
 DECLARE
     v_id int;
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Deliveries d WHERE d.ID = DeliveryInnerID AND NOT d.IsDeleted)
-       OR NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = User_ID) THEN
+    IF NOT EXISTS (SELECT 1 FROM Deliveries d WHERE d.ID = DeliveryInnerID AND NOT d.IsDeleted) THEN
         RETURN;
     END IF;
     INSERT INTO DeliveryRefunds (Delivery_ID, Date, DateStart, Barcode, TypePay, Phones, Email, Address, ClientName,
@@ -2644,7 +2587,7 @@ DECLARE
     v_id int;
 BEGIN
     SELECT r.ID, r.Delivery_ID INTO v_refund FROM DeliveryRefunds r WHERE r.ID = DeliveryRefund_ID AND NOT r.IsDeleted;
-    IF NOT FOUND OR NOT EXISTS (SELECT 1 FROM ArtChars ac WHERE ac.ID = ArtChar_ID) THEN
+    IF NOT FOUND THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
@@ -2752,10 +2695,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM DocStatuses s WHERE s.ID = DocStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE DeliveryRefunds r SET DocStatus_ID = DocStatusID WHERE r.ID = DeliveryRefundID AND NOT r.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2765,10 +2704,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM PayStatuses s WHERE s.ID = PayStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE DeliveryRefunds r SET PayStatus_ID = PayStatusID WHERE r.ID = DeliveryRefundID AND NOT r.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2800,10 +2735,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM DocStatuses s WHERE s.ID = DocStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE DeliveryTasks t SET DocStatus_ID = DocStatusID WHERE t.ID = DeliveryTaskID AND NOT t.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2845,25 +2776,15 @@ BEGIN
     RETURN QUERY SELECT 1;
 END $$;
 
--- One row per device, cash register and session: a device sending the same Z-report again
--- updates it.
 CREATE OR REPLACE FUNCTION DeviceAddZReport(DeviceSN text, Date text, KKMNumber text, SessionNumber int,
     ChequeQty int, NotSentQty int, LastSentDate text, CashierName text)
 RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
-DECLARE
-    v_last timestamp := CASE WHEN COALESCE(btrim(LastSentDate), '') = '' THEN NULL
-                             ELSE to_timestamp(LastSentDate, 'YYYY-MM-DD HH24:MI')::timestamp END;
 BEGIN
-    UPDATE ZReports z SET Device_ID = del_device_id(DeviceSN), Date = Date, ChequeQty = ChequeQty,
-        NotSentQty = NotSentQty, LastSentDate = v_last, CashierName = CashierName, DateAdd = now()
-    WHERE z.DeviceSN IS NOT DISTINCT FROM DeviceSN AND z.KKMNumber IS NOT DISTINCT FROM KKMNumber
-      AND z.SessionNumber IS NOT DISTINCT FROM SessionNumber;
-    IF NOT FOUND THEN
-        INSERT INTO ZReports (Device_ID, DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty, LastSentDate, CashierName)
-        VALUES (del_device_id(DeviceSN), DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty, v_last, CashierName);
-    END IF;
+    INSERT INTO ZReports (Device_ID, DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty, LastSentDate, CashierName)
+    VALUES (del_device_id(DeviceSN), DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty,
+        NULLIF(btrim(LastSentDate), '')::timestamp, CashierName);
     RETURN QUERY SELECT 1;
 END $$;
 
@@ -2892,9 +2813,6 @@ CREATE OR REPLACE FUNCTION DeviceAddReportDetail(Report_ID int, Delivery_ID int,
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Reports r WHERE r.ID = Report_ID) THEN
-        RETURN;
-    END IF;
     INSERT INTO ReportDetails (Report_ID, Delivery_ID, DeliveryRefund_ID, DeliveryTask_ID, Order_ID, OrderRefund_ID)
     VALUES (Report_ID, NULLIF(Delivery_ID, 0), NULLIF(DeliveryRefund_ID, 0), NULLIF(DeliveryTask_ID, 0),
         NULLIF(Order_ID, 0), NULLIF(OrderRefund_ID, 0));
