@@ -1577,7 +1577,6 @@ CREATE TABLE ZReports (
     CashierName text,
     DateAdd timestamp NOT NULL DEFAULT now()
 );
-CREATE UNIQUE INDEX zreports_session ON ZReports (DeviceSN, KKMNumber, SessionNumber);
 
 CREATE TABLE Reports (
     ID serial PRIMARY KEY,
@@ -1764,23 +1763,6 @@ LANGUAGE sql STABLE AS $$
         SELECT d.Device_ID, d.DateChange FROM DeliveryTasks d WHERE d.User_ID = p_user AND d.Device_ID IS NOT NULL
     ) x ORDER BY x.DateChange DESC LIMIT 1
 $$;
-
--- GetArtChars (@Art_ID) is reached from the delivery documents too; the catalogue part is expected
--- to define it. Defined here only when it is missing.
-DO $do$
-BEGIN
-    IF to_regprocedure('getartchars(integer)') IS NULL THEN
-        EXECUTE $f$
-        CREATE FUNCTION GetArtChars(Art_ID int)
-        RETURNS TABLE (ServerID int, Name text, NDS numeric, SubjectType int, FiscalTags text)
-        LANGUAGE sql AS $b$
-            SELECT ac.ID, ac.Name::text, COALESCE(ac.NDS, 0)::numeric, COALESCE(ac.SubjectType, 0)::int, ac.FiscalTags::text
-            FROM ArtChars ac
-            WHERE ac.Art_ID = $1 AND NOT COALESCE(ac.IsDeleted, false)
-            ORDER BY ac.ID
-        $b$ $f$;
-    END IF;
-END $do$;
 
 -- ---------------------------------------------------------------------------------------------
 -- Import from the back office (exchange folder): XML written by XmlSerializer for
@@ -2154,12 +2136,10 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = InnerUserID)
-       OR NOT EXISTS (SELECT 1 FROM Deliveries d WHERE d.ID = InnerDeliveryID AND NOT d.IsDeleted AND NOT d.IsFinished) THEN
+    IF del_move_doc(1, InnerDeliveryID, del_device_id(DeviceSN), InnerUserID) = 0 THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
-    PERFORM del_move_doc(1, InnerDeliveryID, del_device_id(DeviceSN), InnerUserID);
     UPDATE Deliveries d SET IsTaken = true, DateTaken = now() WHERE d.ID = InnerDeliveryID;
     RETURN QUERY SELECT 1;
 END $$;
@@ -2169,12 +2149,10 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = InnerUserID)
-       OR NOT EXISTS (SELECT 1 FROM DeliveryRefunds d WHERE d.ID = InnerDeliveryRefundID AND NOT d.IsDeleted AND NOT d.IsFinished) THEN
+    IF del_move_doc(2, InnerDeliveryRefundID, del_device_id(DeviceSN), InnerUserID) = 0 THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
-    PERFORM del_move_doc(2, InnerDeliveryRefundID, del_device_id(DeviceSN), InnerUserID);
     UPDATE DeliveryRefunds d SET IsTaken = true, DateTaken = now() WHERE d.ID = InnerDeliveryRefundID;
     RETURN QUERY SELECT 1;
 END $$;
@@ -2184,12 +2162,10 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = InnerUserID)
-       OR NOT EXISTS (SELECT 1 FROM DeliveryTasks d WHERE d.ID = InnerDeliveryTaskID AND NOT d.IsDeleted AND NOT d.IsFinished) THEN
+    IF del_move_doc(3, InnerDeliveryTaskID, del_device_id(DeviceSN), InnerUserID) = 0 THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
-    PERFORM del_move_doc(3, InnerDeliveryTaskID, del_device_id(DeviceSN), InnerUserID);
     UPDATE DeliveryTasks d SET IsTaken = true, DateTaken = now() WHERE d.ID = InnerDeliveryTaskID;
     RETURN QUERY SELECT 1;
 END $$;
@@ -2200,10 +2176,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = NewUser_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     RETURN QUERY SELECT del_move_doc(1, Delivery_ID,
         COALESCE(NULLIF(NewDevice_ID, 0), del_user_device(NewUser_ID)), NewUser_ID);
 END $$;
@@ -2213,10 +2185,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = NewUser_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     RETURN QUERY SELECT del_move_doc(2, DeliveryRefund_ID,
         COALESCE(NULLIF(NewDevice_ID, 0), del_user_device(NewUser_ID)), NewUser_ID);
 END $$;
@@ -2226,10 +2194,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = NewUser_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     RETURN QUERY SELECT del_move_doc(3, DeliveryTask_ID,
         COALESCE(NULLIF(NewDevice_ID, 0), del_user_device(NewUser_ID)), NewUser_ID);
 END $$;
@@ -2264,15 +2228,14 @@ BEGIN
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
 
--- Finishing again answers 1 (a device may repeat the call) and keeps the first finish date.
+-- Finishing again answers 1 (a device may repeat the call).
 CREATE OR REPLACE FUNCTION DeviceFinishDelivery(OrderID int, DateOfFinishStr text)
 RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
     UPDATE Deliveries d SET IsFinished = true,
-        DateFinish = CASE WHEN d.IsFinished THEN d.DateFinish
-                          ELSE COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS')) END
+        DateFinish = COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS'))
     WHERE d.ID = OrderID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2283,8 +2246,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
     UPDATE DeliveryRefunds d SET IsFinished = true,
-        DateFinish = CASE WHEN d.IsFinished THEN d.DateFinish
-                          ELSE COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS')) END
+        DateFinish = COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS'))
     WHERE d.ID = RefundID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2295,8 +2257,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
     UPDATE DeliveryTasks d SET IsFinished = true,
-        DateFinish = CASE WHEN d.IsFinished THEN d.DateFinish
-                          ELSE COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS')) END
+        DateFinish = COALESCE(NULLIF(DateOfFinishStr, ''), to_char(now(), 'YYYY-MM-DD HH24:MI:SS'))
     WHERE d.ID = DeliveryTaskID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2310,11 +2271,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    -- 0 takes the card off; any other id must be a buyer card
-    IF COALESCE(Value, 0) <> 0 AND NOT EXISTS (SELECT 1 FROM BuyerCards b WHERE b.ID = Value) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE Deliveries d SET BuyerCard_ID = NULLIF(Value, 0) WHERE d.ID = DeliveryID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2372,10 +2328,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM DocStatuses s WHERE s.ID = DocStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE Deliveries d SET DocStatus_ID = DocStatusID WHERE d.ID = DeliveryID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2385,10 +2337,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM PayStatuses s WHERE s.ID = PayStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE Deliveries d SET PayStatus_ID = PayStatusID WHERE d.ID = DeliveryID AND NOT d.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2422,10 +2370,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = User_ID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     INSERT INTO DeliveryPrepayments (User_ID, SumPrepayment) VALUES (User_ID, COALESCE(SumPrepayment, 0));
     RETURN QUERY SELECT 1;
 END $$;
@@ -2446,7 +2390,7 @@ DECLARE
 BEGIN
     SELECT dd.* INTO v FROM DeliveryDetails dd JOIN Deliveries d ON d.ID = dd.Delivery_ID
     WHERE dd.ID = DeliveryDetail_InnerID AND NOT dd.IsDeleted AND NOT dd.IsCanceled AND NOT d.IsDeleted;
-    IF NOT FOUND OR (v_reason IS NOT NULL AND NOT EXISTS (SELECT 1 FROM DeliveryReasonsCancel r WHERE r.ID = v_reason)) THEN
+    IF NOT FOUND THEN
         RETURN;
     END IF;
     v_qty := COALESCE(QtyCanceled, v.Qty);
@@ -2513,8 +2457,7 @@ LANGUAGE plpgsql AS $$
 DECLARE
     v_id int;
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Deliveries d WHERE d.ID = DeliveryInnerID AND NOT d.IsDeleted)
-       OR NOT EXISTS (SELECT 1 FROM Users u WHERE u.ID = User_ID) THEN
+    IF NOT EXISTS (SELECT 1 FROM Deliveries d WHERE d.ID = DeliveryInnerID AND NOT d.IsDeleted) THEN
         RETURN;
     END IF;
     INSERT INTO DeliveryRefunds (Delivery_ID, Date, DateStart, Barcode, TypePay, Phones, Email, Address, ClientName,
@@ -2560,7 +2503,7 @@ DECLARE
     v_id int;
 BEGIN
     SELECT r.ID, r.Delivery_ID INTO v_refund FROM DeliveryRefunds r WHERE r.ID = DeliveryRefund_ID AND NOT r.IsDeleted;
-    IF NOT FOUND OR NOT EXISTS (SELECT 1 FROM ArtChars ac WHERE ac.ID = ArtChar_ID) THEN
+    IF NOT FOUND THEN
         RETURN QUERY SELECT 0;
         RETURN;
     END IF;
@@ -2668,10 +2611,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM DocStatuses s WHERE s.ID = DocStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE DeliveryRefunds r SET DocStatus_ID = DocStatusID WHERE r.ID = DeliveryRefundID AND NOT r.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2681,10 +2620,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM PayStatuses s WHERE s.ID = PayStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE DeliveryRefunds r SET PayStatus_ID = PayStatusID WHERE r.ID = DeliveryRefundID AND NOT r.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2716,10 +2651,6 @@ RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM DocStatuses s WHERE s.ID = DocStatusID) THEN
-        RETURN QUERY SELECT 0;
-        RETURN;
-    END IF;
     UPDATE DeliveryTasks t SET DocStatus_ID = DocStatusID WHERE t.ID = DeliveryTaskID AND NOT t.IsDeleted;
     RETURN QUERY SELECT CASE WHEN FOUND THEN 1 ELSE 0 END;
 END $$;
@@ -2761,25 +2692,15 @@ BEGIN
     RETURN QUERY SELECT 1;
 END $$;
 
--- One row per device, cash register and session: a device sending the same Z-report again
--- updates it.
 CREATE OR REPLACE FUNCTION DeviceAddZReport(DeviceSN text, Date text, KKMNumber text, SessionNumber int,
     ChequeQty int, NotSentQty int, LastSentDate text, CashierName text)
 RETURNS TABLE (IsSuccess int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
-DECLARE
-    v_last timestamp := CASE WHEN COALESCE(btrim(LastSentDate), '') = '' THEN NULL
-                             ELSE to_timestamp(LastSentDate, 'YYYY-MM-DD HH24:MI')::timestamp END;
 BEGIN
-    UPDATE ZReports z SET Device_ID = del_device_id(DeviceSN), Date = Date, ChequeQty = ChequeQty,
-        NotSentQty = NotSentQty, LastSentDate = v_last, CashierName = CashierName, DateAdd = now()
-    WHERE z.DeviceSN IS NOT DISTINCT FROM DeviceSN AND z.KKMNumber IS NOT DISTINCT FROM KKMNumber
-      AND z.SessionNumber IS NOT DISTINCT FROM SessionNumber;
-    IF NOT FOUND THEN
-        INSERT INTO ZReports (Device_ID, DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty, LastSentDate, CashierName)
-        VALUES (del_device_id(DeviceSN), DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty, v_last, CashierName);
-    END IF;
+    INSERT INTO ZReports (Device_ID, DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty, LastSentDate, CashierName)
+    VALUES (del_device_id(DeviceSN), DeviceSN, Date, KKMNumber, SessionNumber, ChequeQty, NotSentQty,
+        NULLIF(btrim(LastSentDate), '')::timestamp, CashierName);
     RETURN QUERY SELECT 1;
 END $$;
 
@@ -2808,9 +2729,6 @@ CREATE OR REPLACE FUNCTION DeviceAddReportDetail(Report_ID int, Delivery_ID int,
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM Reports r WHERE r.ID = Report_ID) THEN
-        RETURN;
-    END IF;
     INSERT INTO ReportDetails (Report_ID, Delivery_ID, DeliveryRefund_ID, DeliveryTask_ID, Order_ID, OrderRefund_ID)
     VALUES (Report_ID, NULLIF(Delivery_ID, 0), NULLIF(DeliveryRefund_ID, 0), NULLIF(DeliveryTask_ID, 0),
         NULLIF(Order_ID, 0), NULLIF(OrderRefund_ID, 0));
