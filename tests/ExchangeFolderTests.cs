@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using ClosedXML.Excel;
 using Newtonsoft.Json.Linq;
 using ObleRia.Core;
@@ -38,11 +37,7 @@ namespace FenroRia.Tests
         {
             SolriFen.Properties.Settings.Default.EXTERNAL_EXCHANGE_DIR = folder;
             Settings.ReadSettings();
-            // On a thread of its own, as the program's timer runs it: Mono's ServiceHost.Open
-            // leaves an ambient transaction on the thread that started the service.
-            var check = new Thread(() => new ExternalDirLoader().checkDir());
-            check.Start();
-            check.Join();
+            new ExternalDirLoader().checkDir();
         }
 
         private void WriteXml<T>(string name, T value)

@@ -20,11 +20,6 @@ namespace FenroRia.Tests
         {
             this.service = service;
             service.AddDevice(SN, false, true);
-            // opened on a fresh thread: this one carries an ambient System.Transactions transaction
-            // under Mono's xunit host, which SqlClient would try to enlist the connection in
-            var open = new System.Threading.Thread(() => new EvdeTec());
-            open.Start();
-            open.Join();
             var evdeTec = new EvdeTec();
             evdeTec.importUsers(DataConverter.ObjectToXml(new Users(new List<User> { new User { OutID = "ORD-U", Name = "Seller", IsSeller = true } })));
             evdeTec.importShops(DataConverter.ObjectToXml(new Shops(new List<Shop> { new Shop { OutID = "ORD-S", Name = "Shop" } })));

@@ -44,7 +44,11 @@ namespace FenroRia.Tests
             {
                 File.Delete(Constants.DEVICES_FILE);
             }
-            service.Start();
+            // On a thread of its own: Mono's ServiceHost.Open leaves an ambient transaction on
+            // the thread that opens it, and SqlClient would enlist the tests' connection in it.
+            var start = new System.Threading.Thread(service.Start);
+            start.Start();
+            start.Join();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:123321")));
         }
 
