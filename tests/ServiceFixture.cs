@@ -44,7 +44,11 @@ namespace FenroRia.Tests
             {
                 File.Delete(Constants.DEVICES_FILE);
             }
-            service.Start();
+            // Mono's ServiceHost.Open leaves an ambient System.Transactions transaction on its thread,
+            // and SqlClient would enlist the tests' own database calls there: open it on a thread of its own.
+            var start = new System.Threading.Thread(service.Start);
+            start.Start();
+            start.Join();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:123321")));
         }
 
