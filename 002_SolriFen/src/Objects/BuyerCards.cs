@@ -4,11 +4,16 @@ using System.Xml.Serialization;
 namespace SolriFen.Objects
 {
     /// <summary>
-    /// Has no empty constructor.
+    /// List wrapper.
     /// </summary>
     public class BuyerCards
     {
         public List<BuyerCard> List;
+
+        public BuyerCards()
+        {
+
+        }
 
         public BuyerCards(List<BuyerCard> mBuyerCards)
         {
