@@ -10,7 +10,10 @@ namespace SolriFen.Objects
     {
         public List<BuyerCard> List;
 
-        public BuyerCards() { }
+        public BuyerCards()
+        {
+
+        }
 
         public BuyerCards(List<BuyerCard> mBuyerCards)
         {
