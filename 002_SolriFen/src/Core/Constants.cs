@@ -21,7 +21,7 @@ namespace SolriFen.Core
 
       public static string CURRENT_DIR = AppDomain.CurrentDomain.BaseDirectory;
       public static string WORK_DIR = CURRENT_DIR + "/Data";
-      public static string ERRORS_DIR = CURRENT_DIR + "Errors";
+      public static string ERRORS_DIR = CURRENT_DIR + "/Errors";
 
 
       public static string LICENSE_DIR = WORK_DIR + "/License";
