@@ -130,11 +130,6 @@ namespace FenroRia.Tests
                     new Rest { ArtChar_OutID = "CAT-AC1", Shop_OutID = "CAT-S2", Qty = 2 } })));
         }
 
-        private static int Id(string table, string outID)
-        {
-            return Convert.ToInt32(EvdeTec.ExecuteReaderDataTable("SELECT ID FROM " + table + " WHERE OutID = '" + outID + "'").Rows[0][0]);
-        }
-
         private static JToken Row(JToken rows, string key, object value)
         {
             return rows.Single(r => r[key].ToString() == value.ToString());
@@ -150,12 +145,12 @@ namespace FenroRia.Tests
             Assert.False((bool)stack["GetBarcodes"]);
 
             var arts = service.Post("GetArts", new { DeviceSN = "SN-CAT" });
-            Assert.Equal(Id("Categories", "CAT-C1").ToString(), (string)Row(arts, "ID", Id("Arts", "CAT-A1"))["CategoryID"]);
-            Assert.Equal("[ДЕМО] Сок", (string)Row(arts, "ID", Id("Arts", "CAT-A2"))["Name"]);
+            Assert.Equal(ServiceFixture.Id("Categories", "CAT-C1").ToString(), (string)Row(arts, "ID", ServiceFixture.Id("Arts", "CAT-A1"))["CategoryID"]);
+            Assert.Equal("[ДЕМО] Сок", (string)Row(arts, "ID", ServiceFixture.Id("Arts", "CAT-A2"))["Name"]);
 
             var prices = service.Post("GetPrices", new { DeviceSN = "SN-CAT" });
-            var tea = Row(prices, "ArtChar_ID", Id("ArtChars", "CAT-AC1"));
-            var juice = Row(prices, "ArtChar_ID", Id("ArtChars", "CAT-AC2"));
+            var tea = Row(prices, "ArtChar_ID", ServiceFixture.Id("ArtChars", "CAT-AC1"));
+            var juice = Row(prices, "ArtChar_ID", ServiceFixture.Id("ArtChars", "CAT-AC2"));
             Assert.Equal(new[] { 15.0, 0, 15, 1 }, new[] { (double)tea["Value"], (double)tea["Sale"], (double)juice["Value"], (double)juice["Sale"] });
 
             var users = service.Post("GetUsers", new { DeviceSN = "SN-CAT" });
@@ -176,14 +171,14 @@ namespace FenroRia.Tests
                 new Art { OutID = "CAT-A3", Name = "Кофе", Category_OutID = "CAT-C1", IsDeleted = true } }))));
             Assert.True(db.setLoadDataForDevice(new Stack { DeviceSN = "SN-CAT2", GetArts = true, GetCategories = true }));
 
-            Assert.True((bool)Row(service.Post("GetArts", new { DeviceSN = "SN-CAT2" }), "ID", Id("Arts", "CAT-A3"))["IsDeleted"]);
-            Assert.Equal(Id("Arts", "CAT-A1"), (int)Row(service.Post("GetArtChars", new { DeviceSN = "SN-CAT2" }), "ID", Id("ArtChars", "CAT-AC1"))["ArtID"]);
-            Assert.Equal(Id("Categories", "CAT-C1").ToString(), (string)Row(service.Post("GetCategories", new { DeviceSN = "SN-CAT2" }), "ID", Id("Categories", "CAT-C2"))["Parent_ID"]);
+            Assert.True((bool)Row(service.Post("GetArts", new { DeviceSN = "SN-CAT2" }), "ID", ServiceFixture.Id("Arts", "CAT-A3"))["IsDeleted"]);
+            Assert.Equal(ServiceFixture.Id("Arts", "CAT-A1"), (int)Row(service.Post("GetArtChars", new { DeviceSN = "SN-CAT2" }), "ID", ServiceFixture.Id("ArtChars", "CAT-AC1"))["ArtID"]);
+            Assert.Equal(ServiceFixture.Id("Categories", "CAT-C1").ToString(), (string)Row(service.Post("GetCategories", new { DeviceSN = "SN-CAT2" }), "ID", ServiceFixture.Id("Categories", "CAT-C2"))["Parent_ID"]);
             Assert.Empty(service.Post("GetShops", new { DeviceSN = "SN-CAT2" }));
 
             Assert.True(db.setClearDataForDevice(new Stack { DeviceSN = "SN-CAT2", ClearArts = true }));
             Assert.True((bool)service.Post("GetStackData", new { DeviceSN = "SN-CAT2" })["ClearArts"]);
-            Assert.DoesNotContain(service.Post("GetArts", new { DeviceSN = "SN-CAT2" }), a => (int)a["ID"] == Id("Arts", "CAT-A3"));
+            Assert.DoesNotContain(service.Post("GetArts", new { DeviceSN = "SN-CAT2" }), a => (int)a["ID"] == ServiceFixture.Id("Arts", "CAT-A3"));
         }
 
         [Fact]
@@ -197,7 +192,7 @@ namespace FenroRia.Tests
 
             var pictures = service.Post("GetArtImages", new { });
             var tea = Row(pictures, "Name", "tea.jpg");
-            Assert.Equal(Id("ArtChars", "CAT-AC1"), (int)tea["ArtChar_ID"]);
+            Assert.Equal(ServiceFixture.Id("ArtChars", "CAT-AC1"), (int)tea["ArtChar_ID"]);
             Assert.Equal("AQID", (string)tea["ImageBase64"]);
             Assert.DoesNotContain(pictures, p => (string)p["Name"] == "none.png");
         }
@@ -205,12 +200,12 @@ namespace FenroRia.Tests
         [Fact]
         public void LookUps_AnswerImportedRestsAndBuyerCards()
         {
-            int artChar = Id("ArtChars", "CAT-AC1");
+            int artChar = ServiceFixture.Id("ArtChars", "CAT-AC1");
             Assert.Equal(9.5, (double)service.Post("GetAviableCharCount", new { DeviceSN = "SN-CAT", ArtChar_ID = artChar, User_ID = 0 }));
-            Assert.Equal(7.5, (double)service.Post("GetAviableCharCountOnShop", new { DeviceSN = "SN-CAT", ArtChar_ID = artChar, Shop_ID = Id("Shops", "CAT-S1"), User_ID = 0 }));
+            Assert.Equal(7.5, (double)service.Post("GetAviableCharCountOnShop", new { DeviceSN = "SN-CAT", ArtChar_ID = artChar, Shop_ID = ServiceFixture.Id("Shops", "CAT-S1"), User_ID = 0 }));
 
             var card = service.Post("GetBuyerCardByBarcode", new { DeviceSN = "SN-CAT", Barcode = "2000000000015" });
-            Assert.Equal(Id("BuyerCards", "CAT-B1"), (int)card["ID"]);
+            Assert.Equal(ServiceFixture.Id("BuyerCards", "CAT-B1"), (int)card["ID"]);
             Assert.Equal(5, (double)card["PercentSale"]);
             Assert.Equal(JTokenType.Null, service.Post("GetBuyerCardByBarcode", new { DeviceSN = "SN-CAT", Barcode = "0000" }).Type);
         }

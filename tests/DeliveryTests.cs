@@ -50,7 +50,7 @@ namespace FenroRia.Tests
                 new DeliveryDetail { Delivery_OutID = outId, ArtChar_OutID = art + "-2", Qty = 1, Price = 50 } }))));
             Assert.True(evdeTec.importDeliveryPayments(DataConverter.ObjectToXml(new DeliveryPayments(new List<DeliveryPayment> {
                 new DeliveryPayment { Delivery_OutID = outId, Value = 250, TypePay = 1, IsPrepayed = true } }))));
-            return (Id("SELECT ID FROM Deliveries WHERE OutID = '" + outId + "'"), Id("SELECT ID FROM Users WHERE OutID = '" + user + "'"));
+            return (ServiceFixture.Id("Deliveries", outId), ServiceFixture.Id("Users", user));
         }
 
         [Fact]

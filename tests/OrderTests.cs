@@ -24,10 +24,10 @@ namespace FenroRia.Tests
             evdeTec.importUsers(DataConverter.ObjectToXml(new Users(new List<User> { new User { OutID = "ORD-U", Name = "Seller", IsSeller = true } })));
             evdeTec.importShops(DataConverter.ObjectToXml(new Shops(new List<Shop> { new Shop { OutID = "ORD-S", Name = "Shop" } })));
             evdeTec.importArtChars(DataConverter.ObjectToXml(new ArtChars(new List<ArtChar> { new ArtChar { OutID = "ORD-A1", Name = "A1" }, new ArtChar { OutID = "ORD-A2", Name = "A2" } })));
-            user = Convert.ToInt32(Rows("SELECT ID FROM Users WHERE OutID = 'ORD-U'")[0][0]);
-            shop = Convert.ToInt32(Rows("SELECT ID FROM Shops WHERE OutID = 'ORD-S'")[0][0]);
-            art1 = Convert.ToInt32(Rows("SELECT ID FROM ArtChars WHERE OutID = 'ORD-A1'")[0][0]);
-            art2 = Convert.ToInt32(Rows("SELECT ID FROM ArtChars WHERE OutID = 'ORD-A2'")[0][0]);
+            user = ServiceFixture.Id("Users", "ORD-U");
+            shop = ServiceFixture.Id("Shops", "ORD-S");
+            art1 = ServiceFixture.Id("ArtChars", "ORD-A1");
+            art2 = ServiceFixture.Id("ArtChars", "ORD-A2");
         }
 
         private static DataRowCollection Rows(string sql)

@@ -76,6 +76,14 @@ namespace FenroRia.Tests
         }
 
         /// <summary>
+        /// The inner ID of an imported row, found by its OutID.
+        /// </summary>
+        public static int Id(string table, string outID)
+        {
+            return Convert.ToInt32(EvdeTec.ExecuteReaderDataTable("SELECT ID FROM " + table + " WHERE OutID = '" + outID + "'").Rows[0][0]);
+        }
+
+        /// <summary>
         /// POSTs a JSON body to an operation of the service and parses the answer.
         /// </summary>
         public JToken Post(string operation, object body)
