@@ -70,9 +70,6 @@ namespace SolriFen.Properties
         public string EXTERNAL_EXCHANGE_DIR { get { return (string)this["EXTERNAL_EXCHANGE_DIR"]; } set { this["EXTERNAL_EXCHANGE_DIR"] = value; } }
 
         [UserScopedSetting, DefaultSettingValue("0")]
-        public int KEY_CHECK_EXCHANGE_DIR_DELAY { get { return (int)this["KEY_CHECK_EXCHANGE_DIR_DELAY"]; } set { this["KEY_CHECK_EXCHANGE_DIR_DELAY"] = value; } }
-
-        [UserScopedSetting, DefaultSettingValue("0")]
         public int KEY_CURRENT_SHOP_SERVER_ID { get { return (int)this["KEY_CURRENT_SHOP_SERVER_ID"]; } set { this["KEY_CURRENT_SHOP_SERVER_ID"] = value; } }
 
         [UserScopedSetting, DefaultSettingValue("")]
@@ -109,9 +106,6 @@ namespace SolriFen.Properties
         public int KEY_DELIVERY_PAY_STATUS_WITHOUT_PAY_SERVER_ID { get { return (int)this["KEY_DELIVERY_PAY_STATUS_WITHOUT_PAY_SERVER_ID"]; } set { this["KEY_DELIVERY_PAY_STATUS_WITHOUT_PAY_SERVER_ID"] = value; } }
 
         [UserScopedSetting, DefaultSettingValue("")]
-        public string KEY_EXTERNAL_EXCHANGE_DIR { get { return (string)this["KEY_EXTERNAL_EXCHANGE_DIR"]; } set { this["KEY_EXTERNAL_EXCHANGE_DIR"] = value; } }
-
-        [UserScopedSetting, DefaultSettingValue("")]
         public string KEY_FOLDER_IMAGES { get { return (string)this["KEY_FOLDER_IMAGES"]; } set { this["KEY_FOLDER_IMAGES"] = value; } }
 
         [UserScopedSetting, DefaultSettingValue("0")]
@@ -135,9 +129,6 @@ namespace SolriFen.Properties
         [UserScopedSetting, DefaultSettingValue("0")]
         public int KEY_SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID { get { return (int)this["KEY_SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID"]; } set { this["KEY_SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID"] = value; } }
 
-        [UserScopedSetting, DefaultSettingValue("False")]
-        public bool KEY_SERVICE_PUBLISH_ON_OPEN { get { return (bool)this["KEY_SERVICE_PUBLISH_ON_OPEN"]; } set { this["KEY_SERVICE_PUBLISH_ON_OPEN"] = value; } }
-
         [UserScopedSetting, DefaultSettingValue("0")]
         public int KEY_TYPE_CREATE_ORDER_WITH_FISCAL_TAGS { get { return (int)this["KEY_TYPE_CREATE_ORDER_WITH_FISCAL_TAGS"]; } set { this["KEY_TYPE_CREATE_ORDER_WITH_FISCAL_TAGS"] = value; } }
 
@@ -149,9 +140,6 @@ namespace SolriFen.Properties
 
         [UserScopedSetting, DefaultSettingValue("")]
         public string KEY_USER_ADMIN_PASS { get { return (string)this["KEY_USER_ADMIN_PASS"]; } set { this["KEY_USER_ADMIN_PASS"] = value; } }
-
-        [UserScopedSetting, DefaultSettingValue("False")]
-        public bool KEY_USE_EXTERNAL_EXCHANGE { get { return (bool)this["KEY_USE_EXTERNAL_EXCHANGE"]; } set { this["KEY_USE_EXTERNAL_EXCHANGE"] = value; } }
 
         [UserScopedSetting, DefaultSettingValue("")]
         public string KEY_WEBSERVICE_ADDRESS { get { return (string)this["KEY_WEBSERVICE_ADDRESS"]; } set { this["KEY_WEBSERVICE_ADDRESS"] = value; } }
