@@ -7,6 +7,7 @@ using ObleRia.Core;
 using SolriFen.Core;
 using SolriFen.Objects;
 using Xunit;
+using static FenroRia.Tests.ServiceFixture;
 
 namespace FenroRia.Tests
 {
@@ -27,9 +28,9 @@ namespace FenroRia.Tests
             service.Post("IsServerAvailable", new { DeviceSN = SN });
         }
 
-        private static int Id(string sql)
+        private static int Id(string sql, params object[] values)
         {
-            return Convert.ToInt32(EvdeTec.ExecuteReaderDataTable(sql).Rows[0][0]);
+            return Convert.ToInt32(Rows(sql, values)[0][0]);
         }
 
         /// <summary>
@@ -86,7 +87,7 @@ namespace FenroRia.Tests
             Assert.Equal(new[] { 250.0, 40.5 }, service.Post("GetDeliveryPayments", new { DeviceSN = SN, Delivery_ID = delivery }).Select(p => (double)p["Value"]));
             Assert.True((bool)service.Post("UpdateDeliveryChequeData", new { DeviceSN = SN, Delivery_ID = delivery, KKMNumber = "K1", KKMSessionNumber = 3, ChequeNumber = "7", ChequeDatePrint = "2024-01-02 10:00", FiscalNumber = "F", FiscalReason = "" }));
             Assert.True((bool)service.Post("FinishDelivery", new { DeviceSN = SN, Delivery_ID = delivery, DateFinish = "2024-01-02 10:05" }));
-            var stored = EvdeTec.ExecuteReaderDataTable("SELECT Comment, ChequeNumber, IsFinished FROM Deliveries WHERE ID = " + delivery).Rows[0];
+            var stored = Rows("SELECT Comment, ChequeNumber, IsFinished FROM Deliveries WHERE ID = @p0", delivery)[0];
             Assert.Equal(new object[] { "call first", "7", true }, stored.ItemArray);
 
             service.Post("RemoveDeliveriesFromStack", new { DeviceSN = SN });
@@ -106,7 +107,7 @@ namespace FenroRia.Tests
             service.Post("RemoveDeliveriesFromStack", new { DeviceSN = SN });
             Assert.Empty(service.Post("GetDeviceDeliveryDocs", docs)["Deliveries"]);
 
-            int line = Id("SELECT ID FROM DeliveryDetails WHERE Delivery_ID = " + delivery + " ORDER BY ID LIMIT 1");
+            int line = Id("SELECT ID FROM DeliveryDetails WHERE Delivery_ID = @p0 ORDER BY ID LIMIT 1", delivery);
             Assert.False((bool)service.Post("RecancelDeliveryDetail", new { DeviceSN = SN, DeliveryDetail_ID = line }));
             Assert.Equal(0, (int)service.Post("CancelDeliveryDetail", new { DeviceSN = SN, DeliveryDetail_ID = 999999, QtyCanceled = 1.0 }));
             Assert.False((bool)service.Post("TakeDelivery", new { DeviceSN = SN, User_ID = user, Delivery_ID = 999999 }));
@@ -118,7 +119,7 @@ namespace FenroRia.Tests
         public void DeliveryRefund_CreatedOnADeliveryGetsLinesAndPaymentsAndIsFinishedAndDeleted()
         {
             var (delivery, user) = ImportDelivery("D2");
-            int artChar = Id("SELECT ArtChar_ID FROM DeliveryDetails WHERE Delivery_ID = " + delivery + " ORDER BY ID LIMIT 1");
+            int artChar = Id("SELECT ArtChar_ID FROM DeliveryDetails WHERE Delivery_ID = @p0 ORDER BY ID LIMIT 1", delivery);
             var refund = service.Post("CreateDeliveryRefund", new { DeviceSN = SN, Delivery_ID = delivery, User_ID = user, Date = "2024-01-03 09:00", FiscalTags = "" });
             int id = (int)refund["ID"];
             Assert.Equal(delivery, (int)refund["Delivery_ServerID"]);
@@ -149,7 +150,7 @@ namespace FenroRia.Tests
         {
             var (_, user) = ImportDelivery("D3");
             var (_, other) = ImportDelivery("D4");
-            EvdeTec.ExecuteNonQuery("INSERT INTO DeliveryTasks (Number, Description, DeviceSN, User_ID) VALUES ('T1', 'Pick up the keys', '" + SN + "', " + user + ")");
+            Rows("INSERT INTO DeliveryTasks (Number, Description, DeviceSN, User_ID) VALUES ('T1', 'Pick up the keys', @p0, @p1)", SN, user);
             var task = service.Post("GetDeviceDeliveryTasks", new { DeviceSN = SN, User_ID = user })["DeliveryTask"].Single();
             int id = (int)task["ID"];
             Assert.Equal("Pick up the keys", (string)task["Description"]);
@@ -162,7 +163,7 @@ namespace FenroRia.Tests
             Assert.Equal(other, (int)service.Post("GetDeviceDeliveryTasks", new { DeviceSN = SN, User_ID = other })["DeliveryTask"].Single()["User"]["ID"]);
             Assert.True((bool)service.Post("FinishDeliveryTask", new { DeviceSN = SN, DeliveryTask_ID = id, DateFinish = "2024-01-04 12:00" }));
             Assert.False((bool)service.Post("FinishDeliveryTask", new { DeviceSN = SN, DeliveryTask_ID = id + 1000, DateFinish = "" }));
-            var stored = EvdeTec.ExecuteReaderDataTable("SELECT Comment, IsCanceled, CancelReason, User_ID, DateFinish FROM DeliveryTasks WHERE ID = " + id).Rows[0];
+            var stored = Rows("SELECT Comment, IsCanceled, CancelReason, User_ID, DateFinish FROM DeliveryTasks WHERE ID = @p0", id)[0];
             Assert.Equal(new object[] { "done soon", true, "closed", other, "2024-01-04 12:00" }, stored.ItemArray);
 
             service.Post("RemoveDeliveryTasksFromStack", new { DeviceSN = SN });
@@ -208,10 +209,10 @@ namespace FenroRia.Tests
 
             var details = new { ReportDeliveryIDs = "3,,5", ReportDeliveryRefundIDs = "", ReportDeliveryTaskIDs = "6", ReportOrderIDs = "", ReportOrderRefundIDs = "" };
             Assert.True((bool)service.Post("SendReport", new { DeviceSN = SN, Report = new { DeliverySumOfCash = 1234.5, SumOfPrepayments = 10.0, User_ID = "5" }, ReportDetails = details }));
-            int report = Id("SELECT max(ID) FROM Reports WHERE DeviceSN = '" + SN + "'");
-            Assert.Equal("1234.500:10.000", EvdeTec.ExecuteReaderDataTable("SELECT DeliverySumOfCash || ':' || SumOfPrepayment FROM Reports WHERE ID = " + report).Rows[0][0]);
-            Assert.Equal(new object[] { "3:", "5:", ":6" }, EvdeTec.ExecuteReaderDataTable(
-                "SELECT coalesce(Delivery_ID::text, '') || ':' || coalesce(DeliveryTask_ID::text, '') FROM ReportDetails WHERE Report_ID = " + report + " ORDER BY ID").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+            int report = Id("SELECT max(ID) FROM Reports WHERE DeviceSN = @p0", SN);
+            Assert.Equal("1234.500:10.000", Rows("SELECT DeliverySumOfCash || ':' || SumOfPrepayment FROM Reports WHERE ID = @p0", report)[0][0]);
+            Assert.Equal(new object[] { "3:", "5:", ":6" }, Rows(
+                "SELECT coalesce(Delivery_ID::text, '') || ':' || coalesce(DeliveryTask_ID::text, '') FROM ReportDetails WHERE Report_ID = @p0 ORDER BY ID", report).Cast<System.Data.DataRow>().Select(r => r[0]));
             Devices.readDevicesFromFile();
             Assert.True(Devices.getDeviceBySN(SN).isReportWasSended());
         }

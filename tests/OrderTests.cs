@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using Newtonsoft.Json.Linq;
 using ObleRia.Core;
 using SolriFen.Core;
 using SolriFen.Objects;
 using Xunit;
+using static FenroRia.Tests.ServiceFixture;
 
 namespace FenroRia.Tests
 {
@@ -28,11 +28,6 @@ namespace FenroRia.Tests
             shop = ServiceFixture.Id("Shops", "ORD-S");
             art1 = ServiceFixture.Id("ArtChars", "ORD-A1");
             art2 = ServiceFixture.Id("ArtChars", "ORD-A2");
-        }
-
-        private static DataRowCollection Rows(string sql)
-        {
-            return EvdeTec.ExecuteReaderDataTable(sql).Rows;
         }
 
         private JToken Post(string operation, object body)
@@ -69,12 +64,12 @@ namespace FenroRia.Tests
             Assert.True((bool)Post("UpdateOrderChequeData", new { DeviceSN = SN, Order_ID = order, KKMNumber = "K1", KKMSessionNumber = 5, ChequeNumber = 17, ChequeDatePrint = "2024-05-06 10:19:00", FiscalNumber = "F1", FiscalReason = "" }));
             Assert.True((bool)Post("FinishOrder", new { DeviceSN = SN, Order_ID = order, DateFinish = "2024-05-06 10:20:00" }));
 
-            var stored = Rows("SELECT State, to_char(DateFinish, 'YYYY-MM-DD HH24:MI:SS'), Email, Phone, TypePay, ClientNotificationType, ChequeNumber, KKMSessionNumber, User_ID, Shop_ID, Address FROM Orders WHERE ID = " + order)[0];
+            var stored = Rows("SELECT State, to_char(DateFinish, 'YYYY-MM-DD HH24:MI:SS'), Email, Phone, TypePay, ClientNotificationType, ChequeNumber, KKMSessionNumber, User_ID, Shop_ID, Address FROM Orders WHERE ID = @p0", order)[0];
             Assert.Equal(new object[] { "Завершен", "2024-05-06 10:20:00", "a@b.ru", "+7900", 2, 1, "17", 5, user, shop, "Street 1" }, stored.ItemArray);
-            var lines = Rows("SELECT ArtChar_ID, Qty, Price FROM OrderDetails WHERE Order_ID = " + order + " ORDER BY ID");
+            var lines = Rows("SELECT ArtChar_ID, Qty, Price FROM OrderDetails WHERE Order_ID = @p0 ORDER BY ID", order);
             Assert.Equal(new object[] { art1, 2.0, 10.5 }, lines[0].ItemArray);
             Assert.Equal(new object[] { art2, 4.0, 2.5 }, lines[1].ItemArray);
-            var payment = Rows("SELECT Value, TypePay, CardHolder, CardTransactionID FROM OrderPayments WHERE Order_ID = " + order)[0];
+            var payment = Rows("SELECT Value, TypePay, CardHolder, CardTransactionID FROM OrderPayments WHERE Order_ID = @p0", order)[0];
             Assert.Equal(new object[] { 31.0, 2, "IVANOV", "T1" }, payment.ItemArray);
         }
 
@@ -85,17 +80,17 @@ namespace FenroRia.Tests
             int line1 = AddLine(order, art1, 1, 5);
             int line2 = AddLine(order, art2, 1, 5);
             int complex = (int)Post("AddOrderComplexDetail", new { DeviceSN = SN, complexArtChar = new { OrderDetail_ID = line1, Qty = 2, ComplexArtChar = new { ID = 77 } } });
-            Assert.Equal(77, Convert.ToInt32(Rows("SELECT ComplexArtChar_ID FROM OrderComplexDetails WHERE ID = " + complex)[0][0]));
+            Assert.Equal(77, Convert.ToInt32(Rows("SELECT ComplexArtChar_ID FROM OrderComplexDetails WHERE ID = @p0", complex)[0][0]));
             Assert.True((bool)Post("DeleteOrderComplexDetail", new { DeviceSN = SN, orderComplexDetail_ID = complex }));
-            Assert.Empty(Rows("SELECT 1 FROM OrderComplexDetails WHERE ID = " + complex));
+            Assert.Empty(Rows("SELECT 1 FROM OrderComplexDetails WHERE ID = @p0", complex));
 
             Assert.True((bool)Post("DeleteOrderDetail", new { DeviceSN = SN, orderDetail_ID = line1 }));
-            Assert.Equal(line2, Convert.ToInt32(Rows("SELECT ID FROM OrderDetails WHERE Order_ID = " + order)[0][0]));
-            Assert.Single(Rows("SELECT 1 FROM OrderDetails WHERE Order_ID = " + order));
+            Assert.Equal(line2, Convert.ToInt32(Rows("SELECT ID FROM OrderDetails WHERE Order_ID = @p0", order)[0][0]));
+            Assert.Single(Rows("SELECT 1 FROM OrderDetails WHERE Order_ID = @p0", order));
 
             Assert.True((bool)Post("DeleteOrder", new { DeviceSN = SN, Order_ID = order }));
-            Assert.Empty(Rows("SELECT 1 FROM Orders WHERE ID = " + order));
-            Assert.Empty(Rows("SELECT 1 FROM OrderDetails WHERE Order_ID = " + order));
+            Assert.Empty(Rows("SELECT 1 FROM Orders WHERE ID = @p0", order));
+            Assert.Empty(Rows("SELECT 1 FROM OrderDetails WHERE Order_ID = @p0", order));
         }
 
         [Fact]
@@ -115,15 +110,15 @@ namespace FenroRia.Tests
             Assert.True((bool)Post("AddOrderRefundPayment", new { DeviceSN = SN, OrderRefund_ID = id, OrderRefundPayment = new { Value = 14.5, TypePay = 1 } }));
             Assert.True((bool)Post("FinishOrderRefund", new { DeviceSN = SN, OrderRefund_ID = id, Date = "2024-05-07 09:05:00" }));
 
-            var lines = Rows("SELECT OrderDetail_ID, IsFixedSum FROM OrderRefundDetails WHERE OrderRefund_ID = " + id + " ORDER BY ID");
+            var lines = Rows("SELECT OrderDetail_ID, IsFixedSum FROM OrderRefundDetails WHERE OrderRefund_ID = @p0 ORDER BY ID", id);
             Assert.Equal(new object[] { line1, false }, lines[0].ItemArray);
             Assert.Equal(new object[] { -1, true }, lines[1].ItemArray);
-            Assert.Equal(14.5, Rows("SELECT Value FROM OrderRefundPayments WHERE OrderRefund_ID = " + id)[0][0]);
-            Assert.Equal(new object[] { "Завершен", "2024-05-07 09:05:00" }, Rows("SELECT State, to_char(DateFinish, 'YYYY-MM-DD HH24:MI:SS') FROM OrderRefunds WHERE ID = " + id)[0].ItemArray);
+            Assert.Equal(14.5, Rows("SELECT Value FROM OrderRefundPayments WHERE OrderRefund_ID = @p0", id)[0][0]);
+            Assert.Equal(new object[] { "Завершен", "2024-05-07 09:05:00" }, Rows("SELECT State, to_char(DateFinish, 'YYYY-MM-DD HH24:MI:SS') FROM OrderRefunds WHERE ID = @p0", id)[0].ItemArray);
 
             Assert.True((bool)Post("DeleteOrderRefund", new { DeviceSN = SN, OrderRefund_ID = id }));
-            Assert.Empty(Rows("SELECT 1 FROM OrderRefundDetails WHERE OrderRefund_ID = " + id));
-            Assert.Empty(Rows("SELECT 1 FROM OrderRefunds WHERE ID = " + id));
+            Assert.Empty(Rows("SELECT 1 FROM OrderRefundDetails WHERE OrderRefund_ID = @p0", id));
+            Assert.Empty(Rows("SELECT 1 FROM OrderRefunds WHERE ID = @p0", id));
         }
 
         [Fact]

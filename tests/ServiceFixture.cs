@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -80,7 +82,27 @@ namespace FenroRia.Tests
         /// </summary>
         public static int Id(string table, string outID)
         {
-            return Convert.ToInt32(EvdeTec.ExecuteReaderDataTable("SELECT ID FROM " + table + " WHERE OutID = '" + outID + "'").Rows[0][0]);
+            return Convert.ToInt32(Rows("SELECT ID FROM " + table + " WHERE OutID = @p0", outID)[0][0]);
+        }
+
+        /// <summary>
+        /// Runs a test's query on the program's connection, its values given as @p0, @p1, ...
+        /// </summary>
+        public static DataRowCollection Rows(string sql, params object[] values)
+        {
+            using (var command = new SqlCommand(sql, DataBase.GetConnection()))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                }
+                var table = new DataTable();
+                using (var reader = command.ExecuteReader())
+                {
+                    table.Load(reader);
+                }
+                return table.Rows;
+            }
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ fi
 for i in $(seq 1 30); do pg_isready -q && break; sleep 1; done
 ME="$(id -un)"
 if [ -z "$PG_CONNECTION" ] && [ "$ME" != postgres ] && \
-   [ "$(as_postgres psql -tAc "SELECT 1 FROM pg_roles WHERE rolname = '$ME'")" != 1 ]; then
+   [ "$(echo "SELECT 1 FROM pg_roles WHERE rolname = :'me'" | as_postgres psql -tA -v me="$ME")" != 1 ]; then
     as_postgres createuser --superuser "$ME"
 fi
 
