@@ -1645,13 +1645,6 @@ LANGUAGE sql IMMUTABLE AS $$
     SELECT CASE WHEN btrim(p) ~ '^-?[0-9]{1,9}$' THEN NULLIF(btrim(p)::int, 0) END
 $$;
 
--- Strips the XML declaration (XmlSerializer writes encoding="utf-16" into a text that is not
--- UTF-16 any more) and parses the document.
-CREATE OR REPLACE FUNCTION del_xml(p text) RETURNS xml
-LANGUAGE sql IMMUTABLE AS $$
-    SELECT XMLPARSE(DOCUMENT regexp_replace(p, '^\s*(\ufeff)?\s*<\?xml[^>]*\?>', ''))
-$$;
-
 -- Documents inserted with a device (by SN or id) are queued for it and their user.
 CREATE OR REPLACE FUNCTION del_doc_insert() RETURNS trigger
 LANGUAGE plpgsql AS $$
@@ -1787,7 +1780,7 @@ DECLARE
     v_old_user int;
 BEGIN
     FOR r IN
-        SELECT x.* FROM XMLTABLE('/Deliveries/List/Delivery' PASSING del_xml(ImportDeliveries.xml) COLUMNS
+        SELECT x.* FROM XMLTABLE('/Deliveries/List/Delivery' PASSING CatalogueXml(ImportDeliveries.xml) COLUMNS
             OutID text PATH 'OutID', Date text PATH 'Date', DateStart text PATH 'DateStart',
             DateFrom text PATH 'DateFrom', DateTo text PATH 'DateTo', Number text PATH 'Number',
             Barcode text PATH 'Barcode', TypePay int PATH 'TypePay', Comment text PATH 'Comment',
@@ -1843,7 +1836,7 @@ DECLARE
     v_id int;
 BEGIN
     FOR r IN
-        SELECT x.* FROM XMLTABLE('/DeliveryDetails/List/DeliveryDetail' PASSING del_xml(ImportDeliveryDetails.xml) COLUMNS
+        SELECT x.* FROM XMLTABLE('/DeliveryDetails/List/DeliveryDetail' PASSING CatalogueXml(ImportDeliveryDetails.xml) COLUMNS
             Qty numeric PATH 'Qty', Price numeric PATH 'Price', SumOfSale numeric PATH 'SumOfSale',
             PercentOfSale numeric PATH 'PercentOfSale', NDS int PATH 'NDS', ArtChar_OutID text PATH 'ArtChar_OutID',
             Delivery_OutID text PATH 'Delivery_OutID', FiscalTags text PATH 'FiscalTags',
@@ -1890,7 +1883,7 @@ DECLARE
     v_id int;
 BEGIN
     FOR r IN
-        SELECT x.* FROM XMLTABLE('/DeliveryPayments/List/DeliveryPayment' PASSING del_xml(ImportDeliveryPayments.xml) COLUMNS
+        SELECT x.* FROM XMLTABLE('/DeliveryPayments/List/DeliveryPayment' PASSING CatalogueXml(ImportDeliveryPayments.xml) COLUMNS
             Value numeric PATH 'Value', TypePay int PATH 'TypePay', Delivery_OutID text PATH 'Delivery_OutID',
             CardValue text PATH 'CardValue', CardHolder text PATH 'CardHolder',
             CardTransactionID text PATH 'CardTransactionID', IsPrepayed boolean PATH 'IsPrepayed',
