@@ -7,6 +7,7 @@ using ObleRia.Core;
 using SolriFen.Core;
 using SolriFen.Objects;
 using Xunit;
+using static FenroRia.Tests.ServiceFixture;
 
 namespace FenroRia.Tests
 {
@@ -20,11 +21,6 @@ namespace FenroRia.Tests
             this.service = service;
         }
 
-        private static object Column(string sql)
-        {
-            return EvdeTec.ExecuteReaderDataTable(sql).Rows[0][0];
-        }
-
         [Fact]
         public void IsServerAvailable_RegistersTheDeviceAndItsSyncTime()
         {
@@ -35,7 +31,7 @@ namespace FenroRia.Tests
             Assert.Contains(new EvdeTec().GetDevices(), d => d.mSN == "SN-REG");
 
             Assert.True((bool)service.Post("UpdateDeviceTimeLastSync", new { DeviceSN = "SN-REG", TimeLastSync = "2024-05-06 07:08:09" }));
-            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), Convert.ToDateTime(Column("SELECT TimeLastSync FROM Devices WHERE SN = 'SN-REG'")));
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), Convert.ToDateTime(Rows("SELECT TimeLastSync FROM Devices WHERE SN = @p0", "SN-REG")[0][0]));
         }
 
         [Fact]
@@ -44,7 +40,7 @@ namespace FenroRia.Tests
             var db = new EvdeTec();
             Assert.True(db.AddDevice("SN-TAB", "Касса 1"));
             Assert.True(db.UpdateDevice("SN-TAB", "Касса 2"));
-            Assert.Equal("Касса 2", Column("SELECT Name FROM Devices WHERE SN = 'SN-TAB'"));
+            Assert.Equal("Касса 2", Rows("SELECT Name FROM Devices WHERE SN = @p0", "SN-TAB")[0][0]);
 
             Assert.True(db.DeleteDevice("SN-TAB"));
             Assert.DoesNotContain(db.GetDevices(), d => d.mSN == "SN-TAB");

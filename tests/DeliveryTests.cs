@@ -200,12 +200,12 @@ namespace FenroRia.Tests
             Assert.True((bool)service.Post("AddGPSStacks", points));
             Assert.True((bool)service.Post("AddGPSDeliveryStack", points));
             Assert.True((bool)service.Post("AddGPSSellerStack", points));
-            Assert.Equal(new object[] { "0:2:0:0", "1:2:9:0", "2:2:0:4" }, EvdeTec.ExecuteReaderDataTable(
-                "SELECT Kind || ':' || count(*) || ':' || coalesce(max(Delivery_ID), 0) || ':' || coalesce(max(Order_ID), 0) FROM GPSStacks WHERE User_ID = 5 GROUP BY Kind ORDER BY Kind").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+            Assert.Equal(new object[] { "0:2:0:0", "1:2:9:0", "2:2:0:4" }, Rows(
+                "SELECT Kind || ':' || count(*) || ':' || coalesce(max(Delivery_ID), 0) || ':' || coalesce(max(Order_ID), 0) FROM GPSStacks WHERE User_ID = @p0 GROUP BY Kind ORDER BY Kind", 5).Cast<System.Data.DataRow>().Select(r => r[0]));
 
             var z = new { Date = "2024-01-05", KKMNumber = "KKM-1", SessionNumber = 12, ChequeQty = 30, NotSentQty = 1, LastSentDate = "501202410" + "05", CashierName = "Ivanov" };
             Assert.True((bool)service.Post("AddZReports", new { DeviceSN = SN, ZReports = new { ZReportItems = new[] { z } } }));
-            Assert.Equal(new object[] { 30, "2024-01-05 10:05:00" }, EvdeTec.ExecuteReaderDataTable("SELECT ChequeQty, LastSentDate::text FROM ZReports WHERE KKMNumber = 'KKM-1'").Rows[0].ItemArray);
+            Assert.Equal(new object[] { 30, "2024-01-05 10:05:00" }, Rows("SELECT ChequeQty, LastSentDate::text FROM ZReports WHERE KKMNumber = @p0", "KKM-1")[0].ItemArray);
 
             var details = new { ReportDeliveryIDs = "3,,5", ReportDeliveryRefundIDs = "", ReportDeliveryTaskIDs = "6", ReportOrderIDs = "", ReportOrderRefundIDs = "" };
             Assert.True((bool)service.Post("SendReport", new { DeviceSN = SN, Report = new { DeliverySumOfCash = 1234.5, SumOfPrepayments = 10.0, User_ID = "5" }, ReportDetails = details }));
