@@ -85,6 +85,8 @@ namespace FenroRia.Tests
             Assert.Equal(2.0, (double)details.Single(d => (int)d["ID"] == line)["Qty"]);
             Assert.True((bool)service.Post("AddDeliveryPayment", new { DeviceSN = SN, Delivery_ID = delivery, DeliveryPayment = new { Value = 40.5, TypePay = 2 } }));
             Assert.Equal(new[] { 250.0, 40.5 }, service.Post("GetDeliveryPayments", new { DeviceSN = SN, Delivery_ID = delivery }).Select(p => (double)p["Value"]));
+            WithDecimalComma(() => Assert.True((bool)service.Post("AddDeliveryPrepayment", new { DeviceSN = SN, User_ID = user, Value = 12.5 })));
+            Assert.Equal(12.5, Convert.ToDouble(Rows("SELECT SumPrepayment FROM DeliveryPrepayments WHERE User_ID = @p0", user)[0][0]));
             Assert.True((bool)service.Post("UpdateDeliveryChequeData", new { DeviceSN = SN, Delivery_ID = delivery, KKMNumber = "K1", KKMSessionNumber = 3, ChequeNumber = "7", ChequeDatePrint = "2024-01-02 10:00", FiscalNumber = "F", FiscalReason = "" }));
             Assert.True((bool)service.Post("FinishDelivery", new { DeviceSN = SN, Delivery_ID = delivery, DateFinish = "2024-01-02 10:05" }));
             var stored = Rows("SELECT Comment, ChequeNumber, IsFinished FROM Deliveries WHERE ID = @p0", delivery)[0];
@@ -132,6 +134,7 @@ namespace FenroRia.Tests
             Assert.True((bool)service.Post("AddDeliveryRefundPayment", new { DeviceSN = SN, DeliveryRefund_ID = id, DeliveryRefundPayment = new { Value = 100.0, TypePay = 1 } }));
             Assert.True((bool)service.Post("TakeDeliveryRefund", new { DeviceSN = SN, User_ID = user, DeliveryRefund_ID = id }));
             Assert.True((bool)service.Post("FinishDeliveryRefund", new { DeviceSN = SN, DeliveryRefund_ID = id, DateFinish = "2024-01-03 09:30" }));
+            Rows("UPDATE DeliveryRefundDetails SET IsUpdated = true WHERE ID = @p0", kept);
 
             var doc = service.Post("GetDeviceDeliveryRefundDocs", new { DeviceSN = SN, User_ID = user })["DeliveryRefunds"].Single(r => (int)r["ID"] == id);
             var detail = doc["DeliveryRefundDetails"].Single();

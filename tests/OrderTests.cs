@@ -52,10 +52,14 @@ namespace FenroRia.Tests
         public void Order_IsMadeOutPaidAndFinished()
         {
             int order = CreateOrder();
-            int line1 = AddLine(order, art1, 2, 10.5);
-            int line2 = AddLine(order, art2, 1, 3);
+            int line1 = 0, line2 = 0;
+            WithDecimalComma(() =>
+            {
+                line1 = AddLine(order, art1, 2, 10.5);
+                line2 = AddLine(order, art2, 1, 3);
+                Assert.True((bool)Post("UpdateOrderDetail", new { DeviceSN = SN, OrderDetail_ID = line2, Qty = 4, Price = 2.5 }));
+            });
             Assert.True(line1 > 0 && line2 > line1);
-            Assert.True((bool)Post("UpdateOrderDetail", new { DeviceSN = SN, OrderDetail_ID = line2, Qty = 4, Price = 2.5 }));
             Assert.True((bool)Post("AddOrderPayment", new { DeviceSN = SN, Order_ID = order, OrderPayments = new { Value = 31, TypePay = 2, CardValue = "4276", CardHolder = "IVANOV", CardTransactionID = "T1" } }));
             Assert.True((bool)Post("UpdateOrderEmail", new { DeviceSN = SN, Order_ID = order, Email = "a@b.ru" }));
             Assert.True((bool)Post("UpdateOrderPhone", new { DeviceSN = SN, Order_ID = order, Phone = "+7900" }));
@@ -108,13 +112,14 @@ namespace FenroRia.Tests
             int fixedSum = (int)Post("AddOrderRefundDetail", new { DeviceSN = SN, OrderRefund_ID = id, OrderRefundDetails = new { ArtChar_ID = -1, Qty = 1, Price = 4.5 } });
             Assert.True(byLine > 0 && fixedSum > byLine);
             Assert.True((bool)Post("AddOrderRefundPayment", new { DeviceSN = SN, OrderRefund_ID = id, OrderRefundPayment = new { Value = 14.5, TypePay = 1 } }));
+            Assert.True((bool)Post("UpdateOrderRefundClientNotificationType", new { DeviceSN = SN, OrderRefund_ID = id, ClientNotificationType = 2 }));
             Assert.True((bool)Post("FinishOrderRefund", new { DeviceSN = SN, OrderRefund_ID = id, Date = "2024-05-07 09:05:00" }));
 
             var lines = Rows("SELECT OrderDetail_ID, IsFixedSum FROM OrderRefundDetails WHERE OrderRefund_ID = @p0 ORDER BY ID", id);
             Assert.Equal(new object[] { line1, false }, lines[0].ItemArray);
             Assert.Equal(new object[] { -1, true }, lines[1].ItemArray);
             Assert.Equal(14.5, Rows("SELECT Value FROM OrderRefundPayments WHERE OrderRefund_ID = @p0", id)[0][0]);
-            Assert.Equal(new object[] { "Завершен", "2024-05-07 09:05:00" }, Rows("SELECT State, to_char(DateFinish, 'YYYY-MM-DD HH24:MI:SS') FROM OrderRefunds WHERE ID = @p0", id)[0].ItemArray);
+            Assert.Equal(new object[] { "Завершен", "2024-05-07 09:05:00", 2 }, Rows("SELECT State, to_char(DateFinish, 'YYYY-MM-DD HH24:MI:SS'), ClientNotificationType FROM OrderRefunds WHERE ID = @p0", id)[0].ItemArray);
 
             Assert.True((bool)Post("DeleteOrderRefund", new { DeviceSN = SN, OrderRefund_ID = id }));
             Assert.Empty(Rows("SELECT 1 FROM OrderRefundDetails WHERE OrderRefund_ID = @p0", id));

@@ -106,6 +106,22 @@ namespace FenroRia.Tests
         }
 
         /// <summary>
+        /// Runs the calls as on a server whose culture writes a decimal comma.
+        /// </summary>
+        public static void WithDecimalComma(Action calls)
+        {
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                calls();
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null;
+            }
+        }
+
+        /// <summary>
         /// POSTs a JSON body to an operation of the service and parses the answer.
         /// </summary>
         public JToken Post(string operation, object body)

@@ -864,54 +864,53 @@ RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     SELECT count(*)::int FROM d
 $$;
 
--- DeviceAddOrderDetail serves two C# callers:
---  AddOrderDetail:        @Order_ID, @ArtChar_ID, @Qty, @Price -> reads ServerID (new line id)
---  AddOrderComplexDetail: @OrderDetail_ServerID, @OrderComplexDetail_ServerID,
---                         @ComplexArtChar_ServerID, @Qty       -> reads IsSuccess, which the
---                         contract says is the new complex line's id (for DeleteOrderComplexDetail).
--- Both columns carry the new (or updated) line's id; 0 when the order (line) or art char is not
--- there. A complex call whose @OrderComplexDetail_ServerID names an existing complex line of the
--- same order line updates it.
-CREATE OR REPLACE FUNCTION DeviceAddOrderDetail(
-    Order_ID int DEFAULT NULL, ArtChar_ID int DEFAULT NULL, Qty numeric DEFAULT NULL,
-    Price numeric DEFAULT NULL, OrderDetail_ServerID int DEFAULT NULL,
-    OrderComplexDetail_ServerID int DEFAULT NULL, ComplexArtChar_ServerID int DEFAULT NULL)
-RETURNS TABLE (ServerID int, IsSuccess int)
+-- AddOrderDetail: a new order line; reads ServerID, 0 when the order or art char is not there.
+CREATE OR REPLACE FUNCTION DeviceAddOrderDetail(Order_ID int, ArtChar_ID int, Qty numeric, Price numeric)
+RETURNS TABLE (ServerID int)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 DECLARE
     new_id int := 0;
 BEGIN
-    IF OrderDetail_ServerID IS NOT NULL THEN
-        -- complex line of an order line
-        IF NOT EXISTS (SELECT 1 FROM OrderDetails od WHERE od.ID = OrderDetail_ServerID) THEN
-            RETURN QUERY SELECT 0, 0;
-            RETURN;
-        END IF;
-        UPDATE OrderComplexDetails c SET ComplexArtChar_ID = ComplexArtChar_ServerID, Qty = DeviceAddOrderDetail.Qty
-        WHERE c.ID = OrderComplexDetail_ServerID AND c.OrderDetail_ID = OrderDetail_ServerID
-        RETURNING c.ID INTO new_id;
-        IF new_id IS NULL OR new_id = 0 THEN
-            INSERT INTO OrderComplexDetails (OrderDetail_ID, ComplexArtChar_ID, Qty)
-            VALUES (OrderDetail_ServerID, ComplexArtChar_ServerID, Qty)
-            RETURNING ID INTO new_id;
-        END IF;
-        UPDATE Orders o SET IsUpdated = true
-        FROM OrderDetails od WHERE od.ID = OrderDetail_ServerID AND o.ID = od.Order_ID;
-        RETURN QUERY SELECT new_id, new_id;
-        RETURN;
-    END IF;
-    -- plain order line
     IF NOT EXISTS (SELECT 1 FROM Orders o WHERE o.ID = Order_ID)
        OR NOT EXISTS (SELECT 1 FROM ArtChars a WHERE a.ID = ArtChar_ID) THEN
-        RETURN QUERY SELECT 0, 0;
+        RETURN QUERY SELECT 0;
         RETURN;
     END IF;
     INSERT INTO OrderDetails (Order_ID, ArtChar_ID, Qty, Price)
     VALUES (Order_ID, ArtChar_ID, Qty, Price)
     RETURNING ID INTO new_id;
     UPDATE Orders o SET IsUpdated = true WHERE o.ID = Order_ID;
-    RETURN QUERY SELECT new_id, new_id;
+    RETURN QUERY SELECT new_id;
+END $$;
+
+-- AddOrderComplexDetail: a complex line of an order line; reads IsSuccess, which the contract
+-- says is the new complex line's id (for DeleteOrderComplexDetail), 0 when the order line is not
+-- there. An @OrderComplexDetail_ServerID that names an existing complex line of the same order
+-- line updates it.
+CREATE OR REPLACE FUNCTION DeviceAddOrderComplexDetail(OrderDetail_ServerID int,
+    OrderComplexDetail_ServerID int, ComplexArtChar_ServerID int, Qty numeric)
+RETURNS TABLE (IsSuccess int)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_variable
+DECLARE
+    new_id int := 0;
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM OrderDetails od WHERE od.ID = OrderDetail_ServerID) THEN
+        RETURN QUERY SELECT 0;
+        RETURN;
+    END IF;
+    UPDATE OrderComplexDetails c SET ComplexArtChar_ID = ComplexArtChar_ServerID, Qty = DeviceAddOrderComplexDetail.Qty
+    WHERE c.ID = OrderComplexDetail_ServerID AND c.OrderDetail_ID = OrderDetail_ServerID
+    RETURNING c.ID INTO new_id;
+    IF new_id IS NULL OR new_id = 0 THEN
+        INSERT INTO OrderComplexDetails (OrderDetail_ID, ComplexArtChar_ID, Qty)
+        VALUES (OrderDetail_ServerID, ComplexArtChar_ServerID, Qty)
+        RETURNING ID INTO new_id;
+    END IF;
+    UPDATE Orders o SET IsUpdated = true
+    FROM OrderDetails od WHERE od.ID = OrderDetail_ServerID AND o.ID = od.Order_ID;
+    RETURN QUERY SELECT new_id;
 END $$;
 
 -- UpdateOrderDetail: new quantity and price of an order line.
@@ -1299,13 +1298,12 @@ RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     SELECT count(*)::int FROM u
 $$;
 
--- The C# sends the notification type under the name @Partner_ID here.
 CREATE OR REPLACE FUNCTION DeviceUpdateOrderRefundClientNotificationType(OrderRefundID int,
-    Partner_ID int)
+    NotificationType int)
 RETURNS TABLE (IsSuccess int) LANGUAGE sql AS $$
     WITH u AS (
         UPDATE OrderRefunds r
-        SET ClientNotificationType = DeviceUpdateOrderRefundClientNotificationType.Partner_ID,
+        SET ClientNotificationType = DeviceUpdateOrderRefundClientNotificationType.NotificationType,
             IsUpdated = true
         WHERE r.ID = DeviceUpdateOrderRefundClientNotificationType.OrderRefundID
         RETURNING 1)
@@ -2020,11 +2018,10 @@ BEGIN
     ORDER BY d.Priority DESC, d.ID;
 END $$;
 
--- C# reads IsDeleted from the IsUpdated column; device-made lines carry IsUpdated false, and a
--- deleted line is removed, so no live line reads as deleted.
+-- A deleted line is removed, so the device gets live lines only.
 CREATE OR REPLACE FUNCTION DeviceGetDeliveryRefundDetails(DeviceSN text, DeliveryRefund_ID int)
 RETURNS TABLE (ServerID int, Qty numeric, Price numeric, SumOfSale numeric, PercentOfSale numeric, NDS int,
-    DeliveryRefund_ServerID int, ArtChar_ServerID int, IsUpdated bool, FiscalTags text)
+    DeliveryRefund_ServerID int, ArtChar_ServerID int, IsUpdated bool, IsDeleted bool, FiscalTags text)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 DECLARE
@@ -2035,7 +2032,7 @@ BEGIN
     WHERE s.Device_ID = v_device AND s.DetailType = 2 AND s.Detail_ID = dd.ID AND dd.DeliveryRefund_ID = DeliveryRefund_ID;
     RETURN QUERY
     SELECT dd.ID, dd.Qty, dd.Price, dd.SumOfSale, dd.PercentOfSale, dd.NDS, dd.DeliveryRefund_ID,
-        COALESCE(dd.ArtChar_ID, 0), dd.IsUpdated, dd.FiscalTags
+        COALESCE(dd.ArtChar_ID, 0), dd.IsUpdated, dd.IsDeleted, dd.FiscalTags
     FROM DeliveryRefundDetails dd
     WHERE dd.DeliveryRefund_ID = DeliveryRefund_ID AND NOT dd.IsDeleted
     ORDER BY dd.ID;

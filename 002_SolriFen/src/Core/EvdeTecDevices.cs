@@ -33,6 +33,7 @@ namespace SolriFen.Core
             {
                 is_success = Convert.ToInt32(reader["IsSuccess"]);                
             }
+            reader.Close();
             return is_success == 1;
         }
 
@@ -126,6 +127,7 @@ namespace SolriFen.Core
                     "@LaodComplexArtChars = " + stack.GetComplexArtChars, DataBase.GetConnection());
                 AddTextParameter(command, "@DeviceSN", stack.DeviceSN);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch(Exception exception)
@@ -167,6 +169,7 @@ namespace SolriFen.Core
                     "@ClearComplexArtChars = " + stack.ClearComplexArtChars, DataBase.GetConnection());
                 AddTextParameter(command, "@DeviceSN", stack.DeviceSN);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)

@@ -48,6 +48,7 @@ namespace SolriFen.Core
                 art.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(art);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -73,6 +74,7 @@ namespace SolriFen.Core
                 result.Add(complexArtChars);
             }
 
+            reader.Close();
             return result.ToArray();
         }
 
@@ -109,6 +111,7 @@ namespace SolriFen.Core
                 artChar.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(artChar);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -134,6 +137,7 @@ namespace SolriFen.Core
                 category.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(category);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -159,6 +163,7 @@ namespace SolriFen.Core
                 propertyValue.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(propertyValue);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -186,6 +191,7 @@ namespace SolriFen.Core
                 property.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(property);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -223,6 +229,7 @@ namespace SolriFen.Core
                 price.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(price);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -249,6 +256,7 @@ namespace SolriFen.Core
                 shop.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(shop);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -275,6 +283,7 @@ namespace SolriFen.Core
                 result.Add(partner);
             }
 
+            reader.Close();
             return result.ToArray();
         }
 
@@ -328,6 +337,7 @@ namespace SolriFen.Core
                 result.Add(user);
             }
 
+            reader.Close();
             return result.ToArray();
         }
 
@@ -378,6 +388,7 @@ namespace SolriFen.Core
                 result.ClearImages = Utils.stringToBool(reader["ClearImages"].ToString());
             }
 
+            reader.Close();
             return result;
         }
 
@@ -478,6 +489,7 @@ namespace SolriFen.Core
                 barcode.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(barcode);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -503,6 +515,7 @@ namespace SolriFen.Core
                 reasonCancel.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(reasonCancel);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -527,6 +540,7 @@ namespace SolriFen.Core
                 payStatus.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(payStatus);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -551,6 +565,7 @@ namespace SolriFen.Core
                 docStatus.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 result.Add(docStatus);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -680,6 +695,7 @@ namespace SolriFen.Core
                 art.ArtChars = GetArtChars(art.ID);
                 result.Add(art);
             }
+            reader.Close();
             return result.ToArray();
         }
         /// <summary>
@@ -717,6 +733,7 @@ namespace SolriFen.Core
                 artChar.FiscalTags = reader["FiscalTags"].ToString();
                 result.Add(artChar);
             }
+            reader.Close();
             return result.ToArray();
         }
 
@@ -912,7 +929,7 @@ namespace SolriFen.Core
                 dd.ArtChar_ID = Convert.ToInt32(reader["ArtChar_ServerID"]);
 
                 dd.IsUpdated = Utils.stringToBool(reader["IsUpdated"].ToString());
-                dd.IsDeleted = Utils.stringToBool(reader["IsUpdated"].ToString());
+                dd.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
                 dd.FiscalTags = reader["FiscalTags"].ToString();
                 if (License.getCurrentLicense() == Enums.Licenses.DEMO)
                 {
@@ -980,6 +997,7 @@ namespace SolriFen.Core
                 art.ArtChars = GetArtChars(art.ID);
                 result.Add(art);
             }
+            reader.Close();
             return result.ToArray();
         }
         #endregion
@@ -1468,8 +1486,8 @@ namespace SolriFen.Core
                 SqlCommand command = new SqlCommand("EXECUTE DeviceAddOrderDetail\r\n" +
                                                     "@Order_ID = " + orderServerID + 
                                                     ",@ArtChar_ID = " + detail?.ArtChar_ID + 
-                                                    ",@Qty = " + detail?.Qty +
-                                                    ",@Price = " + detail?.Price , DataBase.GetConnection());
+                                                    ",@Qty = " + detail?.Qty.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) +
+                                                    ",@Price = " + detail?.Price.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) , DataBase.GetConnection());
                 SqlDataReader reader = command.ExecuteReader();
                 while (reader.Read())
                 {
@@ -1494,11 +1512,11 @@ namespace SolriFen.Core
         public int AddOrderComplexDetail(OrderComplexDetail detail)
         {
             int is_success = 0;
-            SqlCommand command = new SqlCommand("EXECUTE DeviceAddOrderDetail\r\n" +
+            SqlCommand command = new SqlCommand("EXECUTE DeviceAddOrderComplexDetail\r\n" +
                                                 "@OrderDetail_ServerID = " + detail.OrderDetail_ID +
                                                 ",@OrderComplexDetail_ServerID = " + detail.ID +
                                                 ",@ComplexArtChar_ServerID = " + detail.ComplexArtChar?.ID +
-                                                ",@Qty = " + detail.Qty, DataBase.GetConnection());
+                                                ",@Qty = " + detail.Qty.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture), DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -1922,7 +1940,7 @@ namespace SolriFen.Core
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceAddDeliveryPrepayment\r\n" +
-                 "@User_ID = " + userID + ",@SumPrepayment = " + value, DataBase.GetConnection());
+                 "@User_ID = " + userID + ",@SumPrepayment = " + value.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture), DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -2335,7 +2353,7 @@ namespace SolriFen.Core
                     SqlCommand command = new SqlCommand("EXECUTE DeviceAddReportDetail\r\n" +
                          "@Report_ID = " + reportServerID + ",@Delivery_ID = " + deliveryId + ",@DeliveryRefund_ID = " + 0 + ",@DeliveryTask_ID = " + 0 +
                          ",@Order_ID = " + 0 + ",@OrderRefund_ID = " + 0, DataBase.GetConnection());
-                    command.ExecuteReader();
+                    command.ExecuteReader().Close();
                 }
             }
 
@@ -2346,7 +2364,7 @@ namespace SolriFen.Core
                     SqlCommand command = new SqlCommand("EXECUTE DeviceAddReportDetail\r\n" +
                           "@Report_ID = " + reportServerID + ",@Delivery_ID = " + 0 + ",@DeliveryRefund_ID = " + deliveryRefundId + ",@DeliveryTask_ID = " + 0 +
                          ",@Order_ID = " + 0 + ",@OrderRefund_ID = " + 0, DataBase.GetConnection());
-                    command.ExecuteReader();
+                    command.ExecuteReader().Close();
                 }
             }
 
@@ -2357,7 +2375,7 @@ namespace SolriFen.Core
                     SqlCommand command = new SqlCommand("EXECUTE DeviceAddReportDetail\r\n" +
                          "@Report_ID = " + reportServerID + ",@Delivery_ID = " + 0 + ",@DeliveryRefund_ID = " + 0 + ",@DeliveryTask_ID = " + deliveryTaskId +
                          ",@Order_ID = " + 0 + ",@OrderRefund_ID = " + 0, DataBase.GetConnection());
-                    command.ExecuteReader();
+                    command.ExecuteReader().Close();
                 }
             }
 
@@ -2368,7 +2386,7 @@ namespace SolriFen.Core
                     SqlCommand command = new SqlCommand("EXECUTE DeviceAddReportDetail\r\n" +
                          "@Report_ID = " + reportServerID + ",@Delivery_ID = " + 0 + ",@DeliveryRefund_ID = " + 0 + ",@DeliveryTask_ID = " + 0 +
                          ",@Order_ID = " + orderId + ",@OrderRefund_ID = " + 0, DataBase.GetConnection());
-                    command.ExecuteReader();
+                    command.ExecuteReader().Close();
                 }
             }
 
@@ -2379,7 +2397,7 @@ namespace SolriFen.Core
                     SqlCommand command = new SqlCommand("EXECUTE DeviceAddReportDetail\r\n" +
                          "@Report_ID = " + reportServerID + ",@Delivery_ID = " + 0 + ",@DeliveryRefund_ID = " + 0 + ",@DeliveryTask_ID = " + 0 +
                          ",@Order_ID = " + 0 + ",@OrderRefund_ID = " + orderRefundId, DataBase.GetConnection());
-                    command.ExecuteReader();
+                    command.ExecuteReader().Close();
                 }
             }
 
@@ -2667,7 +2685,7 @@ namespace SolriFen.Core
                  ",@SumOfSale = " + detail.SumOfSale.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) +
                  ",@NDS = " + detail.NDS +
                  ",@ArtChar_ID = " + detail.ArtChar_ID +
-                 ",@PercentOfSale = " + detail.PercentOfSale,
+                 ",@PercentOfSale = " + detail.PercentOfSale.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture),
                  DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -2686,7 +2704,7 @@ namespace SolriFen.Core
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundDetail\r\n" +
-                 "@Detail_ID = " + detail.ID + ",@Qty = " + detail.Qty, DataBase.GetConnection());
+                 "@Detail_ID = " + detail.ID + ",@Qty = " + detail.Qty.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture), DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -3322,7 +3340,7 @@ namespace SolriFen.Core
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundDetail\r\n" +
-                 "@DetailServerID = " + detail.ID + ",@Qty = " + detail.Qty + ",@Price = " + detail.Price, DataBase.GetConnection());
+                 "@DetailServerID = " + detail.ID + ",@Qty = " + detail.Qty.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) + ",@Price = " + detail.Price.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture), DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -3442,7 +3460,7 @@ namespace SolriFen.Core
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundClientNotificationType\r\n" +
-                 "@OrderRefundID = " + orderServerID + ",@Partner_ID = " + clientNotificationType, DataBase.GetConnection());
+                 "@OrderRefundID = " + orderServerID + ",@NotificationType = " + clientNotificationType, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -3717,6 +3735,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportCategories");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3742,6 +3761,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportArts");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3767,6 +3787,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportArtChars");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3792,6 +3813,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportBarcodes");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3817,6 +3839,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportShops");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3841,6 +3864,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportUsers");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3866,6 +3890,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportBuyerCards");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3891,6 +3916,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportDeliveryReasonsCancel");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3915,6 +3941,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportDocStatuses");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3940,6 +3967,7 @@ namespace SolriFen.Core
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
 
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3965,6 +3993,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportPrices");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -3990,6 +4019,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportProperties");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -4015,6 +4045,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportPropertyValues");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -4039,6 +4070,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportRests");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -4064,6 +4096,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportDeliveries");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -4089,6 +4122,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportDeliveryDetails");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
@@ -4114,6 +4148,7 @@ namespace SolriFen.Core
                 SqlCommand command = GetSPCommand("ImportDeliveryPayments");
                 AddTextParameter(command, "@XML", mXML);
                 SqlDataReader reader = command.ExecuteReader();
+                reader.Close();
                 return true;
             }
             catch (Exception exception)
