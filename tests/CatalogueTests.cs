@@ -152,6 +152,8 @@ namespace FenroRia.Tests
             var users = service.Post("GetUsers", new { DeviceSN = "SN-CAT" });
             Assert.Equal(-1, (int)users[0]["ID"]);
             Assert.Equal("admin", (string)users[0]["Name"]);
+            Assert.Equal("123321", (string)users[0]["Password"]);
+            Assert.DoesNotContain("123321", File.ReadAllText(Path.Combine(LocalSettings.GetUserAppDataPath(), "DataBases.stg")));
             Assert.True((bool)Row(users, "Name", "Иванов")["IsSeller"]);
 
             service.Post("RemoveArtsFromStack", new { DeviceSN = "SN-CAT" });

@@ -99,7 +99,7 @@ namespace SolriFen.Core
                                 break;
 
                             case "USERADMINPASSWORD":
-                                UserAdminPassword = reader.ReadElementContentAsString();
+                                UserAdminPassword = SolriFen.Helpers.Encryptor.Decrypt(Encryptor.keyDev, reader.ReadElementContentAsString());
                                 break;
 
                             case "USERADMINBARCODE":
@@ -157,7 +157,7 @@ namespace SolriFen.Core
                                 writer.WriteElementString("DataBaseSource", DataBaseSource);
                                 writer.WriteElementString("ImagesFolder", ImagesFolder);
                                 writer.WriteElementString("UserAdminLogin", UserAdminLogin);
-                                writer.WriteElementString("UserAdminPassword", UserAdminPassword);
+                                writer.WriteElementString("UserAdminPassword", SolriFen.Helpers.Encryptor.EncryptUtf(SolriFen.Helpers.Encryptor.keyDev, UserAdminPassword));
                                 writer.WriteElementString("UserAdminBarcode", UserAdminBarcode);
                                 writer.WriteElementString("UnloadArtWithDeliveryOrder", UnloadArtWithDeliveryOrder.ToString());
                             break;
