@@ -77,6 +77,16 @@ namespace FenroRia.Tests
         }
 
         [Fact]
+        public void AdminProgram_DeviceModule_CanBeUncheckedOnlyAfterMoreThanADayWithoutConnection()
+        {
+            var device = new Device { mSN = "SN-3", mName = "SN-3", isDeliveryActive = true };
+            device.setDateLastConnection(System.DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
+            Assert.False(device.canUncheckModule());
+            device.setDateLastConnection(System.DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
+            Assert.True(device.canUncheckModule());
+        }
+
+        [Fact]
         public void AdminProgram_CheckDevicesOnDemo_SwitchesOffTheModuleOverTheLimit()
         {
             License.ReadLicenseFile(Constants.LICENSE_FILE);

@@ -207,7 +207,7 @@ namespace SolriFen.Helpers
             try
             {
                 var format = new CultureInfo("en-US");
-                return DateTime.Parse(mDateStr, format);
+                return DateTime.ParseExact(mDateStr, mFormat, format);
             }
             catch (Exception e)
             {
@@ -233,7 +233,7 @@ namespace SolriFen.Helpers
         private static String GetTime(String date)
         {
             TimeSpan span = stringToDate(date) - new DateTime(1970, 1, 1);
-            return String.Format("{0} milliseconds since 1970/01/01", span.TotalMilliseconds);
+            return ((Int64)span.TotalMilliseconds).ToString();
         }
 
         public static int getDifferenceIdDays(String mDateLastActive)
@@ -242,13 +242,13 @@ namespace SolriFen.Helpers
             {
                 DateTime oDateLastActive = System.DateTime.Parse(mDateLastActive);
 
-                DateTime oDateNow = new DateTime();
+                DateTime oDateNow = DateTime.Now;
 
-                Int64 iSecondsStart = Convert.ToInt64(Utils.GetTime(oDateLastActive.ToString()));
-                Int64 iSecondsLast = Convert.ToInt64(Utils.GetTime(oDateLastActive.ToString()));
+                Int64 iSecondsStart = Convert.ToInt64(Utils.GetTime(oDateLastActive.ToString("yyyy-MM-dd HH:mm:ss")));
+                Int64 iSecondsLast = Convert.ToInt64(Utils.GetTime(oDateLastActive.ToString("yyyy-MM-dd HH:mm:ss")));
 
-                Int64 iSecondsResult = Math.Abs(Convert.ToInt64(Utils.GetTime(oDateNow.ToString())) - iSecondsLast);
-                int iDaysResult = (int)iSecondsResult / 86400000;
+                Int64 iSecondsResult = Math.Abs(Convert.ToInt64(Utils.GetTime(oDateNow.ToString("yyyy-MM-dd HH:mm:ss"))) - iSecondsLast);
+                int iDaysResult = (int)(iSecondsResult / 86400000);
 
                 return iDaysResult;
             }
