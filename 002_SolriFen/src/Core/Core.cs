@@ -40,7 +40,7 @@ namespace SolriFen.Core
          }
          try
          {
-            if (!device.isDeliveryActive || Utils.nullOrEmpty(device.getSN()))
+            if (!device.isDeliveryActive || Utils.nullOrEmpty(device.getGUIDDelivery()))
             {
                return new CheckDeliverySellerDevice
                {

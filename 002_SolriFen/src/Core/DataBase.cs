@@ -158,6 +158,7 @@ namespace SolriFen.Core
          }
          catch (Exception e)
          {
+            isConnectionSuccess = false;
             Console.WriteLine(e);
             return;
          }
@@ -173,6 +174,7 @@ namespace SolriFen.Core
          }
          catch
          {
+            isConnectionSuccess = false;
             return;
          }
       }
@@ -187,6 +189,7 @@ namespace SolriFen.Core
          }
          catch
          {
+            isConnectionSuccess = false;
             return;
          }
       }

@@ -272,7 +272,7 @@ namespace SolriFen.Core
                   Device newDevice = new Device();
                   for (int i = 0; i < variables.Length; i++)
                   {
-                     String[] pair = variables[i].Split('=');
+                     String[] pair = variables[i].Split(new[] { '=' }, 2);
                      if (pair != null && pair.Length >= 2)
                      {
                         String key = pair[0];

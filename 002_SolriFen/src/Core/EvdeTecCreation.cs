@@ -67,9 +67,9 @@
             DataBase.CurrentConnection = null;
             DataBase.Connect();
             conn = DataBase.GetConnection();
-            // The script is split on GO because GO is a batch separator for client tools, not a
-            // T-SQL statement. The split is case-sensitive.
-            string[] sqlCommands = script.Split(new string[] { "GO" }, StringSplitOptions.None);
+            // The script is split on lines that hold only GO, because GO is a batch separator for
+            // client tools, not a T-SQL statement. The split is case-sensitive.
+            string[] sqlCommands = System.Text.RegularExpressions.Regex.Split(script, @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline);
             foreach (string tSQL in sqlCommands)
             {
                 // Empty pieces, such as those between two separators in a row, are skipped.
@@ -77,6 +77,7 @@
                 {
                     SqlCommand cmd = new SqlCommand(tSQL, conn);
                     reader = cmd.ExecuteReader();
+                    reader.Close();
                 }
             }
             reader.Close();

@@ -51,7 +51,7 @@ namespace SolriFen.Helpers
             
             foreach (var file in updateFiles)
             {
-                string[] commands = File.ReadAllText(file, Encoding.UTF8).Split(new string[] { "GO" }, StringSplitOptions.None);
+                string[] commands = System.Text.RegularExpressions.Regex.Split(File.ReadAllText(file, Encoding.UTF8), @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline);
 
                 foreach (var command in commands)
                 {
@@ -70,6 +70,7 @@ namespace SolriFen.Helpers
                     {
                         Utils.SaveError("DbUpdate", MethodBase.GetCurrentMethod().Name, e.Message);
                         Console.WriteLine(e);
+                        return false;
                     }
                 }
             }
@@ -91,7 +92,7 @@ namespace SolriFen.Helpers
                 foreach (var file in files)
                 {
                     string path = file.Remove(0, (Constants.DB_DIR + "/Updates/").Length);
-                    string fileVersionStr = path.Substring(0, path.IndexOf("\\"));
+                    string fileVersionStr = path.Substring(0, path.IndexOfAny(new[] { '\\', '/' }));
                     if (Convert.ToInt32(fileVersionStr) <= currentDBVersionMax && Convert.ToInt32(fileVersionStr) > currentDBVersion)
                         myList.Add(Convert.ToInt32(fileVersionStr), file);
                 }
