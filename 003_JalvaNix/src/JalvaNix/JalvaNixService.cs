@@ -19,6 +19,11 @@ namespace JalvaNix
     public class JalvaNixService : IJalvaNix
     {
         EvdeTec dataBase { get { return new EvdeTec(); } }
+        /// <summary>
+        /// Requests run in parallel and share the static device list, which CheckDevice clears and
+        /// rereads: every use of that list here takes this lock.
+        /// </summary>
+        private static readonly object devicesLock = new object();
         public JalvaNixService()
 	    {
             var initialData = new DataBase();
@@ -1256,8 +1261,9 @@ namespace JalvaNix
                 String pathImg = SolriFen.Properties.Settings.Default.KEY_FOLDER_IMAGES;
                 if (pathImg == "")
                 {
-                    pathImg = Constants.WORK_DIR + "/Photos/Deliveries/";
+                    pathImg = Constants.WORK_DIR;
                 }
+                pathImg += "/Photos/Deliveries/";
 
                 if (!Directory.Exists(pathImg))
                 {
@@ -1297,8 +1303,9 @@ namespace JalvaNix
                 String pathImg = SolriFen.Properties.Settings.Default.KEY_FOLDER_IMAGES;
                 if (pathImg == "")
                 {
-                    pathImg = Constants.WORK_DIR + "/Photos/DeliveryTasks/";
+                    pathImg = Constants.WORK_DIR;
                 }
+                pathImg += "/Photos/DeliveryTasks/";
 
                 if (!Directory.Exists(pathImg))
                 {
@@ -2061,7 +2068,7 @@ namespace JalvaNix
             try
             {
                 mDevice.setReportWasSended(mValue);
-                Devices.saveDevicesToFile();
+                lock (devicesLock) Devices.saveDevicesToFile();
             }
             catch (Exception ex)
             {
@@ -2122,7 +2129,7 @@ namespace JalvaNix
         {
             try
             {
-                return Core.CheckWSDeliveryDevice(checkDeviceObj.DeviceSN, checkDeviceObj.DeviceGUID);
+                lock (devicesLock) return Core.CheckWSDeliveryDevice(checkDeviceObj.DeviceSN, checkDeviceObj.DeviceGUID);
             }
             catch (Exception ex)
             {
@@ -2135,7 +2142,7 @@ namespace JalvaNix
         {
             try
             {
-                return Core.CheckWSSellerDevice(checkDeviceObj.DeviceSN, checkDeviceObj.DeviceGUID);
+                lock (devicesLock) return Core.CheckWSSellerDevice(checkDeviceObj.DeviceSN, checkDeviceObj.DeviceGUID);
             }
             catch (Exception ex)
             {
@@ -2149,7 +2156,7 @@ namespace JalvaNix
         {
             try
             {
-                return Core.IsVersionSupportRest(version.DeviceSN, version.Version);
+                lock (devicesLock) return Core.IsVersionSupportRest(version.DeviceSN, version.Version);
             }
             catch (Exception ex)
             {
@@ -2160,29 +2167,32 @@ namespace JalvaNix
 
         public static Device CheckDevice(String DeviceSN)
         {
-            Devices.getDevicesList().Clear();
-            Devices.readDevicesFromFile();
-            Device device = Devices.getDeviceBySN(DeviceSN);
-
-            if (device == null)
+            lock (devicesLock)
             {
-                device = new Device();
-                device.isSellerActive = false;
-                device.isDeliveryActive = false;
+                Devices.getDevicesList().Clear();
+                Devices.readDevicesFromFile();
+                Device device = Devices.getDeviceBySN(DeviceSN);
 
-                device.setGUIDBuyer(DeviceSN);
-                device.setName(DeviceSN);
-                device.setSN(DeviceSN);
-                device.setDateLastConnection(SolriFen.Helpers.Utils.getCurrentDateTime());
-                if (new SolriFen.Core.EvdeTec().AddDevice(device.getSN(), device.getName()))
+                if (device == null)
                 {
-                    Devices.addNewDevice(device);
-                    Devices.saveDevicesToFile();
-                }
-            }
+                    device = new Device();
+                    device.isSellerActive = false;
+                    device.isDeliveryActive = false;
 
-            device.setDateLastConnection(SolriFen.Helpers.Utils.getCurrentDateTime());
-            return device;
+                    device.setGUIDBuyer(DeviceSN);
+                    device.setName(DeviceSN);
+                    device.setSN(DeviceSN);
+                    device.setDateLastConnection(SolriFen.Helpers.Utils.getCurrentDateTime());
+                    if (new SolriFen.Core.EvdeTec().AddDevice(device.getSN(), device.getName()))
+                    {
+                        Devices.addNewDevice(device);
+                        Devices.saveDevicesToFile();
+                    }
+                }
+
+                device.setDateLastConnection(SolriFen.Helpers.Utils.getCurrentDateTime());
+                return device;
+            }
         }
 
         public bool UploadDeviceDatabase(UploadDeviceDatabase json)
@@ -2209,7 +2219,7 @@ namespace JalvaNix
                     }
 
                     device.isNeedUploadDB = false;
-                    Devices.saveDevicesToFile();
+                    lock (devicesLock) Devices.saveDevicesToFile();
 
                     return true;
                 }
