@@ -93,6 +93,37 @@ namespace FenroRia.Tests
         }
 
         [Fact]
+        public void ExcelDataParser_DeliveryEmail_ClearStackSheet_MissingSheetIsNull()
+        {
+            string file = Path.Combine(dir, "parse.xlsx");
+            using (var workbook = new XLWorkbook())
+            {
+                workbook.AddWorksheet("Deliveries").Cell(1, 1).InsertData(new[] {
+                    Enumerable.Range(1, 19).Select(c => (object)("Title" + c)).ToArray(),
+                    Enumerable.Range(1, 19).Select(c => (object)(c == 12 ? "client@example.com" : "v" + c)).ToArray() });
+                workbook.AddWorksheet("DeviceLoadStack").Cell(1, 1).InsertData(new[] {
+                    new object[] { "DeviceSN", "Arts", "Barcodes", "Categories" }, new object[] { "SN-1", "1", "0", "0" } });
+                workbook.AddWorksheet("DeviceClearStack").Cell(1, 1).InsertData(new[] {
+                    new object[] { "DeviceSN", "Arts", "Barcodes", "Categories" }, new object[] { "SN-1", "0", "0", "1" } });
+                workbook.SaveAs(file);
+            }
+
+            var parser = new ObleRia.Helpers.ExcelDataParser(file);
+            try
+            {
+                Assert.Equal("client@example.com", parser.getDeliveries().Single().Email);
+                Stack clear = parser.getClearStack();
+                Assert.False(clear.ClearArts);
+                Assert.True(clear.ClearCategories);
+                Assert.Null(parser.getPrices());
+            }
+            finally
+            {
+                parser.Close();
+            }
+        }
+
+        [Fact]
         public void ExchangeFolder_BadWorkbookIsDeleted_EmptyFolderSettingTouchesNothing()
         {
             File.WriteAllText(Path.Combine(dir, "broken.xlsx"), "not a workbook");

@@ -57,6 +57,10 @@ namespace ObleRia.Helpers
             try
             {               
                 IXLRange sheet = getExcelData("Categories");                
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
@@ -76,10 +80,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -92,6 +92,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("Arts");
+                if (sheet == null)
+                {
+                    return null;
+                }
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
@@ -112,10 +116,6 @@ namespace ObleRia.Helpers
                         return null;
                     }
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }
             }
             catch
             {
@@ -128,6 +128,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("ArtChar");
+                if (sheet == null)
+                {
+                    return null;
+                }
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
@@ -148,10 +152,6 @@ namespace ObleRia.Helpers
                         return null;
                     }
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }
             }
             catch
             {
@@ -165,6 +165,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("Barcodes");
+                if (sheet == null)
+                {
+                    return null;
+                }
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
@@ -183,10 +187,6 @@ namespace ObleRia.Helpers
                         return null;
                     }
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }
             }
             catch
             {
@@ -199,6 +199,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("BuyerCards");
+                if (sheet == null)
+                {
+                    return null;
+                }
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {
                     try
@@ -218,10 +222,6 @@ namespace ObleRia.Helpers
                         return null;
                     }
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }
             }
             catch
             {
@@ -234,6 +234,10 @@ namespace ObleRia.Helpers
             try
             {                  
                 IXLRange sheet = getExcelData("DeliveryReasonCancel");                
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
@@ -253,10 +257,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -269,6 +269,10 @@ namespace ObleRia.Helpers
             try
             {                
                 IXLRange sheet = getExcelData("DocStatuses");                
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
@@ -287,10 +291,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -303,6 +303,10 @@ namespace ObleRia.Helpers
             try
             {                
                 IXLRange sheet = getExcelData("PayStatuses");                
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
@@ -321,10 +325,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -337,6 +337,10 @@ namespace ObleRia.Helpers
             try
             {                
                 IXLRange sheet = getExcelData("Prices");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
@@ -356,10 +360,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -372,6 +372,10 @@ namespace ObleRia.Helpers
             try
             {               
                 IXLRange sheet = getExcelData("Properties");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                  
                     try
@@ -393,10 +397,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -409,6 +409,10 @@ namespace ObleRia.Helpers
             try
             {                
                 IXLRange sheet = getExcelData("PropertyValues");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
@@ -432,10 +436,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -448,6 +448,10 @@ namespace ObleRia.Helpers
             try
             {                
                 IXLRange sheet = getExcelData("Rests");                
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
@@ -467,10 +471,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -483,6 +483,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("Shops");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                  
                     try
@@ -503,10 +507,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -519,6 +519,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("Users");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {      
                     try
@@ -541,10 +545,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -559,6 +559,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("Deliveries");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
@@ -584,7 +588,6 @@ namespace ObleRia.Helpers
 
 
                         };
-                        obj.Email = getExcelstring(sheet.Cell(i + 2, 15));                        
                         obj.User_OutID = getExcelstring(sheet.Cell(i + 2, 16));
                         obj.PayStatus_OutID = getExcelstring(sheet.Cell(i + 2, 17));
                         obj.DocStatus_OutID = getExcelstring(sheet.Cell(i + 2, 18));
@@ -597,10 +600,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -613,6 +612,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("DeliveryDetails");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
@@ -635,10 +638,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -651,6 +650,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("DeliveryPayments");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                   
                     try
@@ -670,10 +673,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -687,6 +686,10 @@ namespace ObleRia.Helpers
             try
             {
                 IXLRange sheet = getExcelData("DeviceLoadStack");
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 { 
                     try
@@ -712,10 +715,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
@@ -727,7 +726,11 @@ namespace ObleRia.Helpers
             Stack r = new Stack();
             try
             {                
-                IXLRange sheet = getExcelData("DeviceLoadStack");                
+                IXLRange sheet = getExcelData("DeviceClearStack");                
+                if (sheet == null)
+                {
+                    return null;
+                }                
                 for (int i = 0; i < sheet.RowCount() - 1; i++)
                 {                    
                     try
@@ -752,10 +755,6 @@ namespace ObleRia.Helpers
                         return null;
                     }                    
                 }
-                if (sheet == null)
-                {
-                    return null;
-                }                
             }
             catch
             {
