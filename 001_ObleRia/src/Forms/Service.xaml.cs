@@ -203,7 +203,8 @@ namespace ObleRia.Forms
                 if(SolriFen.Properties.Settings.Default.WEBSERVICE_PORT.ToString() != "")
                 {
                     StartWCF();
-                    SetWcfServiceRunning();
+                    if (isPublishSuccess)
+                        SetWcfServiceRunning();
                 }
                     
             }
@@ -347,6 +348,10 @@ namespace ObleRia.Forms
         public void StopWCF()
         {
             WCFServiceProvider.StopWCFServer();
+            // Unpublishing clears the publish-on-open flag, so the next open does not publish again.
+            isPublishSuccess = false;
+            SolriFen.Properties.Settings.Default.SERVICE_PUBLISH_ON_OPEN = false;
+            SolriFen.Properties.Settings.Default.Save();
             checkUIPublishState();
         }
 
@@ -408,9 +413,9 @@ namespace ObleRia.Forms
             {
                 installUtilPath = @"C:\Windows\Microsoft.NET\Framework\v4.0.30319\InstallUtil.exe";
             }
-            // The service executable is expected in the current working directory, which may
-            // differ from the application folder.
-            currentDir = Directory.GetCurrentDirectory();
+            // The service executable is taken from the application folder, whatever the current
+            // working directory is.
+            currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // From here on, serviceName holds the executable file name. Service lookups use the
             // literal "FenroRia" instead.
             serviceName = "FenroRia_Service.exe";
@@ -505,47 +510,79 @@ namespace ObleRia.Forms
 
         private void BtnStartService_Click(object sender, RoutedEventArgs e)
         { 
-            psi = new Process();
-            psi.StartInfo.FileName = "cmd";
-            psi.StartInfo.Verb = "runas";
-            psi.StartInfo.Arguments = "/c net start FenroRia";
-            psi.Start();
-            // The buttons switch as soon as cmd is launched, not when net start finishes. They
-            // change even if elevation is declined or the start fails.
-            SetServiceStarted();
+            try
+            {
+                psi = new Process();
+                psi.StartInfo.FileName = "cmd";
+                psi.StartInfo.Verb = "runas";
+                psi.StartInfo.Arguments = "/c net start FenroRia";
+                psi.Start();
+                // The buttons switch as soon as cmd is launched, not when net start finishes. They
+                // change even if the start fails; a declined elevation throws and is shown instead.
+                SetServiceStarted();
+            }
+            catch (Exception ex)
+            {
+                DialogManager.ShowError("Ошибка при работе со службой", ex.Message);
+                Utils.SaveError("App", MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
         }
 
         private void BtnStopService_Click(object sender, RoutedEventArgs e)
         {
-            psi = new Process();
-            psi.StartInfo.FileName = "cmd";
-            psi.StartInfo.Verb = "runas";
-            psi.StartInfo.Arguments = "/c net stop FenroRia";
-            psi.Start();
-            // The buttons switch without waiting for net stop to finish.
-            SetServiceStopped();
+            try
+            {
+                psi = new Process();
+                psi.StartInfo.FileName = "cmd";
+                psi.StartInfo.Verb = "runas";
+                psi.StartInfo.Arguments = "/c net stop FenroRia";
+                psi.Start();
+                // The buttons switch without waiting for net stop to finish.
+                SetServiceStopped();
+            }
+            catch (Exception ex)
+            {
+                DialogManager.ShowError("Ошибка при работе со службой", ex.Message);
+                Utils.SaveError("App", MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
         }
 
         private void BtnInstallService_Click(object sender, RoutedEventArgs e)
         {
-            saveWSSettings();
-            string _argument = " ";
-            setupInstaller(_argument);
-            // psi.Start does not wait for InstallUtil. The pause gives it time to register the
-            // service before sc failure runs, because sc failure only applies to an existing
-            // service. The UI thread is blocked during the pause.
-            Thread.Sleep(2000);
-            SetFailureSettings();
-            SetServiceInstalled();
+            try
+            {
+                saveWSSettings();
+                string _argument = " ";
+                setupInstaller(_argument);
+                // psi.Start does not wait for InstallUtil, so the service is waited for before
+                // sc failure runs, because sc failure only applies to an existing service. The UI
+                // thread is blocked while it waits.
+                psi.WaitForExit();
+                SetFailureSettings();
+                SetServiceInstalled();
+            }
+            catch (Exception ex)
+            {
+                DialogManager.ShowError("Ошибка при работе со службой", ex.Message);
+                Utils.SaveError("App", MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
         }
 
         private void BtnDeleteService_Click(object sender, RoutedEventArgs e)
         {
-            string _argument = " /u ";
-            setupInstaller(_argument);
-            // The buttons switch after a fixed pause, not when InstallUtil exits.
-            Thread.Sleep(3000);
-            SetServiceDeleted();
+            try
+            {
+                string _argument = " /u ";
+                setupInstaller(_argument);
+                // The buttons switch after a fixed pause, not when InstallUtil exits.
+                Thread.Sleep(3000);
+                SetServiceDeleted();
+            }
+            catch (Exception ex)
+            {
+                DialogManager.ShowError("Ошибка при работе со службой", ex.Message);
+                Utils.SaveError("App", MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
         }
 
         #endregion
@@ -594,7 +631,8 @@ namespace ObleRia.Forms
             if (btnServerShare.Content.ToString() == "Опубликовать")
             {
                 StartWCF();
-                SetWcfServiceRunning();
+                if (isPublishSuccess)
+                    SetWcfServiceRunning();
             }
             else if (btnServerShare.Content.ToString() == "Отменить публикацию")
             {
