@@ -21,6 +21,11 @@ namespace ObleRia.Forms.DeviceSettings
 
         private PayStatuses PayStatuses;
         private DocStatuses DocStatuses;
+        /// <summary>
+        /// Set once Init has filled the page from the database and the settings; the placeholders
+        /// shown without a database are not saved when the page is left.
+        /// </summary>
+        private bool isFilled;
         public Delivery()
         {
             InitializeComponent();
@@ -75,6 +80,7 @@ namespace ObleRia.Forms.DeviceSettings
                 this.SetUIDeliveryPanel();
                 this.SetDeliveryOrders();
                 this.SetNavigationService();
+                this.isFilled = true;
             }
             else
             {
@@ -331,8 +337,8 @@ namespace ObleRia.Forms.DeviceSettings
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Unlike Delivery_Unselected, exceptions from this call are not caught here.
-            this.saveConfigFromDeliveryPanel();
+            // Like Delivery_Unselected, a failure shows a dialog.
+            this.saveConfiguration();
         }
 
         private void btnDeviceSettingsGenerateQR_Click(object sender, RoutedEventArgs e)
@@ -343,8 +349,9 @@ namespace ObleRia.Forms.DeviceSettings
 
         private void Delivery_Unselected(object sender, RoutedEventArgs e)
         {
-            // Switching away from the page saves silently. Errors still show a dialog.
-            this.saveConfiguration();
+            // Switching away from a filled page saves silently. Errors still show a dialog.
+            if (this.isFilled)
+                this.saveConfiguration();
         }
     }
 }

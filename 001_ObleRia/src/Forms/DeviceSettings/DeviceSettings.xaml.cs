@@ -13,6 +13,12 @@ namespace ObleRia.Forms.DeviceSettings
 
         private Core.Settings mConfiguration = new Core.Settings();
 
+        /// <summary>
+        /// Set when Init filled the vendor and payment lists; the "&lt;Нет&gt;" placeholders do not
+        /// show the saved choices, so they are not saved over them.
+        /// </summary>
+        private bool isFilled;
+
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void OnPropertyChanged(string propertyName)
@@ -30,7 +36,7 @@ namespace ObleRia.Forms.DeviceSettings
                 if (value != this._tfPayDeviceNameValue)
                 {
                     this._tfPayDeviceNameValue = value;
-                    this.OnPropertyChanged("tfPayDeviceName");
+                    this.OnPropertyChanged("tfPayDeviceNameValue");
                 }
             } 
         }
@@ -44,7 +50,7 @@ namespace ObleRia.Forms.DeviceSettings
                 if (value != this._tfPayDeviceMACValue)
                 {
                     this._tfPayDeviceMACValue = value;
-                    this.OnPropertyChanged("tfPayDeviceMAC");
+                    this.OnPropertyChanged("tfPayDeviceMACValue");
                 }
             }
         }
@@ -59,7 +65,7 @@ namespace ObleRia.Forms.DeviceSettings
                 if (value != this._tfDeviceBtnScanValue)
                 {
                     this._tfDeviceBtnScanValue = value;
-                    this.OnPropertyChanged("tfDeviceBtnScan");
+                    this.OnPropertyChanged("tfDeviceBtnScanValue");
                 }
             }
         }
@@ -79,6 +85,7 @@ namespace ObleRia.Forms.DeviceSettings
             {
                 fillDeviceVendor();
                 fillPayDevice();
+                isFilled = true;
             }
             else
             {
@@ -130,13 +137,13 @@ namespace ObleRia.Forms.DeviceSettings
 
             if (cbDeviceVendor.SelectedItem != null)
             {
-                cbDeviceVendor.SelectedItem = SolriFen.Properties.Settings.Default.SCANNER_DEVICE != null ? cbDeviceVendor.SelectedItem.ToString() : "<Нет>";
+                cbDeviceVendor.SelectedItem = SolriFen.Properties.Settings.Default.SCANNER_DEVICE != null ? SolriFen.Properties.Settings.Default.SCANNER_DEVICE : "<Нет>";
             }
             tfDeviceBtnScanValue = SolriFen.Properties.Settings.Default.SCANKEY.ToString();
 
             if (cbCurrentPayDevice.SelectedItem != null)
             {
-                cbCurrentPayDevice.SelectedItem = SolriFen.Properties.Settings.Default.PAY_DEVICE != null ? cbCurrentPayDevice.SelectedItem.ToString() : "<Нет>";
+                cbCurrentPayDevice.SelectedItem = SolriFen.Properties.Settings.Default.PAY_DEVICE != null ? SolriFen.Properties.Settings.Default.PAY_DEVICE : "<Нет>";
             }
             tfPayDeviceNameValue = SolriFen.Properties.Settings.Default.PAY_DEVICE_NAME;
             tfPayDeviceMACValue = SolriFen.Properties.Settings.Default.PAY_DEVICE_MAC;
@@ -148,17 +155,24 @@ namespace ObleRia.Forms.DeviceSettings
             // IsChecked is null only for three-state check boxes, and these two are not
             // three-state, so Value has a value here.
             SolriFen.Properties.Settings.Default.USE_CAMERA_AS_SCANNER = cbOtherUseCameraAsScanner.IsChecked.Value;
-            // An empty string is stored when no vendor is selected.
-            SolriFen.Properties.Settings.Default.SCANNER_DEVICE = cbDeviceVendor.SelectedItem != null ? cbDeviceVendor.SelectedItem.ToString() : "";
-            // The index is saved next to the name and only matches the same entry while the list
-            // is filled in the same order.
-            SolriFen.Properties.Settings.Default.KEY_SCANNER_DEVICE = cbDeviceVendor.SelectedIndex;
+            // An empty string is stored when no vendor is selected. The stored vendor and payment
+            // device are kept while the lists hold only the placeholder.
+            if (isFilled)
+            {
+                SolriFen.Properties.Settings.Default.SCANNER_DEVICE = cbDeviceVendor.SelectedItem != null ? cbDeviceVendor.SelectedItem.ToString() : "";
+                // The index is saved next to the name and only matches the same entry while the
+                // list is filled in the same order.
+                SolriFen.Properties.Settings.Default.KEY_SCANNER_DEVICE = cbDeviceVendor.SelectedIndex;
+            }
             SolriFen.Properties.Settings.Default.SCANKEY = SolriFen.Helpers.Utils.stringToInt(tfDeviceBtnScanValue);
 
             SolriFen.Properties.Settings.Default.USE_NO_SLEEP_MODE = cbOtherUseNoSleepMode.IsChecked.Value;
 
-            SolriFen.Properties.Settings.Default.PAY_DEVICE = cbCurrentPayDevice.SelectedItem != null ? cbCurrentPayDevice.SelectedItem.ToString() : "";
-            SolriFen.Properties.Settings.Default.KEY_PAY_DEVICE = cbCurrentPayDevice.SelectedIndex;
+            if (isFilled)
+            {
+                SolriFen.Properties.Settings.Default.PAY_DEVICE = cbCurrentPayDevice.SelectedItem != null ? cbCurrentPayDevice.SelectedItem.ToString() : "";
+                SolriFen.Properties.Settings.Default.KEY_PAY_DEVICE = cbCurrentPayDevice.SelectedIndex;
+            }
 
             SolriFen.Properties.Settings.Default.PAY_DEVICE_MAC = tfPayDeviceMACValue;
             SolriFen.Properties.Settings.Default.PAY_DEVICE_NAME = tfPayDeviceNameValue;
@@ -233,7 +247,7 @@ namespace ObleRia.Forms.DeviceSettings
         //Сохраняем настройки при клике на Сохранить
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            this.saveConfigFromDevicesPanel();
+            this.saveConfiguration();
         }
 
         //Генерируем QR для настроек

@@ -54,6 +54,8 @@ namespace ObleRia.Forms.DeviceSettings
                 {
                     Console.WriteLine(e);
                     SolriFen.Helpers.Utils.SaveError("App", MethodBase.GetCurrentMethod().Name, e.Message);
+                    // The common fields come from the settings, so they are shown without the shops.
+                    setUICommonPanel();
                 }
 
             }
@@ -62,6 +64,7 @@ namespace ObleRia.Forms.DeviceSettings
                 cmbAccountingCurrentShop.Items.Clear();
                 cmbAccountingCurrentShop.Items.Add("<Нет>");
                 cmbAccountingCurrentShop.SelectedIndex = 0;
+                setUICommonPanel();
             }
         }
 
@@ -76,7 +79,8 @@ namespace ObleRia.Forms.DeviceSettings
 
             cbAccountingCheckRests.IsChecked = Settings.Default.CHECK_RESTS;
 
-            // SelectedItem is non-null here because fillShops always selects index 0 beforehand.
+            // SelectedItem is non-null here because fillShops or the placeholder selects index 0
+            // beforehand; it is null only when loading the shops failed.
             if (cmbAccountingCurrentShop.SelectedItem != null)
             {
                 if (Settings.Default.CURRENT_SHOP_SERVER_ID != null)
@@ -163,7 +167,7 @@ namespace ObleRia.Forms.DeviceSettings
             int idx = cmbAccountingCurrentShop.SelectedIndex;
             // Returns -1 for the placeholder, when no shop list was loaded, or when nothing is
             // selected (SelectedIndex is -1 then, which would otherwise read List[-2]).
-            if (idx == 0 || mShops == null || mShops.List == null)
+            if (idx <= 0 || mShops == null || mShops.List == null)
                 return -1;
             // Index 0 of the combo is always the "<Нет>" placeholder, so combo index N maps to
             // mShops.List[N-1]; this only holds while fillShops adds every shop, since a shop with

@@ -18,6 +18,12 @@ namespace ObleRia.Forms.DeviceSettings
         /// </summary>
         Core.Settings mConfiguration = new Core.Settings();
 
+        /// <summary>
+        /// Set when Init filled the type list; the "&lt;Нет&gt;" placeholder does not show the saved
+        /// type, so it is not saved over it.
+        /// </summary>
+        bool isFilled;
+
         public KKM()
         {
             InitializeComponent();
@@ -31,7 +37,10 @@ namespace ObleRia.Forms.DeviceSettings
             // Without an open connection and a chosen database the type list cannot be filled, so
             // "<Нет>" becomes the only item and the selection.
             if (IsConnectedAndTableSelected())
+            {
                 FillKTType();
+                isFilled = true;
+            }
             else
             {
                 cbKKTType.Items.Add("<Нет>");
@@ -79,9 +88,13 @@ namespace ObleRia.Forms.DeviceSettings
         {
             SolriFen.Properties.Settings.Default.KKM_DEVICE_MAC = tfKKTMac.Text;
             SolriFen.Properties.Settings.Default.KKM_DEVICE = tfKKTName.Text;
-            // With nothing selected the type is stored as an empty string and the index as -1.
-            SolriFen.Properties.Settings.Default.KKM_TYPE_DEVICE = cbKKTType.SelectedItem != null ? cbKKTType.SelectedItem.ToString() : "";
-            SolriFen.Properties.Settings.Default.KEY_KKM_TYPE_DEVICE = cbKKTType.SelectedIndex;
+            // With nothing selected the type is stored as an empty string and the index as -1. The
+            // stored type is kept while the list holds only the placeholder.
+            if (isFilled)
+            {
+                SolriFen.Properties.Settings.Default.KKM_TYPE_DEVICE = cbKKTType.SelectedItem != null ? cbKKTType.SelectedItem.ToString() : "";
+                SolriFen.Properties.Settings.Default.KEY_KKM_TYPE_DEVICE = cbKKTType.SelectedIndex;
+            }
             // Numeric fields are converted by Utils.stringToInt, so what is stored for empty or
             // non-numeric text depends on that helper.
             SolriFen.Properties.Settings.Default.KKM_NUMBER_OF_CARD_PAY = SolriFen.Helpers.Utils.stringToInt(tfKKTNumberPayCard.Text);
@@ -166,9 +179,8 @@ namespace ObleRia.Forms.DeviceSettings
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Unlike saveConfiguration, this calls the save directly, so an exception here is not
-            // caught or shown.
-            saveConfigFromDKKMPanel();
+            // Failures are shown and logged by saveConfiguration.
+            saveConfiguration();
         }
 
         private void btnDeviceSettingsGenerateQR_Click(object sender, RoutedEventArgs e)

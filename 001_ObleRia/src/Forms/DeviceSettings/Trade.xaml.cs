@@ -25,6 +25,12 @@ namespace ObleRia.Forms.DeviceSettings
         DocStatuses mDocStatuses;
 
         /// <summary>
+        /// Set once Init has filled the panel from the database and the settings; a panel left
+        /// unfilled or half-filled is not saved when it is left.
+        /// </summary>
+        bool isFilled;
+
+        /// <summary>
         /// Never read or written in the code shown here.
         /// </summary>
         public String DefaultTypePay { get; set; }
@@ -55,11 +61,13 @@ namespace ObleRia.Forms.DeviceSettings
                     fillTypeCreatedDocWithFIscalTags();
                     fillDefaultPayType();
                     setUISellerPanel();
+                    isFilled = true;
                 }
                 catch(Exception e)
                 {
                     // A failure while loading is only logged; the combo boxes stay in whatever
-                    // partial state they had reached, with no dialog shown.
+                    // partial state they had reached, with no dialog shown, and leaving the panel
+                    // does not save them.
                     SolriFen.Helpers.Utils.SaveError("App", System.Reflection.MethodBase.GetCurrentMethod().Name, e.Message);
                 }
             }
@@ -273,8 +281,8 @@ namespace ObleRia.Forms.DeviceSettings
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Calls the save directly, so exceptions here are not caught or reported.
-            saveConfigFromSellerPanel();
+            // Failures are shown and logged by saveConfiguration.
+            saveConfiguration();
         }
 
         private void btnDeviceSettingsGenerateQR_Click(object sender, RoutedEventArgs e)
@@ -283,11 +291,12 @@ namespace ObleRia.Forms.DeviceSettings
         }
 
         /// <summary>
-        /// Leaving the panel saves without asking; errors still appear as a dialog.
+        /// Leaving a filled panel saves without asking; errors still appear as a dialog.
         /// </summary>
         private void Trade_Unselected(object sender, RoutedEventArgs e)
         {
-            saveConfiguration();
+            if (isFilled)
+                saveConfiguration();
         }
     }
 }
