@@ -44,11 +44,11 @@ namespace ObleRia.Core
         }
 
         /// <summary>
-        /// The result of Yes/No is thrown away, so callers cannot tell which button was pressed.
+        /// Returns true only for Yes, so callers can act on the answer.
         /// </summary>
-        public static void CloseAppDialog(String message, String details)
+        public static bool CloseAppDialog(String message, String details)
         {
-            MessageBox.Show(details, message, MessageBoxButtons.YesNo);
+            return MessageBox.Show(details, message, MessageBoxButtons.YesNo) == DialogResult.Yes;
         }
 
         public static void showYesNoDialog(string message)

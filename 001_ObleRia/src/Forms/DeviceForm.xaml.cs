@@ -37,7 +37,7 @@ namespace ObleRia.Forms
             {
                 mCurrentDevice = new Device();
                 // The result is fixed here before the dialog opens; closing the window without
-                // saving still reports ADD with an empty Device.
+                // saving reports CANCEL instead, with an empty Device.
                 setDialogResult(DeviceDialogResult.ADD);
                 this.MaxHeight = 200;
                 this.MaxWidth = 500;
@@ -45,16 +45,18 @@ namespace ObleRia.Forms
                 // ShowDialog is called from inside the constructor, so the constructor does not
                 // return until the dialog closes; getDevice and getDialogResult are only
                 // meaningful after that.
-                this.ShowDialog();
+                if (this.ShowDialog() != true)
+                    setDialogResult(DeviceDialogResult.CANCEL);
             }
             else
             {
-                // Closing without saving still reports UPDATE, with the device left unchanged.
+                // Closing without saving reports CANCEL, with the device left unchanged.
                 setDialogResult(DeviceDialogResult.UPDATE);
                 this.MaxHeight = 200;
                 this.MaxWidth = 500;
                 this.Owner = Owner = Application.Current.MainWindow;
-                this.ShowDialog();
+                if (this.ShowDialog() != true)
+                    setDialogResult(DeviceDialogResult.CANCEL);
             }
         }
         private void btnDeviceSave_Click(object sender, RoutedEventArgs e)
@@ -73,7 +75,8 @@ namespace ObleRia.Forms
                 mCurrentDevice.setName(this.tfDeviceName.Text);
                 mCurrentDevice.setDateLastConnection(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             }
-            this.Close();
+            // A true DialogResult closes the dialog and tells Init that the device was saved.
+            this.DialogResult = true;
         }
 
         //Проверка редактирования
@@ -94,7 +97,7 @@ namespace ObleRia.Forms
                 mCurrentDevice.setDateLastConnection(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 setDialogResult(DeviceDialogResult.UPDATE);
             }
-            this.Close();
+            this.DialogResult = true;
         }
 
         void setDialogResult(DeviceDialogResult mResult)
