@@ -59,14 +59,12 @@ namespace ObleRia.Forms
             };
             MenuExit.Click += MenuExit_Click;
 
-            // Once a balloon tip closes, this hides and disposes the icon. Later Visible writes
-            // then go to a disposed object, because mTrayIcon keeps its reference and is not set
-            // to null.
+            // Once a balloon tip closes, this hides the icon. It is not disposed, because the next
+            // minimize or close to the tray shows it again.
             mTrayIcon.BalloonTipClosed += (sender, e) =>
             {
                 var thisIcon = (NotifyIcon)sender;
                 thisIcon.Visible = false;
-                thisIcon.Dispose();
             };
 
             contextMenu.MenuItems.AddRange(new[] { MenuOpen, MenuExit });
@@ -92,6 +90,9 @@ namespace ObleRia.Forms
                 Application.Current.Shutdown();
                 mTrayIcon.Visible = false;
                 mTrayIcon.Dispose();
+                // Shutdown closes the window after this handler returns; with no icon, OnClosing
+                // and Window_Closed leave the disposed one alone.
+                mTrayIcon = null;
             }
         }
 
@@ -171,9 +172,8 @@ namespace ObleRia.Forms
             {
                 mTrayIcon.Visible = true;
                 mTrayIcon.Dispose();
-                // Closes App.host before shutdown. Closing it when it is null or already closed
-                // throws here.
-                App.host.Close();
+                // Closes App.host before shutdown, when it was published.
+                App.host?.Close();
                 
                 Application.Current.Shutdown();
             }
@@ -192,6 +192,8 @@ namespace ObleRia.Forms
             {
                 mTrayIcon.Visible = false;
                 mTrayIcon.Dispose();
+                // The window closes after this handler returns, so OnClosing must find no icon.
+                mTrayIcon = null;
                 
                 Application.Current.Shutdown();
             }

@@ -59,7 +59,10 @@ namespace ObleRia.Forms
         }
         public void Init()
         {
-            QRCodeImage.Source = BitmapToImageSource(convertMatrixToImage());
+            // With no matrix the conversion gives null and no image is shown. The drawing bitmap
+            // is released once copied.
+            using (System.Drawing.Bitmap image = convertMatrixToImage())
+                QRCodeImage.Source = image == null ? null : BitmapToImageSource(image);
         }
         /// <summary>
         /// Renders the stored matrix with a default ZXing writer; returns null on failure,
@@ -103,13 +106,15 @@ namespace ObleRia.Forms
             Microsoft.Win32.SaveFileDialog sfd = new Microsoft.Win32.SaveFileDialog();
             sfd.FileName = "";
             sfd.Filter = "Png Image|*.png";
-            if (sfd.ShowDialog() == true)
+            // Without a matrix there is no code to save.
+            if (mMatrix != null && sfd.ShowDialog() == true)
             {
                 // render the image
                 System.Windows.Media.Imaging.PngBitmapEncoder pngimage = new System.Windows.Media.Imaging.PngBitmapEncoder();
                 // Renders the matrix again instead of reusing the shown image, so the file matches
                 // the current matrix.
-                pngimage.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(ConvertToBitmapSource(convertMatrixToImage())));
+                using (System.Drawing.Bitmap image = convertMatrixToImage())
+                    pngimage.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(ConvertToBitmapSource(image)));
                 using (Stream stm = sfd.OpenFile())
                 {
                     pngimage.Save(stm);
