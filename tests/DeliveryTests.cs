@@ -193,6 +193,19 @@ namespace FenroRia.Tests
             Assert.False((bool)service.Post("AddDeliveryRefundPhoto", new { DeviceSN = SN, DeliveryRefund_ID = 77, PhotoBase64 = photo, Name = "../../box" }));
             Assert.False((bool)service.Post("AddDeliveryTaskPhoto", new { DeviceSN = SN, DeliveryTask_ID = 77, PhotoBase64 = photo, Name = "a/keys" }));
             Assert.False(File.Exists(Path.Combine(photos, "DeliveryRefunds", "box.png")));
+
+            string images = Path.Combine(Path.GetTempPath(), "FenroRiaImages" + DateTime.Now.Ticks);
+            SolriFen.Properties.Settings.Default.KEY_FOLDER_IMAGES = images;
+            try
+            {
+                Assert.True((bool)service.Post("AddDeliveryPhoto", new { DeviceSN = SN, Delivery_ID = 77, PhotoBase64 = photo, Name = "gate" }));
+                Assert.Single(Directory.GetFiles(Path.Combine(images, "Photos", "Deliveries", "77"), "77_gate_*.png"));
+            }
+            finally
+            {
+                SolriFen.Properties.Settings.Default.KEY_FOLDER_IMAGES = "";
+                if (Directory.Exists(images)) Directory.Delete(images, true);
+            }
         }
 
         [Fact]

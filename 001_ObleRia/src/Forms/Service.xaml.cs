@@ -160,13 +160,13 @@ namespace ObleRia.Forms
             // checked for existence first.
             if (isServiceSetuped())
             {
-                ServiceController sc = new ServiceController("FenroRia");
-                if (sc.Status != ServiceControllerStatus.Running)
-                {
-                    return false;
-                }
-                else
-                    return true;
+                using (ServiceController sc = new ServiceController("FenroRia"))
+                    if (sc.Status != ServiceControllerStatus.Running)
+                    {
+                        return false;
+                    }
+                    else
+                        return true;
             }
             return false;
         }
@@ -448,6 +448,8 @@ namespace ObleRia.Forms
             ServiceController[] services = ServiceController.GetServices();
             // The match is on the exact, case-sensitive service key name, not the display name.
             var svrName = services.FirstOrDefault(s => s.ServiceName == "FenroRia");
+            foreach (ServiceController service in services)
+                service.Dispose();
 
             if(svrName == null)
             {
