@@ -13,7 +13,7 @@ namespace JalvaNix
         {
             Uri baseAddress = new Uri("http://" + ipAddress + ":" + port.ToString());
             WebHttpBinding binding = new WebHttpBinding();
-            binding.Name = "BasicHttpBinding_IConfidentialInterview";
+            binding.Name = "WebHttpBinding_IJalvaNix";
             binding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly;
             binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
             binding.TransferMode = TransferMode.Streamed;

@@ -26,7 +26,7 @@ namespace JalvaNix
         private static readonly object devicesLock = new object();
         public JalvaNixService()
 	    {
-            var initialData = new DataBase();
+            new DataBase();
 	    }
 
         public Stack GetStackData(Common common)
@@ -316,8 +316,6 @@ namespace JalvaNix
         {
             try
             {
-                DeliveryDocs Docs = new DeliveryDocs();
-
                 CheckDevice(getDeviceDeliveryDocs.DeviceSN);
 
                 return dataBase.GetDeviceDeliveryDocsAll(getDeviceDeliveryDocs.DeviceSN, getDeviceDeliveryDocs.User_ID);
@@ -1073,11 +1071,11 @@ namespace JalvaNix
             }
         }
 
-        public bool UpdateOrderRefundAddress(UpdateOrderRefundAddress updateOrderRefundEmail)
+        public bool UpdateOrderRefundAddress(UpdateOrderRefundAddress updateOrderRefundAddress)
         {
             try
             {
-                return dataBase.UpdateOrderRefundAddress(updateOrderRefundEmail.OrderRefund_ID, updateOrderRefundEmail.Address);
+                return dataBase.UpdateOrderRefundAddress(updateOrderRefundAddress.OrderRefund_ID, updateOrderRefundAddress.Address);
             }
             catch (Exception ex)
             {
@@ -1630,17 +1628,17 @@ namespace JalvaNix
             }
         }
 
-        public bool SetDeliveryTaskIsCanceled(DeliveryCancel setDeliveryIsCanceled)
+        public bool SetDeliveryTaskIsCanceled(DeliveryCancel setDeliveryTaskIsCanceled)
         {
             try
             {
-                Device device = CheckDevice(setDeliveryIsCanceled.DeviceSN);
+                Device device = CheckDevice(setDeliveryTaskIsCanceled.DeviceSN);
                 if (device != null)
                 {
                     setDeviceSendedReport(device, false);
 
                 }
-                return dataBase.SetDeliveryTaskIsCanceled(setDeliveryIsCanceled.Delivery_ID, setDeliveryIsCanceled.IsCanceled, setDeliveryIsCanceled.ReasonCancel);
+                return dataBase.SetDeliveryTaskIsCanceled(setDeliveryTaskIsCanceled.Delivery_ID, setDeliveryTaskIsCanceled.IsCanceled, setDeliveryTaskIsCanceled.ReasonCancel);
             }
             catch (Exception ex)
             {
@@ -1865,17 +1863,17 @@ namespace JalvaNix
             }
         }
 
-        public bool SetDeliveryRefundIsCanceled(DeliveryCancel setDeliveryIsCanceled)
+        public bool SetDeliveryRefundIsCanceled(DeliveryCancel setDeliveryRefundIsCanceled)
         {
             try
             {
-                Device device = CheckDevice(setDeliveryIsCanceled.DeviceSN);
+                Device device = CheckDevice(setDeliveryRefundIsCanceled.DeviceSN);
                 if (device != null)
                 {
                     setDeviceSendedReport(device, false);
 
                 }
-                return dataBase.SetDeliveryRefundIsCanceled(setDeliveryIsCanceled.Delivery_ID, setDeliveryIsCanceled.IsCanceled, setDeliveryIsCanceled.ReasonCancel);
+                return dataBase.SetDeliveryRefundIsCanceled(setDeliveryRefundIsCanceled.Delivery_ID, setDeliveryRefundIsCanceled.IsCanceled, setDeliveryRefundIsCanceled.ReasonCancel);
             }
             catch (Exception ex)
             {
@@ -2097,11 +2095,11 @@ namespace JalvaNix
             return false;
         }
 
-        public bool IsServerAvailable(Common addDevice)
+        public bool IsServerAvailable(Common common)
         {
             try
             {
-                Device device = CheckDevice(addDevice.DeviceSN);
+                Device device = CheckDevice(common.DeviceSN);
                 dataBase.AddDevice(device.getSN(), device.getName());
                 return true;
             }
