@@ -75,8 +75,8 @@ namespace ObleRia.Core
             // UTF-8 is set so that non-ASCII text keeps its bytes when placed in the code.
             hints.Add(EncodeHintType.CHARACTER_SET, "utf-8");
             // The matrix is 320x320; ShowDialog blocks until the QR form is closed.
-            var forms = new ObleRia.Forms.QRBarcodeForm(writer.encode(text, ZXing.BarcodeFormat.QR_CODE, 320, 320, hints));
-            forms.ShowDialog();
+            var form = new ObleRia.Forms.QRBarcodeForm(writer.encode(text, ZXing.BarcodeFormat.QR_CODE, 320, 320, hints));
+            form.ShowDialog();
         }
     }
 }

@@ -82,8 +82,8 @@ namespace ObleRia.Core
                         {
                             // Keyed without the extension, so that readXMLFromFile finds a kind by
                             // the end of the name.
-                            string mFileNameWithoutExtencion = item.Key.Replace(".xml", "");
-                            aLoadXMLFiles.Add(mFileNameWithoutExtencion, item.Value);
+                            string mFileNameWithoutExtension = item.Key.Replace(".xml", "");
+                            aLoadXMLFiles.Add(mFileNameWithoutExtension, item.Value);
                             continue;
                         }
 

@@ -99,10 +99,10 @@ namespace ObleRia.Core
 
             return
 
-                getFormattedstringProperty(SolriFen.Properties.Settings.Default.DB_SHARED_LINK) + ";" +
-                getFormattedstringProperty(SolriFen.Properties.Settings.Default.WEBSERVICE_USERNAME) + ";" +
-                getFormattedstringProperty(SolriFen.Properties.Settings.Default.WEBSERVICE_PASSWORD) + ";" +
-                getFormattedstringProperty(SolriFen.Properties.Settings.Default.WEBSERVICE_IP) + ";" +
+                getFormattedStringProperty(SolriFen.Properties.Settings.Default.DB_SHARED_LINK) + ";" +
+                getFormattedStringProperty(SolriFen.Properties.Settings.Default.WEBSERVICE_USERNAME) + ";" +
+                getFormattedStringProperty(SolriFen.Properties.Settings.Default.WEBSERVICE_PASSWORD) + ";" +
+                getFormattedStringProperty(SolriFen.Properties.Settings.Default.WEBSERVICE_IP) + ";" +
                 SolriFen.Properties.Settings.Default.KEY_SCANNER_DEVICE + ";" +
                 SolriFen.Properties.Settings.Default.WEBSERVICE_PORT + ";" +
                 SolriFen.Properties.Settings.Default.DELAY_DELIVERIES_UPDATE + ";" +
@@ -162,7 +162,7 @@ namespace ObleRia.Core
         /// <summary>
         /// Returns "" for null or empty input and any other value unchanged.
         /// </summary>
-        public string getFormattedstringProperty(string mValue)
+        public string getFormattedStringProperty(string mValue)
         {
             if (Utils.nullOrEmpty(mValue))
             {

@@ -41,7 +41,7 @@ namespace ObleRia.Forms
                 setDialogResult(DeviceDialogResult.ADD);
                 this.MaxHeight = 200;
                 this.MaxWidth = 500;
-                this.Owner = Owner = Application.Current.MainWindow;
+                this.Owner = Application.Current.MainWindow;
                 // ShowDialog is called from inside the constructor, so the constructor does not
                 // return until the dialog closes; getDevice and getDialogResult are only
                 // meaningful after that.
@@ -54,7 +54,7 @@ namespace ObleRia.Forms
                 setDialogResult(DeviceDialogResult.UPDATE);
                 this.MaxHeight = 200;
                 this.MaxWidth = 500;
-                this.Owner = Owner = Application.Current.MainWindow;
+                this.Owner = Application.Current.MainWindow;
                 if (this.ShowDialog() != true)
                     setDialogResult(DeviceDialogResult.CANCEL);
             }

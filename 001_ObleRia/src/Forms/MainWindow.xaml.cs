@@ -219,7 +219,7 @@ namespace ObleRia.Forms
             WindowState = WindowState.Maximized;
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void AboutButton_Click(object sender, RoutedEventArgs e)
         {
             var about = new AboutProgram();
             about.Show();

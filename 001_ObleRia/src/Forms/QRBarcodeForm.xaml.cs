@@ -76,13 +76,12 @@ namespace ObleRia.Forms
 
                 ZXing.BarcodeWriter writer = new ZXing.BarcodeWriter();//https://www.codeproject.com/Tips/1118457/Csharp-QR-Code-Generator
 
-                System.Drawing.Bitmap img = writer.Write(mMatrix);
-                return img;
+                return writer.Write(mMatrix);
             }
-            catch (Exception xP)
+            catch (Exception ex)
             {
-                Console.WriteLine(xP);
-                Utils.SaveError("App", MethodInfo.GetCurrentMethod().Name, xP.Message);
+                Console.WriteLine(ex);
+                Utils.SaveError("App", MethodInfo.GetCurrentMethod().Name, ex.Message);
                 return null;
             }
 

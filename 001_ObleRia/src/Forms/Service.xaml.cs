@@ -28,7 +28,7 @@ namespace ObleRia.Forms
     {
         private string serviceName = "CalsaTix Trade";
         
-        Process psi;
+        Process process;
         string installUtilPath;
         string currentDir;
         private string _tfServiceUserValue;
@@ -270,7 +270,7 @@ namespace ObleRia.Forms
                 SolriFen.Properties.Settings.Default.EXTERNAL_EXCHANGE_DIR = this.tfExchangeDir.Text;
                 SolriFen.Properties.Settings.Default.USE_EXTERNAL_EXCHANGE = cbUseExternalExchange.IsChecked.Value;
                 SolriFen.Properties.Settings.Default.SERVICE_PUBLISH_ON_OPEN = isPublishSuccess;
-                SolriFen.Properties.Settings.Default.CHECK_EXCHANGE_DIR_DELAY = Convert.ToInt32(this.spnrExchangeDirDelayValue);
+                SolriFen.Properties.Settings.Default.CHECK_EXCHANGE_DIR_DELAY = this.spnrExchangeDirDelayValue;
                 SolriFen.Properties.Settings.Default.EXTERNAL_EXCHANGE_DIR = this.tfExchangeDir.Text;
                 SolriFen.Properties.Settings.Default.USE_EXTERNAL_EXCHANGE = this.cbUseExternalExchange.IsChecked ?? false;
                 SolriFen.Properties.Settings.Default.CHECK_EXCHANGE_DIR_DELAY = this.spnrExchangeDirDelayValue;
@@ -280,7 +280,7 @@ namespace ObleRia.Forms
                 // A failure here is only logged, because the persisted settings are already saved.
                 try
                 {
-                    Core.Settings.CHECK_EXCHANGE_DIR_DELAY = Convert.ToInt32(this.spnrExchangeDirDelayValue);
+                    Core.Settings.CHECK_EXCHANGE_DIR_DELAY = this.spnrExchangeDirDelayValue;
                 }
                 catch (Exception ex)
                 {
@@ -388,7 +388,7 @@ namespace ObleRia.Forms
         }
 
         #region Service
-        private void setupInstaller(string _argument)
+        private void setupInstaller(string argument)
         {
             // The current address, port and login are saved before InstallUtil runs.
             SolriFen.Properties.Settings.Default.WEBSERVICE_USERNAME = this.tfServiceUserValue;
@@ -398,12 +398,12 @@ namespace ObleRia.Forms
             SolriFen.Properties.Settings.Default.Save();
             // The in-process endpoint is closed before the service is installed or removed.
             StopWCF();
-            psi = new Process();
-            psi.StartInfo.FileName = "cmd";
+            process = new Process();
+            process.StartInfo.FileName = "cmd";
             // The "runas" verb requests elevation. Installing, removing, starting, stopping and
             // configuring services all run through this elevated cmd.
-            psi.StartInfo.Verb = "runas";
-            psi.EnableRaisingEvents = true;
+            process.StartInfo.Verb = "runas";
+            process.EnableRaisingEvents = true;
             // The 64-bit InstallUtil is used only when this process is 64-bit.
             if (Environment.Is64BitOperatingSystem && Environment.Is64BitProcess)
             {
@@ -422,24 +422,24 @@ namespace ObleRia.Forms
             // The pieces are joined with no separators, so the argument must begin and end with a
             // space. With " /u " this yields "/c <InstallUtil path> /u
             // "<dir>"\FenroRia_Service.exe". Only the directory is quoted.
-            psi.StartInfo.Arguments = "/c " + installUtilPath + _argument + "\"" + currentDir + "\"\\" + serviceName;
+            process.StartInfo.Arguments = "/c " + installUtilPath + argument + "\"" + currentDir + "\"\\" + serviceName;
             // Clearing this flag stops checkPublishState from republishing the in-process endpoint
             // on the next open.
             SolriFen.Properties.Settings.Default.SERVICE_PUBLISH_ON_OPEN = false;
             SolriFen.Properties.Settings.Default.Save();
-            psi.Start();
+            process.Start();
         }
 
         private void SetFailureSettings()
         {
-            psi = new Process();
-            psi.StartInfo.FileName = "cmd";
-            psi.StartInfo.Verb = "runas";
-            psi.EnableRaisingEvents = true;
+            process = new Process();
+            process.StartInfo.FileName = "cmd";
+            process.StartInfo.Verb = "runas";
+            process.EnableRaisingEvents = true;
             // sc needs a space after each "=". The failure counter resets after 30 seconds without
             // failures, and each failure restarts the service after 5000 ms.
-            psi.StartInfo.Arguments = "/c sc failure FenroRia reset= 30 actions= restart/5000";
-            psi.Start();
+            process.StartInfo.Arguments = "/c sc failure FenroRia reset= 30 actions= restart/5000";
+            process.Start();
         }
 
 
@@ -447,11 +447,11 @@ namespace ObleRia.Forms
         {
             ServiceController[] services = ServiceController.GetServices();
             // The match is on the exact, case-sensitive service key name, not the display name.
-            var svrName = services.FirstOrDefault(s => s.ServiceName == "FenroRia");
+            var fenroRiaService = services.FirstOrDefault(s => s.ServiceName == "FenroRia");
             foreach (ServiceController service in services)
                 service.Dispose();
 
-            if(svrName == null)
+            if(fenroRiaService == null)
             {
                 return false;
             }
@@ -503,22 +503,22 @@ namespace ObleRia.Forms
         private void CheckServiceState(bool isSetuped, bool isRunning)
         {
             // The share button is enabled only while the background service is not running.
-            btnStartService.IsEnabled = (isSetuped && !isRunning) ? true : false;
-            btnDeleteService.IsEnabled = (isSetuped && !isRunning) ? true : false;
-            btnStopService.IsEnabled = (isSetuped && isRunning) ? true : false;
-            btnInstallService.IsEnabled = (!isSetuped && !isRunning) ? true : false;
-            btnServerShare.IsEnabled = (!isRunning) ? true : false;
+            btnStartService.IsEnabled = isSetuped && !isRunning;
+            btnDeleteService.IsEnabled = isSetuped && !isRunning;
+            btnStopService.IsEnabled = isSetuped && isRunning;
+            btnInstallService.IsEnabled = !isSetuped && !isRunning;
+            btnServerShare.IsEnabled = !isRunning;
         }
 
         private void BtnStartService_Click(object sender, RoutedEventArgs e)
         { 
             try
             {
-                psi = new Process();
-                psi.StartInfo.FileName = "cmd";
-                psi.StartInfo.Verb = "runas";
-                psi.StartInfo.Arguments = "/c net start FenroRia";
-                psi.Start();
+                process = new Process();
+                process.StartInfo.FileName = "cmd";
+                process.StartInfo.Verb = "runas";
+                process.StartInfo.Arguments = "/c net start FenroRia";
+                process.Start();
                 // The buttons switch as soon as cmd is launched, not when net start finishes. They
                 // change even if the start fails; a declined elevation throws and is shown instead.
                 SetServiceStarted();
@@ -534,11 +534,11 @@ namespace ObleRia.Forms
         {
             try
             {
-                psi = new Process();
-                psi.StartInfo.FileName = "cmd";
-                psi.StartInfo.Verb = "runas";
-                psi.StartInfo.Arguments = "/c net stop FenroRia";
-                psi.Start();
+                process = new Process();
+                process.StartInfo.FileName = "cmd";
+                process.StartInfo.Verb = "runas";
+                process.StartInfo.Arguments = "/c net stop FenroRia";
+                process.Start();
                 // The buttons switch without waiting for net stop to finish.
                 SetServiceStopped();
             }
@@ -554,12 +554,11 @@ namespace ObleRia.Forms
             try
             {
                 saveWSSettings();
-                string _argument = " ";
-                setupInstaller(_argument);
-                // psi.Start does not wait for InstallUtil, so the service is waited for before
+                setupInstaller(" ");
+                // process.Start does not wait for InstallUtil, so the service is waited for before
                 // sc failure runs, because sc failure only applies to an existing service. The UI
                 // thread is blocked while it waits.
-                psi.WaitForExit();
+                process.WaitForExit();
                 SetFailureSettings();
                 SetServiceInstalled();
             }
@@ -574,8 +573,7 @@ namespace ObleRia.Forms
         {
             try
             {
-                string _argument = " /u ";
-                setupInstaller(_argument);
+                setupInstaller(" /u ");
                 // The buttons switch after a fixed pause, not when InstallUtil exits.
                 Thread.Sleep(3000);
                 SetServiceDeleted();
@@ -591,16 +589,16 @@ namespace ObleRia.Forms
 
         private void btnSelectExchangeInDir_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog foldDialog = new System.Windows.Forms.FolderBrowserDialog();
+            System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog();
 
-            System.Windows.Forms.DialogResult result = foldDialog.ShowDialog();
+            System.Windows.Forms.DialogResult result = folderDialog.ShowDialog();
 
             if (result == System.Windows.Forms.DialogResult.OK)
             {
-                this.tfExchangeDirValue = foldDialog.SelectedPath;
+                this.tfExchangeDirValue = folderDialog.SelectedPath;
                 // Core.Settings changes as soon as a folder is picked, but the Default settings
                 // change only on save.
-                Core.Settings.EXTERNAL_EXCHANGE_DIR = foldDialog.SelectedPath;
+                Core.Settings.EXTERNAL_EXCHANGE_DIR = folderDialog.SelectedPath;
             }
         }
 

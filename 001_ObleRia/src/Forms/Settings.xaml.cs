@@ -14,7 +14,7 @@ namespace ObleRia.Forms
     /// </summary>
     public partial class Settings : UserControl
     {
-        private ObleRia.Forms.DeviceSettings.DeviceSettingsMain DSM;
+        private ObleRia.Forms.DeviceSettings.DeviceSettingsMain deviceSettingsMain;
 
         public Settings()
         {
@@ -43,7 +43,7 @@ namespace ObleRia.Forms
         /// Builds the database object, then shows an error when no connection is available;
         /// failures are logged and do not stop the caller.
         /// </summary>
-        public void CheckConneсtion()
+        public void CheckConnection()
         {
             try
             {
@@ -53,10 +53,10 @@ namespace ObleRia.Forms
                     ObleRia.Core.DialogManager.ShowError("Ошибка подключения к базе данных", "Ошибка");
                 }
             }
-            catch (Exception xP)
+            catch (Exception ex)
             {
                 ObleRia.Core.DialogManager.ShowError("Ошибка подключения к базе данных", "Ошибка");
-                Utils.SaveError("App", System.Reflection.MethodBase.GetCurrentMethod().Name, xP.Message);
+                Utils.SaveError("App", System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
             }
 
         }
@@ -82,12 +82,12 @@ namespace ObleRia.Forms
         private void btnOpenDeviceSettings_Click(object sender, RoutedEventArgs e)
         {
             // Checks the connection first, but the device window opens even when the check fails.
-            CheckConneсtion();
-            DSM = new ObleRia.Forms.DeviceSettings.DeviceSettingsMain();
-            DSM.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
+            CheckConnection();
+            deviceSettingsMain = new ObleRia.Forms.DeviceSettings.DeviceSettingsMain();
+            deviceSettingsMain.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
             // ShowDialog blocks until the window closes, so Focus runs after it has closed.
-            DSM.ShowDialog();
-            DSM.Focus();
+            deviceSettingsMain.ShowDialog();
+            deviceSettingsMain.Focus();
 
         }
 

@@ -73,7 +73,7 @@ namespace ObleRia.Forms.DeviceSettings
                 // methods read these fields.
                 this.DocStatuses = new DocStatuses(new List<DocStatus>(dmbase.getDocStatuses()));
 
-                this.FillDeliveryPayStasuses();
+                this.FillDeliveryPayStatuses();
                 this.FillDeliveryDocStatuses();
                 // Runs after the combo boxes are filled, so the saved status strings can match
                 // existing items.
@@ -86,7 +86,7 @@ namespace ObleRia.Forms.DeviceSettings
             {
                 // This default differs from the 5 that saveConfigFromDeliveryPanel stores for a
                 // period of zero or less.
-                this.cbDelayNetworkSync.Text = "20";
+                this.tfDelayDeliveriesUpdate.Text = "20";
                 this.cmbDeliveryDocStatusAfterFinish.Items.Add("<Нет>");
                 this.cmbDeliveryPayStatusAfterPay.Items.Add("<Нет>");
                 this.cmbDeliveryPayStatusWithoutPay.Items.Add("<Нет>");
@@ -106,10 +106,10 @@ namespace ObleRia.Forms.DeviceSettings
         private void SetUIDeliveryPanel()
         {
             // Период опроса БД
-            this.cbDelayNetworkSync.Text = (SolriFen.Properties.Settings.Default.DELAY_DELIVERIES_UPDATE).ToString();
+            this.tfDelayDeliveriesUpdate.Text = (SolriFen.Properties.Settings.Default.DELAY_DELIVERIES_UPDATE).ToString();
 
             // Использовать GPS трекер
-            this.cmbDeliveryUseGPSTrack.IsChecked = SolriFen.Properties.Settings.Default.USE_GPS_TRACKER;
+            this.cbDeliveryUseGPSTrack.IsChecked = SolriFen.Properties.Settings.Default.USE_GPS_TRACKER;
 
             // INFO: 03.03.2017 По распоряжению заказчика курьер раз в 1 секунду должен фиксировать свою геопозицию. Если 0 то установим 1
             tfDeliveryGPSTrackDelay.Text = (SolriFen.Properties.Settings.Default.DELAY_LOCATION_CHECK <= 0) ? "1" : (SolriFen.Properties.Settings.Default.DELAY_LOCATION_CHECK).ToString();
@@ -140,11 +140,11 @@ namespace ObleRia.Forms.DeviceSettings
         public void saveConfigFromDeliveryPanel()
         {
             //Период опроса БД
-            SolriFen.Properties.Settings.Default.DELAY_DELIVERIES_UPDATE = (Utils.stringToInt(cbDelayNetworkSync.Text) <= 0) ? 5 : Utils.stringToInt(cbDelayNetworkSync.Text);
+            SolriFen.Properties.Settings.Default.DELAY_DELIVERIES_UPDATE = (Utils.stringToInt(tfDelayDeliveriesUpdate.Text) <= 0) ? 5 : Utils.stringToInt(tfDelayDeliveriesUpdate.Text);
 
             // The bool casts throw InvalidOperationException if a check box is in the
             // indeterminate (null) state.
-            SolriFen.Properties.Settings.Default.USE_GPS_TRACKER = (bool)cmbDeliveryUseGPSTrack.IsChecked;
+            SolriFen.Properties.Settings.Default.USE_GPS_TRACKER = (bool)cbDeliveryUseGPSTrack.IsChecked;
             SolriFen.Properties.Settings.Default.DELAY_LOCATION_CHECK = (Utils.stringToInt(tfDeliveryGPSTrackDelay.Text) <= 0) ? 1 : Utils.stringToInt(tfDeliveryGPSTrackDelay.Text);
 
             SolriFen.Properties.Settings.Default.DELIVERY_NAVIGATION_SERVICE = (this.cmbDeliveryTypeNavigation.SelectedItem == null) ? "" : this.cmbDeliveryTypeNavigation.SelectedItem.ToString();
@@ -219,10 +219,10 @@ namespace ObleRia.Forms.DeviceSettings
                 // failure skips QR creation, and its error is shown by saveConfiguration.
                 if (saveConfiguration())
                 {
-                    string GetValues = mConfiguration.GetValues();
+                    string text = mConfiguration.GetValues();
                     // The payload is mConfiguration.GetValues(), encrypted with the fixed QR
                     // configuration key before it is shown.
-                    DialogManager.openQRForm(Encryptor.Encrypt(Encryptor.keyQRConfiguration, GetValues));
+                    DialogManager.openQRForm(Encryptor.Encrypt(Encryptor.keyQRConfiguration, text));
                 }
             }
             catch (Exception error)
@@ -256,9 +256,9 @@ namespace ObleRia.Forms.DeviceSettings
         }
 
         /// <summary>
-        /// Заполняет cmbDeliveryPayStatusAfterPay и cmbDeliveryPayStatusWitoutPay статусами оплаты на выбор
+        /// Заполняет cmbDeliveryPayStatusAfterPay и cmbDeliveryPayStatusWithoutPay статусами оплаты на выбор
         /// </summary>
-        public void FillDeliveryPayStasuses()
+        public void FillDeliveryPayStatuses()
         {
             this.cmbDeliveryPayStatusAfterPay.Items.Clear();
             this.cmbDeliveryPayStatusWithoutPay.Items.Clear();

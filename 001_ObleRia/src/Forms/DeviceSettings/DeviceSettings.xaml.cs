@@ -189,10 +189,10 @@ namespace ObleRia.Forms.DeviceSettings
                 // failed save has already shown and logged its own error.
                 if (saveConfiguration())
                 {
-                    String tSettings = mConfiguration.GetValues();
+                    String text = mConfiguration.GetValues();
                     // The settings string is encrypted with keyQRConfiguration before it becomes a
                     // QR code, so a device reading the code needs that same key to recover it.
-                    DialogManager.openQRForm(SolriFen.Helpers.Encryptor.Encrypt(SolriFen.Helpers.Encryptor.keyQRConfiguration, tSettings));
+                    DialogManager.openQRForm(SolriFen.Helpers.Encryptor.Encrypt(SolriFen.Helpers.Encryptor.keyQRConfiguration, text));
                 }
             }
             catch (Exception e)

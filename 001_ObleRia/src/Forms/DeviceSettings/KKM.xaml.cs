@@ -38,7 +38,7 @@ namespace ObleRia.Forms.DeviceSettings
             // "<Нет>" becomes the only item and the selection.
             if (IsConnectedAndTableSelected())
             {
-                FillKTType();
+                FillKKTType();
                 isFilled = true;
             }
             else
@@ -55,7 +55,7 @@ namespace ObleRia.Forms.DeviceSettings
         /// Added without "&lt;Нет&gt;", so an item's index is its number in Enums.KKTType, which is
         /// what the QR code carries.
         /// </summary>
-        public void FillKTType()
+        public void FillKKTType()
         {
             cbKKTType.Items.Clear();
             foreach (String kktType in new Enums.KKTType().KKT_DEFAULT)
@@ -84,7 +84,7 @@ namespace ObleRia.Forms.DeviceSettings
         /// Saves both the text of the selected type and its index; the index is only meaningful
         /// while the item list keeps the same order.
         /// </summary>
-        public void saveConfigFromDKKMPanel()
+        public void saveConfigFromKKMPanel()
         {
             SolriFen.Properties.Settings.Default.KKM_DEVICE_MAC = tfKKTMac.Text;
             SolriFen.Properties.Settings.Default.KKM_DEVICE = tfKKTName.Text;
@@ -143,7 +143,7 @@ namespace ObleRia.Forms.DeviceSettings
         {
             try
             {
-                saveConfigFromDKKMPanel();
+                saveConfigFromKKMPanel();
                 return true;
             }
             catch (Exception e)

@@ -31,7 +31,7 @@ namespace ObleRia.Forms.DeviceSettings
         bool isFilled;
 
         /// <summary>
-        /// Never read or written in the code shown here.
+        /// Not read or written anywhere.
         /// </summary>
         public String DefaultTypePay { get; set; }
 
@@ -58,7 +58,7 @@ namespace ObleRia.Forms.DeviceSettings
                     fillDocStatuses();
                     // The fill helpers must run before setUISellerPanel, because selection by
                     // value needs the items to be present.
-                    fillTypeCreatedDocWithFIscalTags();
+                    fillTypeCreatedDocWithFiscalTags();
                     fillDefaultPayType();
                     setUISellerPanel();
                     isFilled = true;
@@ -76,12 +76,12 @@ namespace ObleRia.Forms.DeviceSettings
                 cmbSellerPayStatusAfterPay.Items.Add("<Нет>");
                 cmbSellerPayStatusWithoutPay.Items.Add("<Нет>");
                 cmbSellerDocStatusAfterFinish.Items.Add("<Нет>");
-                cmbSellerTypeCreatedDocWithFIscalTags.Items.Add("<Нет>");
+                cmbSellerTypeCreatedDocWithFiscalTags.Items.Add("<Нет>");
                 cmbSellerTypePayDefault.Items.Add("<Нет>");
                 cmbSellerPayStatusAfterPay.SelectedIndex = 0;
                 cmbSellerPayStatusWithoutPay.SelectedIndex = 0;
                 cmbSellerDocStatusAfterFinish.SelectedIndex = 0;
-                cmbSellerTypeCreatedDocWithFIscalTags.SelectedIndex = 0;
+                cmbSellerTypeCreatedDocWithFiscalTags.SelectedIndex = 0;
                 cmbSellerTypePayDefault.SelectedIndex = 0;
             }
         }
@@ -113,12 +113,12 @@ namespace ObleRia.Forms.DeviceSettings
                 // This runs on every pass of the loop; setting SelectedItem before the saved value
                 // has been added selects nothing, and the last pass decides the result.
                 if (SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID != "")
-                    cmbSellerPayStatusWithoutPay.SelectedItem = (object)SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID;
+                    cmbSellerPayStatusWithoutPay.SelectedItem = SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID;
                 else
                     cmbSellerPayStatusWithoutPay.SelectedIndex = 0;
 
                 if (SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_AFTER_SUCCESS_PAY_SERVER_ID != "")
-                    cmbSellerPayStatusAfterPay.SelectedItem = (object)SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_AFTER_SUCCESS_PAY_SERVER_ID;
+                    cmbSellerPayStatusAfterPay.SelectedItem = SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_AFTER_SUCCESS_PAY_SERVER_ID;
                 else
                     cmbSellerPayStatusAfterPay.SelectedIndex = 0;
             }
@@ -145,7 +145,7 @@ namespace ObleRia.Forms.DeviceSettings
                     // The saved value is applied and then replaced by index 0 straight away, so
                     // after this loop "<Нет>" is what stays selected; setUISellerPanel sets the
                     // saved value again afterwards.
-                    cmbSellerDocStatusAfterFinish.SelectedItem = (object)SolriFen.Properties.Settings.Default.SELLER_DOC_STATUS_AFTER_FINISH_SERVER_ID;
+                    cmbSellerDocStatusAfterFinish.SelectedItem = SolriFen.Properties.Settings.Default.SELLER_DOC_STATUS_AFTER_FINISH_SERVER_ID;
                     cmbSellerDocStatusAfterFinish.SelectedIndex = 0;
                 }
                 else
@@ -157,12 +157,12 @@ namespace ObleRia.Forms.DeviceSettings
         /// Added without "&lt;Нет&gt;", so an item's index is its number in the Enums list, which is
         /// what the QR code carries.
         /// </summary>
-        public void fillTypeCreatedDocWithFIscalTags()
+        public void fillTypeCreatedDocWithFiscalTags()
         {
-            cmbSellerTypeCreatedDocWithFIscalTags.Items.Clear();
+            cmbSellerTypeCreatedDocWithFiscalTags.Items.Clear();
             foreach (String docType in new SolriFen.Helpers.Enums.DocWithFiscalTags().FISCAL_DOCS)
-                cmbSellerTypeCreatedDocWithFIscalTags.Items.Add(docType);
-            cmbSellerTypeCreatedDocWithFIscalTags.SelectedIndex = 0;
+                cmbSellerTypeCreatedDocWithFiscalTags.Items.Add(docType);
+            cmbSellerTypeCreatedDocWithFiscalTags.SelectedIndex = 0;
         }
 
         public void fillDefaultPayType()
@@ -179,13 +179,13 @@ namespace ObleRia.Forms.DeviceSettings
         /// </summary>
         private void setUISellerPanel()
         {
-            cmbSellerPayStatusWithoutPay.SelectedItem = (object)SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID;
-            cmbSellerPayStatusAfterPay.SelectedItem = (object)SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_AFTER_SUCCESS_PAY_SERVER_ID;
-            cmbSellerDocStatusAfterFinish.SelectedItem = (object)SolriFen.Properties.Settings.Default.SELLER_DOC_STATUS_AFTER_FINISH_SERVER_ID;
+            cmbSellerPayStatusWithoutPay.SelectedItem = SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID;
+            cmbSellerPayStatusAfterPay.SelectedItem = SolriFen.Properties.Settings.Default.SELLER_PAY_STATUS_AFTER_SUCCESS_PAY_SERVER_ID;
+            cmbSellerDocStatusAfterFinish.SelectedItem = SolriFen.Properties.Settings.Default.SELLER_DOC_STATUS_AFTER_FINISH_SERVER_ID;
             // The default pay type and fiscal document type are selected by value here, so they
             // only show when their fill helpers added matching items.
-            cmbSellerTypePayDefault.SelectedItem = (object)SolriFen.Properties.Settings.Default.ORDER_DEFAULT_TYPE_PAY;
-            cmbSellerTypeCreatedDocWithFIscalTags.SelectedItem = (object)SolriFen.Properties.Settings.Default.TYPE_CREATE_ORDER_WITH_FISCAL_TAGS;
+            cmbSellerTypePayDefault.SelectedItem = SolriFen.Properties.Settings.Default.ORDER_DEFAULT_TYPE_PAY;
+            cmbSellerTypeCreatedDocWithFiscalTags.SelectedItem = SolriFen.Properties.Settings.Default.TYPE_CREATE_ORDER_WITH_FISCAL_TAGS;
             cbSellerRequestComment.IsChecked = SolriFen.Properties.Settings.Default.ORDER_REQUEST_COMMENT;
             cbSellerNeedPay.IsChecked = SolriFen.Properties.Settings.Default.SELLER_NEED_PAYMENT;
             cbSellerSaleOnSale.IsChecked = SolriFen.Properties.Settings.Default.SELLER_USE_SALE_BUYER_CARD_ON_ART_SALE;
@@ -267,8 +267,8 @@ namespace ObleRia.Forms.DeviceSettings
             SolriFen.Properties.Settings.Default.KEY_SELLER_PAY_STATUS_WITHOUT_PAY_SERVER_ID = cmbSellerPayStatusWithoutPay.SelectedIndex;
             SolriFen.Properties.Settings.Default.ORDER_DEFAULT_TYPE_PAY = cmbSellerTypePayDefault.SelectedItem != null ? cmbSellerTypePayDefault.SelectedItem.ToString() : "";
             SolriFen.Properties.Settings.Default.KEY_ORDER_DEFAULT_TYPE_PAY = cmbSellerTypePayDefault.SelectedIndex;
-            SolriFen.Properties.Settings.Default.TYPE_CREATE_ORDER_WITH_FISCAL_TAGS = cmbSellerTypeCreatedDocWithFIscalTags.SelectedItem != null ? cmbSellerTypeCreatedDocWithFIscalTags.SelectedItem.ToString() : "";
-            SolriFen.Properties.Settings.Default.KEY_TYPE_CREATE_ORDER_WITH_FISCAL_TAGS = cmbSellerTypeCreatedDocWithFIscalTags.SelectedIndex;
+            SolriFen.Properties.Settings.Default.TYPE_CREATE_ORDER_WITH_FISCAL_TAGS = cmbSellerTypeCreatedDocWithFiscalTags.SelectedItem != null ? cmbSellerTypeCreatedDocWithFiscalTags.SelectedItem.ToString() : "";
+            SolriFen.Properties.Settings.Default.KEY_TYPE_CREATE_ORDER_WITH_FISCAL_TAGS = cmbSellerTypeCreatedDocWithFiscalTags.SelectedIndex;
             // IsChecked.Value throws if a check box is ever null (indeterminate).
             SolriFen.Properties.Settings.Default.ORDER_REQUEST_COMMENT = cbSellerRequestComment.IsChecked.Value;
             SolriFen.Properties.Settings.Default.SELLER_NEED_PAYMENT = cbSellerNeedPay.IsChecked.Value;
