@@ -7,7 +7,7 @@
  namespace SolriFen.Core
  {
      /// <summary>
-     /// Part of DataBase.
+     /// Part of EvdeTec.
      /// Класс для работы с БД (хранимые процедуры, запросы, подключения)
      /// Обёртка.
      /// </summary>

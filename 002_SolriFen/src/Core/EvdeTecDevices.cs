@@ -8,7 +8,7 @@ using SolriFen.Objects;
 namespace SolriFen.Core
 {
     /// <summary>
-    /// Part of DataBase.
+    /// Part of EvdeTec.
     /// Класс для работы с БД (хранимые процедуры, запросы, подключения)
     /// Обёртка.
     /// </summary>

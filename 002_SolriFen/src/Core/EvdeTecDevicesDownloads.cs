@@ -9,7 +9,7 @@ using System.IO;
 namespace SolriFen.Core
 {
     /// <summary>
-    /// Part of DataBase.
+    /// Part of EvdeTec.
     /// Класс для работы с БД (хранимые процедуры, запросы, подключения)
     /// Обёртка.
     /// </summary>
@@ -53,11 +53,11 @@ namespace SolriFen.Core
         }
 
         /// <summary>
-        /// Получает ComplexATrChars для устройства
+        /// Получает ComplexArtChars для устройства
         /// </summary>
         /// <param name="deviceSN">Серийный номер устройства</param>
         /// <returns>Массив из ArtCharов</returns>
-        public ComplexArtChar[] DeviceComplexGetArts(string deviceSN)
+        public ComplexArtChar[] DeviceGetComplexArtChars(string deviceSN)
         {
             List<ComplexArtChar> result = new List<ComplexArtChar>();
             SqlCommand command = new SqlCommand("EXECUTE DeviceGetComplexArtChars\r\n" +
@@ -66,12 +66,12 @@ namespace SolriFen.Core
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
-                ComplexArtChar complexArtChars = new ComplexArtChar();
-                complexArtChars.ID = Convert.ToInt32(reader["ServerID"]);
-                complexArtChars.ArtChar_ID = Convert.ToInt32(reader["ArtChar_ServerID"]);
-                complexArtChars.Parent_ID = Convert.ToInt32(reader["Parent_ServerID"]);
-                complexArtChars.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
-                result.Add(complexArtChars);
+                ComplexArtChar complexArtChar = new ComplexArtChar();
+                complexArtChar.ID = Convert.ToInt32(reader["ServerID"]);
+                complexArtChar.ArtChar_ID = Convert.ToInt32(reader["ArtChar_ServerID"]);
+                complexArtChar.Parent_ID = Convert.ToInt32(reader["Parent_ServerID"]);
+                complexArtChar.IsDeleted = Utils.stringToBool(reader["IsDeleted"].ToString());
+                result.Add(complexArtChar);
             }
 
             reader.Close();
@@ -398,15 +398,13 @@ namespace SolriFen.Core
         /// <returns>Массив из Image</returns>
         public Image[] GetArtImages()
         {
-            string innerFolder = "";
-
             List<Image> result = new List<Image>();
 
             LocalSettings settings = new LocalSettings("DataBases");
             settings.Load();
             // Images are read from the configured folder and all its subfolders. A missing folder
             // gives an empty array rather than an error.
-            string folder = settings.ImagesFolder + innerFolder;
+            string folder = settings.ImagesFolder;
             if (!System.IO.Directory.Exists(folder))
             { // Если указанная папка не существует выходим
                 return new Image[] { }; ;
@@ -645,8 +643,8 @@ namespace SolriFen.Core
                 // the device only needs the flag to remove them.
                 if (!doc.IsDeleted)
                 {
-                    doc.DeliveryDetails = new List<DeliveryDetail>(GetDeviceDeliveryItems(deviceSN, doc.ID)).ToArray();
-                    doc.DeliveryPayments = new List<DeliveryPayment>(GetDeliveryPayments(doc.ID)).ToArray();
+                    doc.DeliveryDetails = GetDeviceDeliveryItems(deviceSN, doc.ID);
+                    doc.DeliveryPayments = GetDeliveryPayments(doc.ID);
                     // The setting is reloaded for every delivery. When it is off, DeliveryArts is
                     // not assigned on this path.
                     LocalSettings settings = new LocalSettings("DataBases");
@@ -1391,14 +1389,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Завершить доставку
         /// </summary>
-        /// <param name="orderServerID">ID заказа в БД</param>
+        /// <param name="deliveryServerID">ID доставки в БД</param>
         /// <param name="dateFinish">дата выполнения доставки</param>
         /// <returns></returns>
-        public bool FinishDelivery(int orderServerID, String dateFinish)
+        public bool FinishDelivery(int deliveryServerID, String dateFinish)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceFinishDelivery\r\n" +
-                 "@OrderID = " + orderServerID + ",@DateOfFinishStr = @DateOfFinishStr", DataBase.GetConnection());
+                 "@OrderID = " + deliveryServerID + ",@DateOfFinishStr = @DateOfFinishStr", DataBase.GetConnection());
             AddTextParameter(command, "@DateOfFinishStr", dateFinish);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -1482,7 +1480,7 @@ namespace SolriFen.Core
             // new detail's ServerID, or 0 if no row comes back.
             if (orderServerID != 0)
             {
-                int is_success = 0;
+                int detailServerID = 0;
                 SqlCommand command = new SqlCommand("EXECUTE DeviceAddOrderDetail\r\n" +
                                                     "@Order_ID = " + orderServerID + 
                                                     ",@ArtChar_ID = " + detail?.ArtChar_ID + 
@@ -1491,10 +1489,10 @@ namespace SolriFen.Core
                 SqlDataReader reader = command.ExecuteReader();
                 while (reader.Read())
                 {
-                    is_success = Convert.ToInt32(reader["ServerID"]);
+                    detailServerID = Convert.ToInt32(reader["ServerID"]);
                 }
                 reader.Close();
-                return is_success;
+                return detailServerID;
             }
             else
             {
@@ -1936,7 +1934,7 @@ namespace SolriFen.Core
         /// <param name="userID">ID курьера</param>
         /// <param name="value">Сумма платежа</param>
         /// <returns></returns>
-        public bool TakeDeliveryPrepayment(int userID, double value)
+        public bool AddDeliveryPrepayment(int userID, double value)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceAddDeliveryPrepayment\r\n" +
@@ -2019,16 +2017,16 @@ namespace SolriFen.Core
         /// Обновляет <em>"карту покупателя"</em> в доставке
         /// </summary>
         /// <param name="deviceSN">Серийный номер устройства</param>
-        /// <param name="orderID">ID доставки</param>
+        /// <param name="deliveryID">ID доставки</param>
         /// <param name="buyerCardID">ID карты покупателя</param>
         /// <returns></returns>
         /// <see cref="Delivery"/>
         /// <see cref="BuyerCard"/>
-        public bool UpdateDeliveryBuyerCard(String deviceSN, int orderID, int buyerCardID)
+        public bool UpdateDeliveryBuyerCard(String deviceSN, int deliveryID, int buyerCardID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryBuyerCard\r\n" +
-                 "@DeliveryID = " + orderID + ",@Value = " + buyerCardID, DataBase.GetConnection());
+                 "@DeliveryID = " + deliveryID + ",@Value = " + buyerCardID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -2193,16 +2191,16 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет "статус оплаты" в доставке
         /// </summary>
-        /// <param name="orderServerID">ID доставки(внутренний) </param>
+        /// <param name="deliveryServerID">ID доставки(внутренний) </param>
         /// <param name="payStatusServerID">Статус оплаты</param>
         /// <returns></returns>
         /// <see cref="PayStatus"/>
         /// <see cref="Delivery"/>
-        public bool UpdateDeliveryPayStatus(int orderServerID, int payStatusServerID)
+        public bool UpdateDeliveryPayStatus(int deliveryServerID, int payStatusServerID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryPayStatus\r\n" +
-                 "@DeliveryID = " + orderServerID + ",@PayStatusID = " + payStatusServerID, DataBase.GetConnection());
+                 "@DeliveryID = " + deliveryServerID + ",@PayStatusID = " + payStatusServerID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
 
             while (reader.Read())
@@ -2223,7 +2221,7 @@ namespace SolriFen.Core
         /// <returns></returns>
         public int CancelDeliveryDetail(int deliveryDetailServerID, double qtyCancel, int deliveryReasonCancelServerID, String commentCancel)
         {
-            int is_success = 0;
+            int canceledDetailServerID = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceCancelDeliveryDetail\r\n" +
                  "@DeliveryDetail_InnerID = " + deliveryDetailServerID +
                  ",@QtyCanceled = " + qtyCancel.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) +
@@ -2234,10 +2232,10 @@ namespace SolriFen.Core
             while (reader.Read())
             {
                 // The result is the ServerID the procedure returns, or 0 when it returns no row.
-                is_success = Convert.ToInt32(reader["ServerID"]);
+                canceledDetailServerID = Convert.ToInt32(reader["ServerID"]);
             }
             reader.Close();
-            return is_success;
+            return canceledDetailServerID;
         }
         /// <summary>
         /// Выполняет отменю доставки
@@ -2259,7 +2257,7 @@ namespace SolriFen.Core
         }
 
         #endregion
-        #region WorkingWitReport
+        #region WorkingWithReport
         /// <summary>
         /// Обработает отчёт добавив его отчёт в БД
         /// </summary>
@@ -2292,7 +2290,7 @@ namespace SolriFen.Core
                 return null;
             }
 
-            int is_success = 0;
+            int reportServerID = 0;
             // All sums are sent as quoted text with three invariant decimals, e.g. 1234.5 becomes
             // '1234.500'.
             SqlCommand command = new SqlCommand("EXECUTE DeviceAddReport\r\n" +
@@ -2314,7 +2312,7 @@ namespace SolriFen.Core
             {
                 // InnerID is the new report's ID. A value of 0 or less means no details are
                 // written.
-                is_success = Convert.ToInt32(reader["InnerID"]);
+                reportServerID = Convert.ToInt32(reader["InnerID"]);
             }
 
             reportDetails.reportDeliveryIDs = convertStringToIntList(reportDetails.ReportDeliveryIDs);
@@ -2324,9 +2322,9 @@ namespace SolriFen.Core
             reportDetails.reportOrderRefundIDs = convertStringToIntList(reportDetails.ReportOrderRefundIDs);
 
 
-            if (is_success > 0 & reportDetails != null)
+            if (reportServerID > 0 & reportDetails != null)
             {
-                this.AddReportDetails(is_success, reportDetails);
+                this.AddReportDetails(reportServerID, reportDetails);
             }
 
             reader.Close();
@@ -2408,14 +2406,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"тип уведомления о клиенте"</em> в заказе
         /// </summary>
-        /// <param name="deliveryServerID">ID доставки в БД</param>
+        /// <param name="orderServerID">ID заказа в БД</param>
         /// <param name="clientNotificationType">тип уведомления</param>
         /// <returns></returns>
-        public bool UpdateOrderClientNotificationType(int deliveryServerID, int clientNotificationType)
+        public bool UpdateOrderClientNotificationType(int orderServerID, int clientNotificationType)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderClientNotificationType\r\n" +
-                 "@OrderRefundID = " + deliveryServerID + ",@NotificationType = " + clientNotificationType, DataBase.GetConnection());
+                 "@OrderRefundID = " + orderServerID + ",@NotificationType = " + clientNotificationType, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -2608,16 +2606,16 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"Статус оплаты"</em> в возврате доставки
         /// </summary>
-        /// <param name="orderServerID">ID возврата доставки</param>
+        /// <param name="deliveryRefundServerID">ID возврата доставки</param>
         /// <param name="payStatusServerID">Статус оплаты</param>
         /// <returns></returns>
         /// <see cref="DeliveryRefund"/>
         /// <see cref="PayStatus"/>
-        public bool UpdateDeliveryRefundPayStatus(int orderServerID, int payStatusServerID)
+        public bool UpdateDeliveryRefundPayStatus(int deliveryRefundServerID, int payStatusServerID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundPayStatus\r\n" +
-                 "@DeliveryRefundID = " + orderServerID + ",@PayStatusID = " + payStatusServerID, DataBase.GetConnection());
+                 "@DeliveryRefundID = " + deliveryRefundServerID + ",@PayStatusID = " + payStatusServerID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -2677,7 +2675,7 @@ namespace SolriFen.Core
         ///<see cref="DeliveryRefund"/>
         public int AddDeliveryRefundDetail(DeliveryRefundDetail detail, int deliveryRefundServerID)
         {
-            int is_success = 0;
+            int detailServerID = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceAddDeliveryRefundDetail\r\n" +
                  "@DeliveryRefund_ID = " + deliveryRefundServerID +
                  ",@Qty = " + detail.Qty.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) +
@@ -2690,10 +2688,10 @@ namespace SolriFen.Core
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
-                is_success = Convert.ToInt32(reader["ServerID"]);
+                detailServerID = Convert.ToInt32(reader["ServerID"]);
             }
             reader.Close();
-            return is_success;
+            return detailServerID;
         }
         /// <summary>
         /// Обновляет детали возврата доставки
@@ -2793,25 +2791,25 @@ namespace SolriFen.Core
         {
             if (zReports != null && zReports.ZReportItems != null)
             {
-                foreach (ZReport stack in zReports.ZReportItems)
+                foreach (ZReport zReport in zReports.ZReportItems)
                 {
                     String preLastSentDate = "";
                     // An absent date, an empty string or the text "null" all result in an empty
                     // LastSentDate.
-                    if (stack.LastSentDate != null && stack.LastSentDate != "" && stack.LastSentDate != "null")
+                    if (zReport.LastSentDate != null && zReport.LastSentDate != "" && zReport.LastSentDate != "null")
                     {
 
                         // The "ddMMyyyyHHmm" format needs 12 characters. A day below 10 that
                         // arrives without its leading zero gives 11, so a 0 is put in front.
-                        if (stack.LastSentDate.Length == 11)
-                            stack.LastSentDate = stack.LastSentDate.Insert(0, "0");
+                        if (zReport.LastSentDate.Length == 11)
+                            zReport.LastSentDate = zReport.LastSentDate.Insert(0, "0");
                         DateTime tryDT;
-                        if (DateTime.TryParseExact(stack.LastSentDate, "ddMMyyyyHHmm", null, System.Globalization.DateTimeStyles.None, out tryDT))
+                        if (DateTime.TryParseExact(zReport.LastSentDate, "ddMMyyyyHHmm", null, System.Globalization.DateTimeStyles.None, out tryDT))
                         {
                             preLastSentDate = tryDT.ToString("yyyy-MM-dd HH:mm");
                         }
                         else
-                            if (DateTime.TryParse(stack.LastSentDate, out tryDT))
+                            if (DateTime.TryParse(zReport.LastSentDate, out tryDT))
                         {
                             preLastSentDate = tryDT.ToString("yyyy-MM-dd HH:mm");
                         }
@@ -2824,15 +2822,15 @@ namespace SolriFen.Core
                                                         "@DeviceSN = @DeviceSN" +
                                                         ",@Date = @Date" +
                                                         ",@KKMNumber = @KKMNumber" +
-                                                        ",@SessionNumber = " + stack.SessionNumber + "" +
-                                                        ",@ChequeQty = " + stack.ChequeQty + "" +
-                                                        ",@NotSentQty = " + stack.NotSentQty + "" +
+                                                        ",@SessionNumber = " + zReport.SessionNumber + "" +
+                                                        ",@ChequeQty = " + zReport.ChequeQty + "" +
+                                                        ",@NotSentQty = " + zReport.NotSentQty + "" +
                                                         ",@LastSentDate = '" + preLastSentDate + "'" +
                                                         ",@CashierName = @CashierName", DataBase.GetConnection());
                     AddTextParameter(command, "@DeviceSN", mDeviceSN);
-                    AddTextParameter(command, "@Date", stack.Date);
-                    AddTextParameter(command, "@KKMNumber", stack.KKMNumber);
-                    AddTextParameter(command, "@CashierName", stack.CashierName);
+                    AddTextParameter(command, "@Date", zReport.Date);
+                    AddTextParameter(command, "@KKMNumber", zReport.KKMNumber);
+                    AddTextParameter(command, "@CashierName", zReport.CashierName);
                     SqlDataReader reader = command.ExecuteReader();
                     while (reader.Read())
                     {
@@ -2912,7 +2910,7 @@ namespace SolriFen.Core
         }
         #endregion
 
-        #region Console Stust
+        #region Console Stuff
 
         /// <summary>
         /// Получает магазины для ЦБ
@@ -3306,7 +3304,7 @@ namespace SolriFen.Core
         {
             if (orderRefundServerID != 0)
             {
-                int is_success = 0;
+                int detailServerID = 0;
                 // A null detail, or a zero refund ID, gives 0 without touching the database.
                 if (detail != null)
                 {
@@ -3318,10 +3316,10 @@ namespace SolriFen.Core
                     SqlDataReader reader = command.ExecuteReader();
                     while (reader.Read())
                     {
-                        is_success = Convert.ToInt32(reader["ServerID"]);
+                        detailServerID = Convert.ToInt32(reader["ServerID"]);
                     }
                     reader.Close();
-                    return is_success;
+                    return detailServerID;
                 }
                 return 0;
             }
@@ -3453,14 +3451,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляает тип клиента
         /// </summary>
-        /// <param name="orderServerID">ID</param>
+        /// <param name="orderRefundServerID">ID</param>
         /// <param name="clientNotificationType">Тип</param>
         /// <see cref="OrderRefund"/>
-        public bool UpdateOrderRefundClientNotificationType(int orderServerID, int clientNotificationType)
+        public bool UpdateOrderRefundClientNotificationType(int orderRefundServerID, int clientNotificationType)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundClientNotificationType\r\n" +
-                 "@OrderRefundID = " + orderServerID + ",@NotificationType = " + clientNotificationType, DataBase.GetConnection());
+                 "@OrderRefundID = " + orderRefundServerID + ",@NotificationType = " + clientNotificationType, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {

@@ -12,7 +12,7 @@ namespace SolriFen.Helpers
 {
     public static class DataBaseUpdateManager
     {     
-        private const int DB_MAX_VERSION = 20;
+        private const int DB_MAX_VERSION = DataBase.dbVersion;
         
 
         public static bool IsNeedUpdateDB()

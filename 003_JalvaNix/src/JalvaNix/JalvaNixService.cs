@@ -81,7 +81,7 @@ namespace JalvaNix
             {
                 CheckDevice(common.DeviceSN);
 
-                return dataBase.DeviceComplexGetArts(common.DeviceSN);
+                return dataBase.DeviceGetComplexArtChars(common.DeviceSN);
             }
             catch (Exception ex)
             {
@@ -1225,7 +1225,7 @@ namespace JalvaNix
         {
             try
             {
-                return dataBase.TakeDeliveryPrepayment(addDeliveryPrepayment.User_ID, addDeliveryPrepayment.Value);
+                return dataBase.AddDeliveryPrepayment(addDeliveryPrepayment.User_ID, addDeliveryPrepayment.Value);
             }
             catch (Exception ex)
             {

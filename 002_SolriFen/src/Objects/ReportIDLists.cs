@@ -5,7 +5,7 @@ namespace SolriFen.Objects
     /// <summary>
     /// Holds the same int ID lists as ReportDetails without the string forms.
     /// </summary>
-    public class ReportAAA
+    public class ReportIDLists
     {
         public List<int> reportDeliveryIDs;
         public List<int> reportDeliveryRefundIDs;
