@@ -144,7 +144,7 @@ namespace ObleRia.Forms
         /// </summary>
         public void Init()
         {
-            settings = new LocalSettings("Service");
+            settings = new LocalSettings(LocalSettings.SERVICE_SETTINGS);
             Core.Settings.ReadSettings();
             setUIExchangeSettings();
             CheckServiceState(isServiceSetuped(), isServiceRunning());

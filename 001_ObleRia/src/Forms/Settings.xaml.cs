@@ -70,7 +70,7 @@ namespace ObleRia.Forms
         /// </summary>
         public void saveConfigFromSettings()
         {
-            var localSetting = new SolriFen.Core.LocalSettings("DataBases");
+            var localSetting = new SolriFen.Core.LocalSettings(SolriFen.Core.LocalSettings.DATABASE_SETTINGS);
             localSetting.Load();
             // IsChecked.Value throws if the box is in the indeterminate state.
             localSetting.UnloadArtWithDeliveryOrder = cbSettingsDeliveryUnloadArtsWithOrder.IsChecked.Value;

@@ -55,7 +55,7 @@ namespace SolriFen.Core
                string selected_db = Settings.Default.KEY_DB_DBNAME;
                if (Settings.Default.KEY_DB_DBNAME == "")
                {
-                  LocalSettings settings = new LocalSettings("DataBases");
+                  LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
                   settings.Load();
                   selected_db = settings.DataBaseSource;
                }
@@ -84,7 +84,7 @@ namespace SolriFen.Core
                   string selected_db = Settings.Default.KEY_DB_DBNAME;
                   if (Settings.Default.KEY_DB_DBNAME == "")
                   {
-                     LocalSettings settings = new LocalSettings("DataBases");
+                     LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
                      settings.Load();
                      selected_db = settings.DataBaseSource;
                   }

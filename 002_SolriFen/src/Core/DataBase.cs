@@ -20,7 +20,7 @@ namespace SolriFen.Core
 
       public DataBase()
       {
-         settings = new LocalSettings("DataBases");
+         settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
          if (!IsConnected())
          {
             CurrentConnection = new SqlConnection();
@@ -99,7 +99,7 @@ namespace SolriFen.Core
       {
          if (Settings.Default.KEY_DB_USERNAME == "" || Settings.Default.KEY_DB_PASSWORD == "" || Settings.Default.KEY_DB_ADDRESS == "" || Settings.Default.KEY_DB_DBNAME == "")
          {
-            LocalSettings settings = new LocalSettings("DataBases");
+            LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
             settings.Load();
             string sqlConnectionString = "";
             sqlConnectionString = "UID=" + settings.DataBaseUsername + ";Data Source=" + settings.DataBaseAddress + "," + settings.DataBasePort + ";MultipleActiveResultSets = true";
@@ -131,7 +131,7 @@ namespace SolriFen.Core
       {
          if (Settings.Default.KEY_DB_PASSWORD == "" || Settings.Default.KEY_DB_ADDRESS == "" || Settings.Default.KEY_DB_DBNAME == "")
          {
-            LocalSettings settings = new LocalSettings("DataBases");
+            LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
             settings.Load();
             string sqlConnectionString = "";
             sqlConnectionString = "UID=" + settings.DataBaseUsername + ";Data Source=" + settings.DataBaseAddress + "," + settings.DataBasePort + ";MultipleActiveResultSets = true";

@@ -41,11 +41,11 @@ namespace SolriFen.Core
       }
 
 
-      public static Device getDeviceBySN(String ID)
+      public static Device getDeviceBySN(String sn)
       {
          foreach (Device device in getDevicesList())
          {
-            if (device.getSN().Equals(ID))
+            if (device.getSN().Equals(sn))
             {
                return device;
             }
@@ -94,12 +94,12 @@ namespace SolriFen.Core
          }
       }
 
-      public static int getDevicePosition(String ID)
+      public static int getDevicePosition(String sn)
       {
          int count = 0;
          foreach (Device device in getDevicesList())
          {
-            if (device.getSN().Equals(ID))
+            if (device.getSN().Equals(sn))
             {
                return count;
             }
@@ -318,7 +318,7 @@ namespace SolriFen.Core
                            newDevice.setDateLastConnection(value);
                         }
                         else if (key.Equals("IsNeedUploadDB")) {
-                           newDevice.setisNeedUploadDB(Utils.stringToBool(value));
+                           newDevice.setIsNeedUploadDB(Utils.stringToBool(value));
                         }
                         else if (key.Equals("UsingDb")) {
                            newDevice.setUsingDb(value);

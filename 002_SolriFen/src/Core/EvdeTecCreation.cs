@@ -55,7 +55,7 @@
             SqlDataReader reader = cmdCreate.ExecuteReader();
             // The new name is stored in both settings stores before reconnecting, so the following
             // Connect opens the new database rather than the old one.
-            LocalSettings settings = new LocalSettings("DataBases");
+            LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
             settings.Load();
             settings.DataBaseSource = name;
             settings.Save();           

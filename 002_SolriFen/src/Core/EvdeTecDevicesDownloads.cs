@@ -300,7 +300,7 @@ namespace SolriFen.Core
             AddTextParameter(command, "@DeviceSN", deviceSN);
             SqlDataReader reader = command.ExecuteReader();
 
-            LocalSettings settings = new LocalSettings("DataBases");
+            LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
             settings.Load();
 
             // A built-in administrator with ID -1 always comes first in the list. It is built from
@@ -400,7 +400,7 @@ namespace SolriFen.Core
         {
             List<Image> result = new List<Image>();
 
-            LocalSettings settings = new LocalSettings("DataBases");
+            LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
             settings.Load();
             // Images are read from the configured folder and all its subfolders. A missing folder
             // gives an empty array rather than an error.
@@ -647,7 +647,7 @@ namespace SolriFen.Core
                     doc.DeliveryPayments = GetDeliveryPayments(doc.ID);
                     // The setting is reloaded for every delivery. When it is off, DeliveryArts is
                     // not assigned on this path.
-                    LocalSettings settings = new LocalSettings("DataBases");
+                    LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
                     settings.Load();
                     if (settings.UnloadArtWithDeliveryOrder)
                     {
@@ -831,7 +831,7 @@ namespace SolriFen.Core
                 {
                     doc.DeliveryRefundDetails = GetDeviceDeliveryRefundItems(deviceSN, doc.ID);
                     doc.DeliveryRefundPayments = GetDeliveryRefundPayments(doc.ID);
-                    LocalSettings settings = new LocalSettings("DataBases");
+                    LocalSettings settings = new LocalSettings(LocalSettings.DATABASE_SETTINGS);
                     settings.Load();
                     if (settings.UnloadArtWithDeliveryOrder)
                     {
@@ -903,14 +903,14 @@ namespace SolriFen.Core
         /// Получает детали возвратов с ID, для устройства
         /// </summary>
         /// <param name="deviceSN">Серийный номер устройства</param>
-        /// <param name="serverDeliveryID">Внутренний deliveryRefund ID</param>
+        /// <param name="serverDeliveryRefundID">Внутренний deliveryRefund ID</param>
         /// <returns>массив DeliveryRefundDetail</returns>
-        public DeliveryRefundDetail[] GetDeviceDeliveryRefundItems(string deviceSN, int serverDeliveryID)
+        public DeliveryRefundDetail[] GetDeviceDeliveryRefundItems(string deviceSN, int serverDeliveryRefundID)
         {
             List<DeliveryRefundDetail> result = new List<DeliveryRefundDetail>();
             SqlCommand command = new SqlCommand("EXECUTE DeviceGetDeliveryRefundDetails\r\n" +
                     "@DeviceSN = @DeviceSN" +
-                    ",@DeliveryRefund_ID = " + serverDeliveryID, DataBase.GetConnection());
+                    ",@DeliveryRefund_ID = " + serverDeliveryRefundID, DataBase.GetConnection());
             AddTextParameter(command, "@DeviceSN", deviceSN);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -943,13 +943,13 @@ namespace SolriFen.Core
         /// <summary>
         /// Получает услуги доставки на возврат, для возвратов доставки по ID , возвратов доставки
         /// </summary>
-        /// <param name="serverDeliveryID">ID возврата доставки</param>
+        /// <param name="serverDeliveryRefundID">ID возврата доставки</param>
         /// <returns>массив DeliveryRefundPayment</returns>
-        public DeliveryRefundPayment[] GetDeliveryRefundPayments(int serverDeliveryID)
+        public DeliveryRefundPayment[] GetDeliveryRefundPayments(int serverDeliveryRefundID)
         {
             List<DeliveryRefundPayment> result = new List<DeliveryRefundPayment>();
             SqlCommand command = new SqlCommand("EXECUTE GetDeliveryRefundPayments\r\n" +
-                    "@DeliveryRefundID = " + serverDeliveryID, DataBase.GetConnection());
+                    "@DeliveryRefundID = " + serverDeliveryRefundID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -959,7 +959,7 @@ namespace SolriFen.Core
                 dp.TypePay = Convert.ToInt32(reader["TypePay"]);
                 dp.IsPrepayed = Utils.stringToBool(reader["IsPrepayed"].ToString());
                 // The refund ID is taken from the argument, not from the result set.
-                dp.DeliveryRefund_ID = serverDeliveryID;
+                dp.DeliveryRefund_ID = serverDeliveryRefundID;
                 result.Add(dp);
             }
             reader.Close();
@@ -968,14 +968,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Получает арт, для возвратов доставки по ID, для возвратов доставки
         /// </summary>
-        /// <param name="deliveryID">ID возврата доставки</param>
+        /// <param name="deliveryRefundID">ID возврата доставки</param>
         /// <returns>массив Art</returns>
-        public Art[] GetDeliveryRefundArts(int deliveryID)
+        public Art[] GetDeliveryRefundArts(int deliveryRefundID)
         {
             List<Art> result = new List<Art>();
 
             SqlCommand command = new SqlCommand("EXECUTE GetDeliveryRefundArts\r\n" +
-                    "@DeliveryRefund_ID = " + deliveryID, DataBase.GetConnection());
+                    "@DeliveryRefund_ID = " + deliveryRefundID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             String demo = "";
 
@@ -1452,11 +1452,11 @@ namespace SolriFen.Core
         /// </summary>
         /// <returns></returns>
         /// <see cref="DeliveryRefund"/>
-        public bool DeleteDeliveryRefund(int deliveryID)
+        public bool DeleteDeliveryRefund(int deliveryRefundID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceDeleteDeliveryRefund\r\n" +
-                 "@DeliveryRefund_ID = " + deliveryID, DataBase.GetConnection());
+                 "@DeliveryRefund_ID = " + deliveryRefundID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -1911,13 +1911,13 @@ namespace SolriFen.Core
         /// </summary>
         /// <param name="deviceSN">Серийный номер</param>
         /// <param name="user_ID">Внутренний ID пользователя</param>
-        /// <param name="deliveryServerID">ID возврата доставки на сервере</param>
+        /// <param name="deliveryRefundServerID">ID возврата доставки на сервере</param>
         /// <returns>Успешно ли выполнено</returns>
-        public bool TakeDeliveryRefund(String deviceSN, int user_ID, int deliveryServerID)
+        public bool TakeDeliveryRefund(String deviceSN, int user_ID, int deliveryRefundServerID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceTakeDeliveryRefund\r\n" +
-                 "@DeviceSN = @DeviceSN,@InnerUserID = " + user_ID + ",@InnerDeliveryRefundID = " + deliveryServerID, DataBase.GetConnection());
+                 "@DeviceSN = @DeviceSN,@InnerUserID = " + user_ID + ",@InnerDeliveryRefundID = " + deliveryRefundServerID, DataBase.GetConnection());
             AddTextParameter(command, "@DeviceSN", deviceSN);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -2444,14 +2444,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"тип уведомления о клиенте"</em> в возвратах доставки
         /// </summary>
-        /// <param name="deliveryServerID">ID возврата доставки в БД</param>
+        /// <param name="deliveryRefundServerID">ID возврата доставки в БД</param>
         /// <param name="clientNotificationType">тип уведомления</param>
         /// <returns></returns>
-        public bool UpdateDeliveryRefundClientNotificationType(int deliveryServerID, int clientNotificationType)
+        public bool UpdateDeliveryRefundClientNotificationType(int deliveryRefundServerID, int clientNotificationType)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundClientNotificationType\r\n" +
-                 "@DeliveryRefundID = " + deliveryServerID + ",@NotificationType = " + clientNotificationType, DataBase.GetConnection());
+                 "@DeliveryRefundID = " + deliveryRefundServerID + ",@NotificationType = " + clientNotificationType, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -2463,15 +2463,15 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"Почту покупателя"</em> в возврате доставки
         /// </summary>
-        /// <param name="deliveryServerID">ID возврата доставки</param>
+        /// <param name="deliveryRefundServerID">ID возврата доставки</param>
         /// <param name="email">Почта покупателя</param>
         /// <returns></returns>
         /// <see cref="DeliveryRefund"/>
-        public bool UpdateDeliveryRefundEmail(int deliveryServerID, string email)
+        public bool UpdateDeliveryRefundEmail(int deliveryRefundServerID, string email)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundEmail\r\n" +
-                "@DeliveryRefundID = " + deliveryServerID + ",@Email = @Email", DataBase.GetConnection());
+                "@DeliveryRefundID = " + deliveryRefundServerID + ",@Email = @Email", DataBase.GetConnection());
             AddTextParameter(command, "@Email", email);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -2486,17 +2486,17 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"способ оплаты"</em> в возврате доставки
         /// </summary>
-        /// <param name="deliveryID">ID доставки(внутренний) </param>
+        /// <param name="deliveryRefundID">ID доставки(внутренний) </param>
         /// <param name="typePay">Способ оплаты</param>
         /// <returns></returns>
         /// <see cref="BuyWithCardOrder"/>
         /// <see cref="BuyWithCashOrder"/>
         /// <see cref="BuyWithMixedOrder"/>
-        public bool UpdateDeliveryRefundTypePay(int deliveryID, int typePay)
+        public bool UpdateDeliveryRefundTypePay(int deliveryRefundID, int typePay)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundTypePay\r\n" +
-                 "@DeliveryRefundID = " + deliveryID + ",@TypePay = " + typePay, DataBase.GetConnection());
+                 "@DeliveryRefundID = " + deliveryRefundID + ",@TypePay = " + typePay, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -2508,7 +2508,7 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет информацию о чеке в возврате доставки
         /// </summary>
-        /// <param name="deliveryID">ID доставки(внутренний) </param>
+        /// <param name="deliveryRefundID">ID доставки(внутренний) </param>
         /// <param name="KKMNumber">Номер кассового аппарата</param>
         /// <param name="KKMSessionNumber">Номер смены</param>
         /// <param name="chequeNumber">Номер чека</param>
@@ -2517,11 +2517,11 @@ namespace SolriFen.Core
         /// <param name="fiscalReason">Фискальный признак (в случае с рейлвеем: код ошибок)</param>
         /// <returns></returns>
         /// <see cref="DeliveryRefund"/>
-        public bool UpdateDeliveryRefundChequeData(int deliveryID, string KKMNumber, int KKMSessionNumber, string chequeNumber, string chequeDatePrint, string fiscalNumber, string fiscalReason)
+        public bool UpdateDeliveryRefundChequeData(int deliveryRefundID, string KKMNumber, int KKMSessionNumber, string chequeNumber, string chequeDatePrint, string fiscalNumber, string fiscalReason)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundChequeData\r\n" +
-                 "@DeliveryRefundID = " + deliveryID + ",@KKMNumber = @KKMNumber,@KKMSessionNumber = " + KKMSessionNumber +
+                 "@DeliveryRefundID = " + deliveryRefundID + ",@KKMNumber = @KKMNumber,@KKMSessionNumber = " + KKMSessionNumber +
                  ",@ChequeNumber = @ChequeNumber" +
                  ",@ChequeDatePrint = @ChequeDatePrint" +
                  ",@FiscalNumber = @FiscalNumber" +
@@ -2543,15 +2543,15 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"адрес покупателя"</em> в возврате доставки по ID
         /// </summary>
-        /// <param name="deliveryID">ID возврата доставки</param>
+        /// <param name="deliveryRefundID">ID возврата доставки</param>
         /// <param name="address">Адрес покупателя</param>
         /// <returns></returns>
         /// <see cref="DeliveryRefund"/>
-        public bool UpdateDeliveryRefundAddress(int deliveryID, String address)
+        public bool UpdateDeliveryRefundAddress(int deliveryRefundID, String address)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundAddress\r\n" +
-                 "@DeliveryRefundID = " + deliveryID + ",@Address = @Address", DataBase.GetConnection());
+                 "@DeliveryRefundID = " + deliveryRefundID + ",@Address = @Address", DataBase.GetConnection());
             AddTextParameter(command, "@Address", address);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -2564,15 +2564,15 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"комментарий доставки"</em> по ID
         /// </summary>
-        /// <param name="deliveryID">ID возврата доставки (в БД)</param>
+        /// <param name="deliveryRefundID">ID возврата доставки (в БД)</param>
         /// <param name="comment">Комментарий</param>
         /// <returns></returns>
         /// <see cref="DeliveryRefund"/>
-        public bool UpdateDeliveryRefundComment(int deliveryID, string comment)
+        public bool UpdateDeliveryRefundComment(int deliveryRefundID, string comment)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundComment\r\n" +
-                 "@DeliveryID = " + deliveryID + ",@Comment = @Comment", DataBase.GetConnection());
+                 "@DeliveryID = " + deliveryRefundID + ",@Comment = @Comment", DataBase.GetConnection());
             AddTextParameter(command, "@Comment", comment);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -2585,16 +2585,16 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"Статус документа"</em> в возврате доставки
         /// </summary>
-        /// <param name="deliveryServerID">ID возврата доставки (в БД)</param>
+        /// <param name="deliveryRefundServerID">ID возврата доставки (в БД)</param>
         /// <param name="docStatusServerID">Статус документа</param>
         /// <returns></returns>
         /// <see cref="DeliveryRefund"/>
         /// <see cref="DocStatus"/>
-        public bool UpdateDeliveryRefundDocStatus(int deliveryServerID, int docStatusServerID)
+        public bool UpdateDeliveryRefundDocStatus(int deliveryRefundServerID, int docStatusServerID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryRefundDocStatus\r\n" +
-                 "@DeliveryRefundID = " + deliveryServerID + ",@DocStatusID = " + docStatusServerID, DataBase.GetConnection());
+                 "@DeliveryRefundID = " + deliveryRefundServerID + ",@DocStatusID = " + docStatusServerID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -3035,14 +3035,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет <em>"комментарий к доставке - задача"</em>
         /// </summary>
-        /// <param name="deliveryID">ID на сервереv</param>
+        /// <param name="deliveryTaskID">ID на сервереv</param>
         /// <param name="comment">комментарий к доставке</param>
         /// <returns></returns>
-        public bool UpdateDeliveryTaskComment(int deliveryID, String comment)
+        public bool UpdateDeliveryTaskComment(int deliveryTaskID, String comment)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateDeliveryTaskComment\r\n" +
-                 "@DeliveryTaskID = " + deliveryID + ",@Comment = @Comment", DataBase.GetConnection());
+                 "@DeliveryTaskID = " + deliveryTaskID + ",@Comment = @Comment", DataBase.GetConnection());
             AddTextParameter(command, "@Comment", comment);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -3069,14 +3069,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Завершает доставку - задача
         /// </summary>
-        /// <param name="deliveryServerID">ID созадния доставки</param>
+        /// <param name="deliveryTaskServerID">ID созадния доставки</param>
         /// <param name="dateFinish">Дата окончания</param>
         /// <returns></returns>
-        public bool FinishDeliveryTask(int deliveryServerID, String dateFinish)
+        public bool FinishDeliveryTask(int deliveryTaskServerID, String dateFinish)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceFinishDeliveryTask\r\n" +
-                 "@DeliveryTaskID = " + deliveryServerID + ",@DateOfFinishStr = @DateOfFinishStr", DataBase.GetConnection());
+                 "@DeliveryTaskID = " + deliveryTaskServerID + ",@DateOfFinishStr = @DateOfFinishStr", DataBase.GetConnection());
             AddTextParameter(command, "@DateOfFinishStr", dateFinish);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -3189,16 +3189,16 @@ namespace SolriFen.Core
         /// <summary>
         /// Установка отменена ли доставка возврата
         /// </summary>
-        /// <param name="deliveryServerID">Id</param>
+        /// <param name="deliveryRefundServerID">Id</param>
         /// <param name="isCanceled">Отменена ли</param>
         /// <param name="comment">Комментарий</param>
         /// <see cref="DeliveryRefund"/>
         /// <see cref="DeliveryRefund.IsCanceled"/>
-        public bool SetDeliveryRefundIsCanceled(int deliveryServerID, Boolean isCanceled, String comment)
+        public bool SetDeliveryRefundIsCanceled(int deliveryRefundServerID, Boolean isCanceled, String comment)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceSetDeliveryRefundIsCanceled\r\n" +
-                "@InnerID = " + deliveryServerID + ",@IsCancel = " + isCanceled +
+                "@InnerID = " + deliveryRefundServerID + ",@IsCancel = " + isCanceled +
                 ",@CancelReason = @CancelReason", DataBase.GetConnection());
             AddTextParameter(command, "@CancelReason", comment);
             SqlDataReader reader = command.ExecuteReader();
@@ -3213,16 +3213,16 @@ namespace SolriFen.Core
         /// <summary>
         /// Установка отменена ли задача
         /// </summary>
-        /// <param name="deliveryServerID">Id</param>
+        /// <param name="deliveryTaskServerID">Id</param>
         /// <param name="isCanceled">Отменена ли</param>
         /// <param name="comment">Комментарий</param>
         /// <see cref="DeliveryTask"/>
         /// <see cref="DeliveryTask.IsCanceled"/>
-        public bool SetDeliveryTaskIsCanceled(int deliveryServerID, Boolean isCanceled, String comment)
+        public bool SetDeliveryTaskIsCanceled(int deliveryTaskServerID, Boolean isCanceled, String comment)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceSetDeliveryTaskIsCanceled\r\n" +
-                 "@InnerID = " + deliveryServerID + ",@IsCancel = " + isCanceled +
+                 "@InnerID = " + deliveryTaskServerID + ",@IsCancel = " + isCanceled +
                  ",@CancelReason = @CancelReason", DataBase.GetConnection());
             AddTextParameter(command, "@CancelReason", comment);
             SqlDataReader reader = command.ExecuteReader();
@@ -3412,14 +3412,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет телефон покупателя
         /// </summary>
-        /// <param name="orderID">ID</param>
+        /// <param name="orderRefundID">ID</param>
         /// <param name="mPhone">телефон покупателя</param>
         /// <returns></returns>
-        public bool UpdateOrderRefundPhone(int orderID, String mPhone)
+        public bool UpdateOrderRefundPhone(int orderRefundID, String mPhone)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundPhone\r\n" +
-                 "@OrderRefundID = " + orderID + ",@Phone = @Phone", DataBase.GetConnection());
+                 "@OrderRefundID = " + orderRefundID + ",@Phone = @Phone", DataBase.GetConnection());
             AddTextParameter(command, "@Phone", mPhone);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -3470,14 +3470,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет Email клиента
         /// </summary>
-        /// <param name="mOrderID">ID</param>
+        /// <param name="mOrderRefundID">ID</param>
         /// <param name="mEmail">Email</param>
         /// <see cref="OrderRefund"/>
-        public bool UpdateOrderRefundEmail(int mOrderID, String mEmail)
+        public bool UpdateOrderRefundEmail(int mOrderRefundID, String mEmail)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundEmail\r\n" +
-                 "@OrderRefundID = " + mOrderID + ",@Email = @Email", DataBase.GetConnection());
+                 "@OrderRefundID = " + mOrderRefundID + ",@Email = @Email", DataBase.GetConnection());
             AddTextParameter(command, "@Email", mEmail);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -3490,14 +3490,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет адрес клиента
         /// </summary>
-        /// <param name="mOrderID">ID</param>
+        /// <param name="mOrderRefundID">ID</param>
         /// <param name="address">адрес</param>
         /// <see cref="OrderRefund"/>
-        public bool UpdateOrderRefundAddress(int mOrderID, String address)
+        public bool UpdateOrderRefundAddress(int mOrderRefundID, String address)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundAddress\r\n" +
-                 "@OrderRefundID = " + mOrderID + ",@Address = @Address", DataBase.GetConnection());
+                 "@OrderRefundID = " + mOrderRefundID + ",@Address = @Address", DataBase.GetConnection());
             AddTextParameter(command, "@Address", address);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -3510,17 +3510,17 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет способ оплаты в возврате заказа на сервере
         /// </summary>
-        /// <param name="mOrderID">Id</param>
+        /// <param name="mOrderRefundID">Id</param>
         /// <param name="mTypePay">Тип</param>
         /// <see cref="OrderRefund"/>
         /// <see cref="BuyWithCardOrder"/>
         /// <see cref="BuyWithCashOrder"/>
         /// <see cref="BuyWithMixedOrder"/>
-        public bool UpdateOrderRefundTypePay(int mOrderID, int mTypePay)
+        public bool UpdateOrderRefundTypePay(int mOrderRefundID, int mTypePay)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundTypePay\r\n" +
-                 "@OrderRefundID = " + mOrderID + ",@TypePay = " + mTypePay, DataBase.GetConnection());
+                 "@OrderRefundID = " + mOrderRefundID + ",@TypePay = " + mTypePay, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -3533,7 +3533,7 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет информацию о чеке на сервере для возвратов
         /// </summary>
-        /// <param name="mOrderID">ID</param>
+        /// <param name="mOrderRefundID">ID</param>
         /// <param name="mKKMNumber">номер Кассы</param>
         /// <param name="mKKMSessionNumber">номер кассовой смены</param>
         /// <param name="mChequeNumber">номер чека</param>
@@ -3543,11 +3543,11 @@ namespace SolriFen.Core
         /// <see cref="BuyWithCardOrder"/>
         /// <see cref="BuyWithCashOrder"/>
         /// <see cref="BuyWithMixedOrder"/>
-        public bool UpdateOrderRefundChequeData(int mOrderID, String mKKMNumber, int mKKMSessionNumber, String mChequeNumber, String mChequeDatePrint, String fiscalNumber, String fiscalReason)
+        public bool UpdateOrderRefundChequeData(int mOrderRefundID, String mKKMNumber, int mKKMSessionNumber, String mChequeNumber, String mChequeDatePrint, String fiscalNumber, String fiscalReason)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundChequeData\r\n" +
-                 "@OrderRefundID = " + mOrderID + ",@KKMNumber = @KKMNumber,@KKMSessionNumber = " + mKKMSessionNumber + ",@ChequeNumber = @ChequeNumber" +
+                 "@OrderRefundID = " + mOrderRefundID + ",@KKMNumber = @KKMNumber,@KKMSessionNumber = " + mKKMSessionNumber + ",@ChequeNumber = @ChequeNumber" +
                  ",@ChequeDatePrint = @ChequeDatePrint" +
                  ",@FiscalNumber = @FiscalNumber" +
                  ",@FiscalReason = @FiscalReason", DataBase.GetConnection());
@@ -3568,16 +3568,16 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет адрес на сервере для возвратов
         /// </summary>
-        /// <param name="mOrderID">ID</param>
+        /// <param name="mOrderRefundID">ID</param>
         /// <param name="mAddress">адрес</param>
         /// <see cref="BuyWithCardOrder"/>
         /// <see cref="BuyWithCashOrder"/>
         /// <see cref="BuyWithMixedOrder"/>
-        public bool UpdateOrderRefundChequeData(int mOrderID, String mAddress)
+        public bool UpdateOrderRefundChequeData(int mOrderRefundID, String mAddress)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundAddress\r\n" +
-                 "@OrderRefundID = " + mOrderID + ",@Address = @Address", DataBase.GetConnection());
+                 "@OrderRefundID = " + mOrderRefundID + ",@Address = @Address", DataBase.GetConnection());
             AddTextParameter(command, "@Address", mAddress);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -3591,16 +3591,16 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет коментарий к возврату на сервере
         /// </summary>
-        /// <param name="mOrderID">Id</param>
+        /// <param name="mOrderRefundID">Id</param>
         /// <param name="mComment">комментарий</param>
         /// <see cref="BuyWithCardOrder"/>
         /// <see cref="BuyWithCashOrder"/>
         /// <see cref="BuyWithMixedOrder"/>
-        public bool UpdateOrderRefundComment(int mOrderID, String mComment)
+        public bool UpdateOrderRefundComment(int mOrderRefundID, String mComment)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundComment\r\n" +
-                 "@OrderRefundID = " + mOrderID + ",@Comment = @Comment", DataBase.GetConnection());
+                 "@OrderRefundID = " + mOrderRefundID + ",@Comment = @Comment", DataBase.GetConnection());
             AddTextParameter(command, "@Comment", mComment);
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
@@ -3613,14 +3613,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет статус документа для возврата заказа на сервере
         /// </summary>
-        /// <param name="mOrderServerID">ID</param>
+        /// <param name="mOrderRefundServerID">ID</param>
         /// <param name="mDocStatusServerID">статус документа</param>
         /// <see cref="DocStatus"/>
-        public bool UpdateOrderRefundDocStatus(int mOrderServerID, int mDocStatusServerID)
+        public bool UpdateOrderRefundDocStatus(int mOrderRefundServerID, int mDocStatusServerID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundDocStatus\r\n" +
-                 "@OrderRefundID = " + mOrderServerID + ",@DocStatusID = " + mDocStatusServerID, DataBase.GetConnection());
+                 "@OrderRefundID = " + mOrderRefundServerID + ",@DocStatusID = " + mDocStatusServerID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -3633,14 +3633,14 @@ namespace SolriFen.Core
         /// <summary>
         /// Обновляет статус оплаты для возврата заказа на сервере
         /// </summary>
-        /// <param name="mOrderServerID">ID</param>
+        /// <param name="mOrderRefundServerID">ID</param>
         /// <param name="mPayStatusServerID">статус оплаты</param>
         /// <see cref="PayStatus"/>
-        public bool UpdateOrderRefundPayStatus(int mOrderServerID, int mPayStatusServerID)
+        public bool UpdateOrderRefundPayStatus(int mOrderRefundServerID, int mPayStatusServerID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceUpdateOrderRefundPayStatus\r\n" +
-                 "@OrderRefundID = " + mOrderServerID + ",@PayStatusID = " + mPayStatusServerID, DataBase.GetConnection());
+                 "@OrderRefundID = " + mOrderRefundServerID + ",@PayStatusID = " + mPayStatusServerID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {
@@ -3671,13 +3671,13 @@ namespace SolriFen.Core
         /// <summary>
         /// Удаляет детали возврата заказа
         /// </summary>
-        /// <param name="mOrderDetailServerID">Id</param>
+        /// <param name="mOrderRefundDetailServerID">Id</param>
         /// <see cref="OrderRefundDetail"/>
-        public bool DeleteOrderRefundDetail(int mOrderDetailServerID)
+        public bool DeleteOrderRefundDetail(int mOrderRefundDetailServerID)
         {
             int is_success = 0;
             SqlCommand command = new SqlCommand("EXECUTE DeviceDeleteOrderRefundDetail\r\n" +
-                 "@Detail_ID = " + mOrderDetailServerID, DataBase.GetConnection());
+                 "@Detail_ID = " + mOrderRefundDetailServerID, DataBase.GetConnection());
             SqlDataReader reader = command.ExecuteReader();
             while (reader.Read())
             {

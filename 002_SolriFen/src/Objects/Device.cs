@@ -270,7 +270,7 @@ namespace SolriFen.Objects
         /// <summary>
         /// Goes through the property so the change is announced and saved.
         /// </summary>
-        public void setisNeedUploadDB(bool isNeedUploadDB)
+        public void setIsNeedUploadDB(bool isNeedUploadDB)
         {
             this.isNeedUploadDB = isNeedUploadDB;
         }
