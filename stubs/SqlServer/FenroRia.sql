@@ -1,8 +1,8 @@
 -- Stand-in for Microsoft SQL Server: the FenroRia database (tables and one function
 -- per procedure) in PostgreSQL's dialect. This part: the device registry, the catalogue, its
 -- imports, the device stacks and the catalogue reads and look-ups (the procedures called by
--- 002_SolriFen/src/Core/EvdeTecDevices.cs and EvdeTecDevicesDownloads.cs), and DMSys (read by
--- 002_SolriFen/src/Helpers/DataBaseUpdateManager.cs).
+-- SolriFen/src/Core/EvdeTecDevices.cs and EvdeTecDevicesDownloads.cs), and DMSys (read by
+-- SolriFen/src/Helpers/DataBaseUpdateManager.cs).
 --
 -- Imports: Import<Kind>(xml text) takes what ObleRia.Core.DataConverter.ObjectToXml (XmlSerializer)
 --   writes for the list wrapper, e.g.
@@ -656,7 +656,7 @@ $$;
 
 -- Part of the stand-in for Microsoft SQL Server: the FenroRia database (tables and one function
 -- per procedure) in PostgreSQL's dialect. This part: seller orders and order refunds
--- (the Device...Order... procedures called by 002_SolriFen/src/Core/EvdeTecDevicesDownloads.cs).
+-- (the Device...Order... procedures called by SolriFen/src/Core/EvdeTecDevicesDownloads.cs).
 -- It goes after the catalogue part: it names the core tables Devices, Users, Shops, Partners,
 -- ArtChars, ComplexArtChars, BuyerCards, DocStatuses, PayStatuses by id, without foreign keys.
 --
